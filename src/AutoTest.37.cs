@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace ChromeCompany;
+
+internal partial class AutoTest : MonoBehaviour
+{
+}
