@@ -7,7 +7,7 @@ using HarmonyLib;
 using UnityEngine;
 using UnityEngine.AI;
 using Unity.AI.Navigation;
-using ChromeCompany.Sheets.Scavs;
+using static ChromeCompany.Sheets.Scavs;
 namespace ChromeCompany
 {
     internal partial class AutoTest : MonoBehaviour

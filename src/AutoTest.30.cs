@@ -4,7 +4,7 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
-using AdamSmasher = ChromeCompany.Sheets.Enemies.AdamSmasher;
+using static ChromeCompany.Sheets.Enemies;
 
 namespace ChromeCompany
 {

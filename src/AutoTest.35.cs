@@ -15,7 +15,7 @@ namespace ChromeCompany
         // nearest outside node, waits for it to arrive, then shoots the warning, the model,
         // the taunt line and the HUD glitch, checks what it can see, and watches it hunt.
         // The numbers go to the test log.
-        private IEnumerator Run(GameNetcodeStuff.PlayerControllerB player)
+        private IEnumerator CerberusOnly(Rig rig, GameNetcodeStuff.PlayerControllerB player)
         {
             Rig.IgnoreInput = true;
             var term = Object.FindObjectOfType<Terminal>();

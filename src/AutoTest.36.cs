@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
 using UnityEngine.Rendering.HighDefinition;
-using ChromeCompany.Sheets.Hordes;
+using static ChromeCompany.Sheets.Hordes;
 using ChromeCompany.Sheets;
 using UnityEngine.UI;
 
@@ -20,7 +20,7 @@ namespace ChromeCompany
         /// Coroutine that drives the whole scav test on the local player; it stops early with a
         /// FAIL note if the ship never lands or no scav appears.
         /// </summary>
-        IEnumerator Run(PlayerControllerB player)
+        IEnumerator ScavOnly(Rig rig, PlayerControllerB player)
         {
             Rig.IgnoreInput = true;
             Terminal terminal = FindObjectOfType<Terminal>();

@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Linq;
-using ChromeCompany.Sheets.Abilities;
-using ChromeCompany.Sheets.Psycho;
+using static ChromeCompany.Sheets.Abilities;
+using static ChromeCompany.Sheets.Psycho;
 using GameNetcodeStuff;
 using HarmonyLib;
 using UnityEngine;

@@ -9,7 +9,7 @@ using GameNetcodeStuff;
 using Unity.Netcode;
 using BepInEx;
 using ChromeCompany.Sheets;
-using Crusher = ChromeCompany.Sheets.Guns.Crusher;
+using static ChromeCompany.Sheets.Guns;
 
 namespace ChromeCompany
 {

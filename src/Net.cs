@@ -101,6 +101,9 @@ namespace ChromeCompany
             Arcade = 69,
             Side = 70,
             MiniBird = 71,
+            WeaponDrop = WeaponDropAsk,
+            WeaponOnFloor = WeaponLie,
+            WeaponTakeReq = WeaponTakeAsk,
         }
 
         public static void Ensure()

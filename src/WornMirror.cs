@@ -1,5 +1,5 @@
 using ChromeCompany.Sheets;
-using ChromeCompany.Sheets.Launchers;
+using static ChromeCompany.Sheets.Launchers;
 using GameNetcodeStuff;
 using System;
 using System.Collections.Generic;

@@ -9,6 +9,8 @@ namespace BepInEx
     }
     public partial class BepInPluginAttribute : global::System.Attribute
     {
+        public string GUID, Name, Version;
+        public BepInPluginAttribute(string GUID, string Name, string Version) { this.GUID = GUID; this.Name = Name; this.Version = Version; }
     }
     public partial class Paths
     {

@@ -128,7 +128,7 @@ namespace UnityEngine
         public bool loop;
         public float maxDistance;
         public float minDistance;
-        public object outputAudioMixerGroup;
+        public global::UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup;
         public void Play() {  }
         public bool playOnAwake;
         public void PlayOneShot(global::UnityEngine.AudioClip a0, float a1 = default) {  }
@@ -275,6 +275,8 @@ namespace UnityEngine
     }
     public partial class DefaultExecutionOrderAttribute : global::System.Attribute
     {
+        public int order;
+        public DefaultExecutionOrderAttribute(int order) { this.order = order; }
     }
     public enum FFTWindow { Blackman }
     public enum FilterMode { Point }
