@@ -463,6 +463,14 @@ namespace ChromeCompany
             return doors;
         }
 
+        // Walks each scav toward its point the way ThinkPatch does on the game's AI timer: the destination
+        // goes to the agent and the position is synced.
+        public static void Walk(Dictionary<MaskedPlayerEnemy, Vector3> to)
+        {
+            foreach (var p in to)
+                if (p.Key.agent != null && p.Key.agent.enabled && p.Key.agent.isOnNavMesh) { p.Key.destination = p.Value; p.Key.agent.SetDestination(p.Value); p.Key.SyncPositionToClients(); }
+        }
+
         // The other half of a door - the same door, seen from the other side.
         static EntranceTeleport PairOf(EntranceTeleport door)
         {
