@@ -65,7 +65,7 @@ namespace ChromeCompany
         {
             string file = Path.Combine(Content.DataDir ?? "", Row.bundle + ".bundle");
             if (prefab != null || !File.Exists(file)) yield break;
-            AssetBundleCreateRequest load = AssetBundle.LoadFromFileAsync(file);
+            var load = AssetBundle.LoadFromFileAsync(file);
             yield return load;
             // Prefabs are matched by name; a bundle without the row's prefab leaves the blank slab.
             if (load.assetBundle != null)
@@ -108,7 +108,8 @@ namespace ChromeCompany
             Level.PlanetName = Row.name;
             Level.LevelDescription = Row.description.Replace(" | ", "\n");
             Level.riskLevel = Row.risk;
-            Level.levelID = round.levels.Length;
+            // With no outside spawns the game has no outside enemies to put nests down for.
+            if (!Row.outsideSpawns) Level.OutsideEnemies = new List<SpawnableEnemyWithRarity>();
             SelectableLevel scrap = Find(round, Row.scrapLike);
             if (scrap != null)
             {
@@ -129,15 +130,16 @@ namespace ChromeCompany
         {
             if (rounds == null || rounds.dungeonFlowTypes == null) return;
             Func<string, int> at = name => Array.FindIndex(rounds.dungeonFlowTypes, f => f.dungeonFlow != null && f.dungeonFlow.name == name);
+            int only = at(Row.onlyInterior);
             List<IntWithRarity> list = new List<IntWithRarity>();
-            if (at(Row.onlyInterior) >= 0) list.Add(new IntWithRarity(at(Row.onlyInterior), 100));
+            if (only >= 0) list.Add(new IntWithRarity(only, 100));
             else
                 foreach (string[] part in Row.interiors.Split('|').Select(p => p.Split(':')))
                     if (at(part[0]) >= 0) list.Add(new IntWithRarity(at(part[0]), int.Parse(part[1])));
             if (list.Count > 0) Level.dungeonFlowTypes = list.ToArray();
             Level.factorySizeMultiplier = Row.interiorTileSize;
             InteriorNote = list.Count == 0 ? "none of " + Row.interiors + " found, " + Row.likeMoon + "'s kept"
-                : at(Row.onlyInterior) >= 0 ? Row.onlyInterior + " only" : Row.interiors + " (" + Row.onlyInterior + " not installed)";
+                : only >= 0 ? Row.onlyInterior + " only" : Row.interiors + " (" + Row.onlyInterior + " not installed)";
         }
 
         // ----- the terminal -----
@@ -179,7 +181,6 @@ namespace ChromeCompany
         {
             StartOfRound round = StartOfRound.Instance;
             int cost = ShipUpgrades.CostOf(going);
-            if (round == null || !Registered) return node("There is no such moon on the ship's charts.");
             if (round.currentLevel == Level) return node("The autopilot ship is already orbiting this moon!");
             if (!round.inShipPhase || round.travellingToNewLevel) return node("The ship must be in orbit, and not on its way, to be routed.");
             if (terminal.groupCredits < cost) return node("You do not have enough credits to go to this moon.\n" + Level.PlanetName + " costs $" + cost + " and the crew has $" + terminal.groupCredits + ".");
@@ -215,7 +216,7 @@ namespace ChromeCompany
             SceneManager.MoveGameObjectToScene(root, scene);
             // The pad's ground is the ship's floor less its drop, under the ship's spot.
             PadGround = new Vector3(Row.shipX + Row.padShiftX, Row.shipFloorY - Row.shipDrop, Row.shipZ + Row.padShiftZ);
-            root.transform.SetPositionAndRotation(PadGround, Quaternion.LookRotation(new Vector3(Row.shipFromX, 0f, Row.shipFromZ)));
+            root.transform.position = PadGround;
             GameObject built;
             if (prefab != null)
             {
@@ -241,7 +242,7 @@ namespace ChromeCompany
             {
                 bool main = door.entranceId == 0;
                 Transform mark = marks.FirstOrDefault(t => t.name == (main ? "MainDoor" : "FireExit"));
-                Vector3 at = mark != null ? mark.position : root.transform.TransformPoint(main ? new Vector3(0f, 0f, 40f) : new Vector3(-40f, 0f, 0f));
+                Vector3 at = mark != null ? mark.position : PadGround + (main ? new Vector3(0f, 0f, 40f) : new Vector3(-40f, 0f, 0f));
                 Quaternion facing = mark != null ? mark.rotation : Quaternion.LookRotation(Vector3.ProjectOnPlane(PadGround - at, Vector3.up));
                 door.transform.SetPositionAndRotation(at, facing);
                 Vector3 letOut = at + facing * Vector3.forward * (main ? Row.mainDoorOut : Row.doorOut) * Row.scale;
@@ -268,8 +269,8 @@ namespace ChromeCompany
                 Lamps++;
             }
             foreach (Renderer r in built.GetComponentsInChildren<Renderer>(true))
-                foreach (Material m in r.materials)
-                    if (m.name.Contains(Row.lampMaterial) && m.HasProperty("_EmissiveColor")) m.SetColor("_EmissiveColor", glow * Row.glowStrength);
+                foreach (Material m in r.sharedMaterials)
+                    if (m != null && m.name.Contains(Row.lampMaterial) && m.HasProperty("_EmissiveColor")) m.SetColor("_EmissiveColor", glow * Row.glowStrength);
 
             // Below the shelf, the row's clearance down, a box that kills whoever falls into it.
             GameObject fall = new GameObject("ChromeCompany_MoonDeath");
@@ -316,7 +317,9 @@ namespace ChromeCompany
             NodesPlaced = nodes.Count;
             if (RoundManager.Instance != null) RoundManager.Instance.outsideAINodes = nodes.ToArray();
 
-            // Cover, in groups at roaming points clear of the doors, the pad and each other.
+            // Cover, in groups at roaming points clear of the doors, the pad and each other; the
+            // built moon's colliders are pushed to physics first, so the ground rays see them.
+            Physics.SyncTransforms();
             GameObject props = new GameObject("ChromeCompany_MoonProps");
             props.transform.SetParent(root.transform, false);
             System.Random random = new System.Random(Row.propSeed);
@@ -450,8 +453,9 @@ namespace ChromeCompany
                 {
                     GameObject bush = Object.Instantiate(bird.nestSpawnPrefab, node.transform.position, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f));
                     bush.GetComponentInChildren<NetworkObject>().Spawn(true);
-                    nests.Add(bush.GetComponent<EnemyAINestSpawnObject>());
-                    rounds.enemyNestSpawnObjects.Add(nests[nests.Count - 1]);
+                    EnemyAINestSpawnObject nest = bush.GetComponent<EnemyAINestSpawnObject>();
+                    nests.Add(nest);
+                    rounds.enemyNestSpawnObjects.Add(nest);
                 }
                 // As ArcadeRun does: every peer gets one order for the game's whole list of nests.
                 rounds.SyncNestSpawnObjectsOrderServerRpc(rounds.enemyNestSpawnObjects.Where(n => n != null)
