@@ -380,10 +380,7 @@ namespace ChromeCompany
                     Quaternion.Euler(0f, turn + random.Next(-15, 16), 0f));
                 piece.transform.localScale = size;
                 piece.GetComponent<Renderer>().sharedMaterial = Paint(colour);
-                if (!carve) continue;
-                NavMeshObstacle obstacle = piece.AddComponent<NavMeshObstacle>();
-                obstacle.shape = barrel ? NavMeshObstacleShape.Capsule : NavMeshObstacleShape.Box;
-                obstacle.carving = true;
+                if (carve) piece.AddComponent<NavMeshObstacle>().carving = true;
             }
         }
 
