@@ -113,10 +113,11 @@ internal class Blades : FirstPersonRig
     /// <summary>Pulls the blades out or puts them away. Nothing here looks at the keyboard.</summary>
     public void Toggle()
     {
-        if (!Cyberware.Has(Row.id)) return;
+        // Bare fists are no cyberware: nobody buys them.
+        if (!Cyberware.Has(Row.id) && Row.id != Weapons.Fists.id) return;
         // With nothing drawn it asks whether the hands are free, so the blades never come out while the
         // player is holding something.
-        if (!Deployed) { if (!HandsFree) { HUDManager.Instance.DisplayTip(Row.name, "Your hands are full. Switch to an empty slot first.", false, false); return; } Rig.Instance.PutAwayOthers(this); state = State.Equipping; standInProgress = 0f; PlayClip(equip); PlaySound(Row.sndEquip, 0.9f * Handling); }
+        if (!Deployed) { if (!HandsFree) { HUDManager.Instance.DisplayTip(Row.name, "Your hands are full. Switch to an empty slot first.", false, false); return; } Rig.Instance.PutAwayOthers(this); state = State.Equipping; standInProgress = 0f; PlayClip(equip, 0f); PlaySound(Row.sndEquip, 0.9f * Handling); }
         else Retract();
     }
 
@@ -124,6 +125,21 @@ internal class Blades : FirstPersonRig
     {
         if (!Deployed) return;
         state = State.Unequipping; standInProgress = 0f; PlayClip(unequip, Row.blend); PlaySound(Row.sndUnequip, 0.9f * Handling);
+    }
+
+    /// <summary>Hides at once.</summary>
+    public void HideNow() => state = State.Hidden;
+
+    /// <summary>Up by itself for a sprint rather than by its key (the Fists).</summary>
+    public bool AutoShown { get; private set; }
+
+    public bool SprintingNow => TestGait != null ? TestGait == "sprint" : player.isSprinting && !player.isCrouching;
+
+    /// <summary>Brings the blade up while asked and puts it away once not; one drawn by its key is left alone.</summary>
+    public void AutoSprint(bool up)
+    {
+        if (up && !Deployed) { Toggle(); AutoShown = Deployed; }
+        else if (!up && AutoShown) { AutoShown = false; Retract(); }
     }
 
     /// <summary>A left click. Starts the next swing in the combo, or queues one if the player clicks before
@@ -160,7 +176,7 @@ internal class Blades : FirstPersonRig
         if (canAct && firePressed) TrySwing();
 
         float dt = Time.unscaledDeltaTime;
-        if (state != State.Hidden) Locomotion(standing: state == State.Idle);
+        if (state != State.Hidden) Locomotion(state == State.Idle);
         // With no viewmodel, progress is faked at a fixed 0.4 s a clip, so one clip takes 0.4 s of
         // unscaled time.
         if (view != null) view.Advance(dt); else standInProgress += dt / 0.4f;

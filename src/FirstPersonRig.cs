@@ -31,7 +31,7 @@ namespace ChromeCompany
         readonly Vector3 headOffset;
 
         // Animation rows from the sheet, looked up once.
-        readonly AnimationsRow? idle, sprint, sway, walk, jog, run;
+        protected readonly AnimationsRow? idle, sprint, sway, walk, jog, run;
         protected bool sprintPose;
         bool hidLethalArms;
 
@@ -127,6 +127,33 @@ namespace ChromeCompany
         public int MeshesDrawn
         {
             get { return view != null ? view.DrawnCount : 0; }
+        }
+
+        /// <summary>
+        /// Whether the rig is on screen now: Present shows and hides it once a frame.
+        /// </summary>
+        public bool Showing
+        {
+            get { return root.activeSelf; }
+        }
+
+        // The sides ("_l", "_r") hidden because another tool's arm takes their place.
+        readonly HashSet<string> armsOff = new HashSet<string>();
+
+        public void HideLeftArm(bool hide) { HideArm("_l", hide); }
+
+        /// <summary>
+        /// A side's meshes are its rows ending in the side that are no part of the weapon or its
+        /// magazine: the arm, and for the Mantis Blades also that hand's mech and blade.
+        /// </summary>
+        protected void HideArm(string side, bool hide)
+        {
+            // Asked every frame, so only a change is applied.
+            if (view == null || armsOff.Contains(side) == hide) return;
+            if (hide) armsOff.Add(side); else armsOff.Remove(side);
+            foreach (var row in Sheets.Rigparts.All)
+                if (row.viewmodel == viewmodel && row.kind == "mesh" && row.prefix == "-" && row.id.EndsWith(side))
+                    view.SetVisible(row.id, !hide);
         }
 
         public bool LethalArmsHidden

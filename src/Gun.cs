@@ -87,6 +87,8 @@ namespace ChromeCompany
         public bool Deployed => state != State.Hidden && state != State.Unequipping;
         public bool Visible => state != State.Hidden;
         public string StateName => state + " " + ClipName;
+        // A row may have the left arm kept out of its draw.
+        public bool LeftOffForDraw => Row.hideLeftOnDraw && state == State.Equipping;
         public float MoveSpeed => Deployed ? Row.moveSpeed : 1f;
         public string FlashInfo => flash != null ? flash.Fired + " flashes, Cyberpunk texture " + flash.HasTexture : "no muzzle joint";
 
@@ -225,6 +227,11 @@ namespace ChromeCompany
             Begin(State.Unequipping, unequip, Row.blend);
             PlaySound(Row.sndUnequip, 0.9f * Acoustics.Gunshots.handling);
             SaveAmmo();
+        }
+
+        public void HideNow()
+        {
+            state = State.Hidden;
         }
 
         public bool TryFire()

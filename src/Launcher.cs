@@ -66,6 +66,9 @@ class Launcher : FirstPersonRig
     /// <summary>Hides at once.</summary>
     public void HideNow() { state = State.Hidden; holdUntil = 0f; }
 
+    /// <summary>The right arm gives way to the weapon in hand.</summary>
+    public void HideRightArm(bool hide) => HideArm("_r", hide);
+
     /// <summary>How far the cooldown has run, from 0 to 1.</summary>
     public float CooldownFraction => Ready ? 1f : 1f - Mathf.Clamp01((readyAt - Time.time) / Mathf.Max(0.01f, Row.cooldown));
     public bool Ready => Time.time >= readyAt;

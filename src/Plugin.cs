@@ -37,7 +37,7 @@ namespace ChromeCompany
         internal static ConfigEntry<Key>[] SlotKeys;   // in the slot order
         internal static ConfigEntry<Key> BladesKey, SandevistanKey, CantoKey,
             ReloadKey, DashKey, StimKey, LauncherKey, OpticsKey, EyeLightKey,
-            ScrapKey, AminoKey;
+            ScrapKey, AminoKey, DropKey, PickupKey;
 
         internal static ConfigEntry<bool> HideVanillaStatus, MenuMusicOn, IntroSpeechOn, MovementFeelOn;
 
@@ -102,6 +102,11 @@ namespace ChromeCompany
             // Reload has a fixed default of R rather than one from a sheet.
             ReloadKey = Config.Bind<Key>("Keys", "Reload", Key.R,
                 "Reload the pistol.");
+            // No sheet row names these two: the game's own drop and grab keys.
+            DropKey = Config.Bind<Key>("Keys", "DropWeapon", Key.G,
+                "Drop the weapon in your hands, with what is in its magazine.");
+            PickupKey = Config.Bind<Key>("Keys", "PickUpWeapon", Key.E,
+                "Pick up the weapon you are looking at.");
             MovementFeelOn = Config.Bind("Movement", "CyberpunkFeel", true,
                 "Snappier starting, stopping, turning, sprinting and jumping. Set to false for "
                 + "Lethal Company's own movement (takes effect on the next launch for the jump height).");

@@ -289,6 +289,11 @@ namespace ChromeCompany
             return true;
         }
 
+        // a weapon drawn by its key while another arm is still showing waits out the
+        // switch delay first; SwitchTick draws it then
+        bool Draw(bool pressed, Gun g) { return pressed && (g.Deployed || !SwitchFirst(g, g.Row.id, g.Toggle)); }
+        bool Draw(bool pressed, Blades b) { return pressed && (b.Deployed || !SwitchFirst(b, b.Row.id, b.Toggle)); }
+
         void SwitchTick()
         {
             if (switchingTo == null || Time.unscaledTime < switchAt) return;
@@ -483,23 +488,23 @@ namespace ChromeCompany
 
             bool held = !IgnoreInput && Mouse.current != null && Mouse.current.leftButton.isPressed;
             bool reload = Pressed(Plugin.ReloadKey.Value);
-            Gun.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Malorian.id)), click, held, reload);
-            Smg.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Saratoga.id)), click, held, reload);
-            Unity.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Unity.id)), click, held, reload);
-            Sor.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Sor22.id)), click, held, reload);
-            Crusher.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Crusher.id)), click, held, reload);
-            Nue.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Nue.id)), click, held, reload);
-            Lex.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Lexington.id)), click, held, reload);
-            Testera.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Testera.id)), click, held, reload);
-            Copper.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Copperhead.id)), click, held, reload);
-            Pulsar.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Pulsar.id)), click, held, reload);
-            Burya.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Burya.id)), click, held, reload);
-            Kolac.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Kolac.id)), click, held, reload);
-            Slaught.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Slaught.id)), click, held, reload);
-            Bat.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.BaseballBat.id)), click);
-            Katana.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.Errata.id)), click);
-            Knife.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.CombatKnife.id)), click);
-            Cleaver.Tick(bodyOk, free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.ButchersCleaver.id)), click);
+            Gun.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Malorian.id)), Gun), click, held, reload);
+            Smg.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Saratoga.id)), Smg), click, held, reload);
+            Unity.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Unity.id)), Unity), click, held, reload);
+            Sor.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Sor22.id)), Sor), click, held, reload);
+            Crusher.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Crusher.id)), Crusher), click, held, reload);
+            Nue.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Nue.id)), Nue), click, held, reload);
+            Lex.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Lexington.id)), Lex), click, held, reload);
+            Testera.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Testera.id)), Testera), click, held, reload);
+            Copper.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Copperhead.id)), Copper), click, held, reload);
+            Pulsar.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Pulsar.id)), Pulsar), click, held, reload);
+            Burya.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Burya.id)), Burya), click, held, reload);
+            Kolac.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Kolac.id)), Kolac), click, held, reload);
+            Slaught.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Guns.Slaught.id)), Slaught), click, held, reload);
+            Bat.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.BaseballBat.id)), Bat), click);
+            Katana.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.Errata.id)), Katana), click);
+            Knife.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.CombatKnife.id)), Knife), click);
+            Cleaver.Tick(bodyOk, Draw(bodyOk && free && Pressed(WeaponSlots.KeyFor(Sheets.Weapons.ButchersCleaver.id)), Cleaver), click);
 
             // the fists come out on the key of any empty weapon slot
             bool punchKeys = false;
@@ -508,7 +513,7 @@ namespace ChromeCompany
             for (int i = 0; i < WeaponSlots.Rows.Length; i++)
                 if (WeaponSlots.In(i) == null && Pressed(Plugin.SlotKeys[i].Value)) punchKeys = true;
             // The fists also need the game's own hands to be empty.
-            Fists.Tick(bodyOk, free && punchKeys && !Player.isHoldingObject && Player.currentlyHeldObjectServer == null, click);
+            Fists.Tick(bodyOk, Draw(bodyOk && free && punchKeys && !Player.isHoldingObject && Player.currentlyHeldObjectServer == null, Fists), click);
 
             // bare fists while sprinting with nothing else out, gone again once
             // the sprint has stopped

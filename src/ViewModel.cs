@@ -642,6 +642,16 @@ namespace ChromeCompany
 			return layers[clipName] = new Layer { Clip = clip };
 		}
 
+		// Sets the main playhead's speed, as Play does; 0 holds the pose.
+		public void SetSpeed(float playSpeed) => speed = playSpeed;
+
+		// Advances at `playSpeed` from now on; below zero keeps the speed already set.
+		public void Advance(float dt, float playSpeed)
+		{
+			if (playSpeed >= 0f) speed = playSpeed;
+			Advance(dt);
+		}
+
 		public void Advance(float dt)
 		{
 			if (current == null) return;
