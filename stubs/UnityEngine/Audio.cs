@@ -72,6 +72,7 @@ namespace UnityEngine
 
         internal static void Advance(float dt)
         {
+            if (AudioListener.pause) return;
             foreach (var s in new List<AudioSource>(playing))
             {
                 s.time += dt;

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static void RunFrame(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
-            AudioSource.Advance(Time.deltaTime);
+            AudioSource.Advance(Time.unscaledDeltaTime);
             var scripts = MonoBehaviour.all.ToArray().OrderBy(b => Order(b.GetType())).ToArray();
             foreach (var b in scripts)
                 if (b.awoken && !b.started && !b.destroyed && b.isActiveAndEnabled) { b.started = true; Messages.Call(b, "Start"); }

@@ -24,7 +24,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            Add(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform), false);
+            Add(components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform), false, false);
             foreach (var type in components) if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
         }
 
@@ -62,11 +62,13 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType) => Add(componentType, true);
 
-        internal Component Add(Type type, bool wake)
+        // Adds a component (and first those it requires); a new script wakes if the object is active.
+        internal Component Add(Type type, bool wake, bool required = true)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var need in new[] { r.m_Type0, r.m_Type1 })
-                    if (need != null && GetComponent(need) == null) Add(need, wake);
+            if (required)
+                foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                    foreach (var need in new[] { r.m_Type0, r.m_Type1 })
+                        if (need != null && GetComponent(need) == null) Add(need, wake);
             if (type == typeof(RectTransform) && components.Count > 0) return ((Transform)components[0]).MakeRect();
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
@@ -142,7 +144,7 @@ namespace UnityEngine
             if (from is RectTransform) to = to.MakeRect();
             to.CopyLocal(from);
             map[from] = to;
-            foreach (var c in source.components.Skip(1)) if (!c.destroyed) map[c] = copy.Add(c.GetType(), false);
+            foreach (var c in source.components.Skip(1)) if (!c.destroyed) map[c] = copy.Add(c.GetType(), false, false);
             foreach (var child in from.children.ToArray())
                 CopyTree(child.gameObject, map).transform.SetParent(to, false);
             return copy;

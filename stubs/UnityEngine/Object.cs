@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<Object> live = new List<Object>();
         static readonly List<(Object obj, float at)> pending = new List<(Object, float)>();
         static int lastId;
-        readonly int id = --lastId;
+        int id = --lastId;
         string objectName = "";
         internal bool destroyed;
 
@@ -102,7 +102,7 @@ namespace UnityEngine
         internal virtual Object CloneAsset()
         {
             var copy = (Object)MemberwiseClone();
-            typeof(Object).GetField(nameof(id), BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, --lastId);
+            copy.id = --lastId;
             live.Add(copy);
             return copy;
         }
