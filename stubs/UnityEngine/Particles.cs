@@ -25,7 +25,7 @@ namespace UnityEngine
         public SizeOverLifetimeModule sizeOverLifetime => new SizeOverLifetimeModule(this);
         public bool isPlaying => playing;
 
-        public void Play() => playing = true;
+        public void Play(bool withChildren = true) => playing = true;
         public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) => playing = false;
 
         public struct MainModule

@@ -230,18 +230,25 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public int[] triangles { get; set; } = new int[0];
+        int[][] subMeshes = { new int[0] };
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public Bounds bounds { get; set; }
         public Rendering.IndexFormat indexFormat { get; set; }
         public bool isReadable => true;
-        public int subMeshCount { get; set; } = 1;
+        public int subMeshCount
+        {
+            get => subMeshes.Length;
+            set { int n = subMeshes.Length; Array.Resize(ref subMeshes, value); for (int i = n; i < value; i++) subMeshes[i] = new int[0]; }
+        }
+        // All sub-meshes' triangles; setting them makes one sub-mesh.
+        public int[] triangles { get => subMeshes.SelectMany(t => t).ToArray(); set => subMeshes = new[] { (int[])value.Clone() }; }
+        public void SetTriangles(int[] triangles, int submesh) => subMeshes[submesh] = (int[])triangles.Clone();
         public int vertexCount => vertices.Length;
 
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); }
-        public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
+        public void SetTriangles(List<int> triangles, int submesh) => SetTriangles(triangles.ToArray(), submesh);
         public void RecalculateBounds()
         {
             if (vertices.Length == 0) { bounds = default; return; }
