@@ -43,17 +43,16 @@ namespace UnityEngine
             if (was != activeInHierarchy) Propagate(!was);
         }
 
-        // Runs OnEnable (and a first Awake) or OnDisable down the active part of the tree.
+        // Runs OnEnable (and a first Awake) or OnDisable here and down the children that are active themselves.
         internal void Propagate(bool on)
         {
-            if (!active) return;
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour b && !b.destroyed)
                 {
                     if (on) b.Wake();
                     else if (b.awoken && b.enabledSelf) Messages.Call(b, "OnDisable");
                 }
-            foreach (var child in transform.children.ToArray()) child.gameObject.Propagate(on);
+            foreach (var child in transform.children.ToArray()) if (child.gameObject.active) child.gameObject.Propagate(on);
         }
 
         // Awake and OnEnable for every component of the active part of a new (cloned) tree.

@@ -79,7 +79,7 @@ namespace UnityEngine
             foreach (var o in live.ToArray())
             {
                 if (o.destroyed || !(o is T t)) continue;
-                if (!includeInactive && o is Component c && !c.gameObject.activeInHierarchy) continue;
+                if (!includeInactive && o is Component c && !(c.go?.activeInHierarchy ?? false)) continue;
                 if (!includeInactive && o is GameObject g && !g.activeInHierarchy) continue;
                 yield return t;
             }
