@@ -106,6 +106,25 @@ namespace ChromeCompany
             nextTell = Time.unscaledTime + 20f;
         }
 
+        // The ACCM: on the host, every quota met makes a chrome compressor's load for the crew.
+        [HarmonyPatch(typeof(TimeOfDay), nameof(TimeOfDay.SetNewProfitQuota))]
+        private static class AccmPatch
+        {
+            private static void Prefix(TimeOfDay __instance)
+            {
+                if (__instance == null || !__instance.IsServer || !Has(Sheets.Shipupgrades.Accm.id)) return;
+                Net.Send(Net.Kind.AccmBonus, Sheets.Shipupgrades.Accm.quotaLoad);
+                AccmClaim(Sheets.Shipupgrades.Accm.quotaLoad);
+            }
+        }
+
+        public static void AccmClaim(int load)
+        {
+            Psychosis.RaiseLimit(load);
+            if (HUDManager.Instance != null)
+                HUDManager.Instance.DisplayTip(Sheets.Shipupgrades.Accm.name, string.Format(Sheets.Shipupgrades.Accm.quotaTip, load));
+        }
+
         public static void FromHost(int mask)
         {
             // The host's own state is authoritative and is never overwritten by the mask.

@@ -25,6 +25,7 @@ namespace ChromeCompany
             if (__instance != GameNetworkManager.Instance.localPlayerController) return;
             long started = Hitch.Now;
             Cyberware.Load();
+            Modes.Load();
             Psychosis.Restore();
             // A failure here only affects the menu logo, so it is ignored and the rest of the
             // setup still runs.
