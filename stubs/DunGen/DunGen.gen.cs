@@ -1,39 +1,54 @@
-// Generated skeleton of the stand-in (members the plug-in uses, from its callers).
-#pragma warning disable CS0067, CS0649, CS0108, CS0114
+// Stand-in for DunGen, the dungeon generator the game builds its interiors with: plain data holders for
+// the parts the plug-in reads (the runtime generator and its flow, rooms, doorways and their sockets).
+using System.Collections.Generic;
+
 namespace DunGen
 {
-    public partial class Doorway : global::UnityEngine.MonoBehaviour
+    public class RuntimeDungeon : UnityEngine.MonoBehaviour
     {
-        public global::DunGen.DoorwaySocket Socket;
+        public DungeonGenerator Generator = new DungeonGenerator();
     }
-    public partial class DoorwaySocket : global::UnityEngine.ScriptableObject
+
+    public class DungeonGenerator
     {
-        public global::UnityEngine.Vector2 Size;
+        public Graph.DungeonFlow DungeonFlow;
     }
-    public partial class DungeonGenerator
+
+    public class IntRange
     {
-        public global::DunGen.Graph.DungeonFlow DungeonFlow;
+        public int Min, Max;
+        public IntRange() { }
+        public IntRange(int min, int max) { Min = min; Max = max; }
     }
-    public partial class IntRange
+
+    /// <summary>A room; Bounds is its extent in the world.</summary>
+    public class Tile : UnityEngine.MonoBehaviour
     {
-        public object Max;
-        public object Min;
+        public UnityEngine.Bounds Bounds;
     }
-    public partial class RuntimeDungeon : global::UnityEngine.MonoBehaviour
+
+    public class Doorway : UnityEngine.MonoBehaviour
     {
-        public global::DunGen.DungeonGenerator Generator;
+        public DoorwaySocket Socket;
     }
-    public partial class Tile : global::UnityEngine.MonoBehaviour
+
+    /// <summary>A doorway kind; Size is its width and height.</summary>
+    public class DoorwaySocket : UnityEngine.ScriptableObject
     {
-        public global::UnityEngine.Bounds Bounds;
+        public UnityEngine.Vector2 Size = new UnityEngine.Vector2 { x = 1, y = 2 };
     }
 }
+
 namespace DunGen.Graph
 {
-    public partial class DungeonFlow : global::UnityEngine.ScriptableObject
+    /// <summary>The plan of an interior: its length range and the graph of nodes and lines.</summary>
+    public class DungeonFlow : UnityEngine.ScriptableObject
     {
-        public global::DunGen.IntRange Length;
-        public global::System.Collections.Generic.List<object> Lines;
-        public global::System.Collections.Generic.List<object> Nodes;
+        public IntRange Length = new IntRange(5, 10);
+        public List<GraphLine> Lines = new List<GraphLine>();
+        public List<GraphNode> Nodes = new List<GraphNode>();
     }
+
+    public class GraphNode { }
+    public class GraphLine { }
 }
