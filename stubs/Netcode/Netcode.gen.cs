@@ -4,6 +4,7 @@
 // by id in the spawn manager.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace Unity.Collections
@@ -79,7 +80,7 @@ namespace Unity.Netcode
 
         public void WriteValueSafe<T>(in T value) where T : unmanaged
         {
-            int size = Marshal.SizeOf<T>();
+            int size = Unsafe.SizeOf<T>();
             if (buffer.Length + size > buffer.Data.Length) throw new OverflowException("Writing past the end of the buffer");
             MemoryMarshal.Write(buffer.Data.AsSpan(buffer.Length), in value);
             buffer.Length += size;
@@ -102,7 +103,7 @@ namespace Unity.Netcode
 
         public void ReadValueSafe<T>(out T value) where T : unmanaged
         {
-            int size = Marshal.SizeOf<T>();
+            int size = Unsafe.SizeOf<T>();
             if (buffer.Position + size > buffer.Data.Length) throw new OverflowException("Reading past the end of the buffer");
             value = MemoryMarshal.Read<T>(buffer.Data.AsSpan(buffer.Position));
             buffer.Position += size;
