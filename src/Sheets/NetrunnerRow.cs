@@ -35,6 +35,10 @@ public struct NetrunnerRow
     public string shutdownSpares;
     public string deafenName;
     public float deafenTime;
+    public string sanityName;
+    public float sanityRate;
+    public float sanityTime;
+    public float sanityFloor;
     public string sndStart;
     public string sndLoop;
     public string sndDone;
@@ -42,6 +46,7 @@ public struct NetrunnerRow
     public string sndShort;
     public string sndShutdown;
     public string sndDeafen;
+    public string sndSanity;
     public float volume;
     public string processor;
     public float cantoRange;

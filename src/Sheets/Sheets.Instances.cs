@@ -369,6 +369,12 @@ namespace ChromeCompany.Sheets {
     /// way. Those are the neutral values in this sheet.
     /// </summary>
     public static class Upgrades {
+        /// <summary>
+        /// staminaRegen 1.75 is the only non-neutral value: as a factor it turns a regen of 10 into
+        /// 17.5.
+        /// </summary>
+        public static readonly UpgradesRow LegTendons = new UpgradesRow { id = "leg_tendons", name = "Reinforced Tendons", moveSpeed = 1f, staminaRegen = 1.75f, extraHealth = 0, extraHolsters = 0, regenPercent = 0f, noWeight = false, cooldownTimes = 1f, verified = false };
+
         public static readonly UpgradesRow SpringJoints =
             new UpgradesRow {
                 id = "spring_joints",
