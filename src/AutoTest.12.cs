@@ -268,7 +268,7 @@ namespace ChromeCompany
                 + ", damage: bat " + Weapons.BaseballBat.damage + ", katana " + Weapons.Errata.damage
                 + ", blades " + Weapons.MantisBlades.damage);
             Note("scanner.lasts", Optics.ScrapScanner.duration + " s (7 wanted)");
-            Note("quests.rewards", string.Join(", ", Quests.All.Select(q => q.reward.ToString())));
+            Note("quests.rewards", string.Join(", ", Sheets.Quests.All.Select(q => q.reward.ToString())));
             yield return new WaitForSecondsRealtime(1f);
             // Ends the round once every gun has been put away and the other values noted; the 12 s
             // wait lets the ship leave.

@@ -42,7 +42,7 @@ namespace ChromeCompany
                 player.transform.rotation = Quaternion.LookRotation(toThem);
             }
 
-            foreach (WornRow row in Worn.All)
+            foreach (WornRow row in Sheets.Worn.All)
             {
                 Gun gun = rig.Guns.FirstOrDefault(g => g.Row.id == row.weapon);
                 Blades blade = rig.Melee.FirstOrDefault(m => m.Row.id == row.weapon);
@@ -178,7 +178,7 @@ namespace ChromeCompany
                     pictured = true;
                     // Shown values are one-based so that 0 can mean nothing is out; show 3 picks
                     // Worn.All[2].
-                    WornRow row = Worn.All[show - 1];
+                    WornRow row = Sheets.Worn.All[show - 1];
                     string body = "";
                     for (int l = 0; l < host.playerBodyAnimator.layerCount; l++)
                     {

@@ -38,7 +38,7 @@ internal class Blades : FirstPersonRig
     /// The Mantis Blades row always plays equip sounds at full volume; every other blade uses the
     /// gunshot handling value.
     /// </summary>
-    private float Handling => Row.id == Weapons.MantisBlades.id ? 1f : Acoustics.Gunshots.handling;
+    private float Handling => Row.id == Weapons.MantisBlades.id ? 1f : Sheets.Acoustics.Gunshots.handling;
 
     /// <summary>Number of blade events sent over the network.</summary>
     public static int Told;

@@ -1081,7 +1081,7 @@ namespace ChromeCompany
                             // Only an Old Bird mark is given a damage figure here, which is one
                             // volley times rocketBirdVolleys. A player mark passes 0.
                             Rocket.BossLaunch(muzzle, dir, onBird
-                                ? (damage > 0f ? damage : Row.shootDamage * Row.shootPellets) * Row.rocketBirdVolleys : 0f);
+                                ? (damage > 0f ? damage : Row.shootDamage * Row.shootPellets) * Row.rocketBirdVolleys : 0f, false);
                             RocketsFired++;
                             LastRocket = Vector3.Distance(muzzle, aim).ToString("0") + " m to its mark, at "
                                 + (onBird ? "an Old Bird" : "a player");

@@ -210,7 +210,7 @@ namespace ChromeCompany
 
                 Rig.Instance.PutAwayOthers(this);
                 Begin(State.Equipping, equip, 0f);
-                PlaySound(Row.sndEquip, 0.9f * Acoustics.Gunshots.handling);
+                PlaySound(Row.sndEquip, 0.9f * Sheets.Acoustics.Gunshots.handling);
             }
             else
             {
@@ -223,7 +223,7 @@ namespace ChromeCompany
             if (!Deployed) return;
 
             Begin(State.Unequipping, unequip, Row.blend);
-            PlaySound(Row.sndUnequip, 0.9f * Acoustics.Gunshots.handling);
+            PlaySound(Row.sndUnequip, 0.9f * Sheets.Acoustics.Gunshots.handling);
             SaveAmmo();
         }
 
@@ -335,7 +335,7 @@ namespace ChromeCompany
                     Cycles++;
                     // A viewmodel without a bolt handle has no slide motion for the sound to
                     // follow, so it is played here at once.
-                    if (view.Bone(BoltHandle) == null) { PlaySound(Row.sndSlide, 0.9f * Acoustics.Gunshots.handling); BoltSounds++; }
+                    if (view.Bone(BoltHandle) == null) { PlaySound(Row.sndSlide, 0.9f * Sheets.Acoustics.Gunshots.handling); BoltSounds++; }
 
                     // Disarm the grab for the new cycle.
                     boltHeld = false; boltHasMoved = false; boltDone = false; boltHomeFor = 0f;
@@ -422,7 +422,7 @@ namespace ChromeCompany
                     // The slide leaving its home under a live clip is what the sound follows.
                     if (moved && !boltHasMoved && cycling)
                     {
-                        PlaySound(Row.sndSlide, 0.9f * Acoustics.Gunshots.handling);
+                        PlaySound(Row.sndSlide, 0.9f * Sheets.Acoustics.Gunshots.handling);
                         BoltSounds++;
                     }
                     if (moved) { boltHasMoved = true; boltHomeFor = 0f; }
@@ -478,7 +478,7 @@ namespace ChromeCompany
                     if (!magInDone && t >= (emptyReload && Row.emptyMagInAt >= 0f ? Row.emptyMagInAt : Row.magInAt))
                     { magInDone = true; PlaySound(Row.sndMagIn, 0.9f); }
 
-                    if (!slideDone && t >= Row.slideAt) { slideDone = true; PlaySound(Row.sndSlide, 0.9f * Acoustics.Gunshots.handling); }
+                    if (!slideDone && t >= Row.slideAt) { slideDone = true; PlaySound(Row.sndSlide, 0.9f * Sheets.Acoustics.Gunshots.handling); }
 
                     if (!loaded && t >= Row.reloadAt)
                     {

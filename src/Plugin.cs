@@ -83,7 +83,7 @@ namespace ChromeCompany
                 Config.Bind<Key>("Keys", "GunSlot2", ParseKey(Slots.Gun2.key),
                     "Draw or holster the second gun you bought."),
             };
-            CantoKey = Config.Bind<Key>("Keys", "Canto", ParseKey(Canto.CantoMk6.key),
+            CantoKey = Config.Bind<Key>("Keys", "Canto", ParseKey(Sheets.Canto.CantoMk6.key),
                 "Open or close the Canto MK.6 overlay.");
             DashKey = Config.Bind<Key>("Keys", "Dash", ParseKey(Moves.Dash.key),
                 "Evasive dash in the direction you are moving.");

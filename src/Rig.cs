@@ -618,7 +618,7 @@ namespace ChromeCompany
         }
 
         // shoot the launcher: returns why it could not, or null when it did.
-        public string TryLauncher(bool tips)
+        public string TryLauncher(bool tips = false)
         {
             // Checked in this order, so an uninstalled launcher reports "not installed" even when
             // the hands are busy.

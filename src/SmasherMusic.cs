@@ -75,7 +75,7 @@ namespace ChromeCompany
             return since < within || Period - since < within;
         }
         // A span rounded to whole beats of the track, never fewer than the least given.
-        public static float Beats(float seconds, int least) => Mathf.Max(least, Mathf.Round(seconds / Period)) * Period;
+        public static float Beats(float seconds, int least = 1) => Mathf.Max(least, Mathf.Round(seconds / Period)) * Period;
 
         private static EnemiesRow Row => Enemies.AdamSmasher;
 

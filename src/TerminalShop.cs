@@ -276,7 +276,7 @@ namespace ChromeCompany
                     }
                     else
                     {
-                        Net.Send(Net.Kind.CompressorDrop, 0, 0, 0f, spot, default(Vector3));
+                        Net.Send(Net.Kind.CompressorAsk, 0, 0, 0f, spot, default(Vector3));
                     }
 
                     terminal.PlayTerminalAudioServerRpc(0);

@@ -56,7 +56,7 @@ namespace ChromeCompany
             // the drone models, the moon ones and the psychosis effects
             yield return Drones.Prewarm();
             yield return Moons.Prepare();
-            Psychosis.Prepare();
+            yield return Psychosis.Prepare();
             Report = Pictures + " picture(s) read ahead, " + Built + " model(s) built ahead, " + Drones.Pooled +
                      " drone model(s) ready, in " + (Time.realtimeSinceStartup - began).ToString("0") + " s";
             Plugin.Log.LogInfo("Warm-up: " + Report + ".");

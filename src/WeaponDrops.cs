@@ -495,7 +495,7 @@ namespace ChromeCompany
 
             // The worn model of the weapon, or a plain box.
             bool drew = false;
-            WornRow[] worn = Worn.All;
+            WornRow[] worn = Sheets.Worn.All;
             for (int i = 0; i < worn.Length; i++)
             {
                 // The first worn row for this weapon is used, except a "blades" shape. Otherwise a

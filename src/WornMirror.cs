@@ -99,9 +99,9 @@ namespace ChromeCompany
                     {
                         // Only the first sighting of a code is stored, so this keeps the numbers
                         // as they were before any tuning.
-                        if (!sheet.ContainsKey(code)) sheet[code] = Worn.All[code - 1];
+                        if (!sheet.ContainsKey(code)) sheet[code] = Sheets.Worn.All[code - 1];
                         view = new GameObject("ChromeCompany_WornMirror").AddComponent<WornView>();
-                        view.Begin(player, Worn.All[code - 1]);
+                        view.Begin(player, Sheets.Worn.All[code - 1]);
                     }
                     Worn.SetLocal(player, view);
                 }
@@ -310,7 +310,7 @@ namespace ChromeCompany
             // M works even with no weapon drawn. The modulo wraps the last view back to the first.
             if (Down(Key.M)) angle = (angle + 1) % Angles.Length;
             if (code <= 0) return;
-            WornRow r = Worn.All[code - 1];
+            WornRow r = Sheets.Worn.All[code - 1];
             bool turn = Held(Key.LeftShift) || Held(Key.RightShift);
             bool alt = Held(Key.LeftAlt) || Held(Key.RightAlt);
             // Each step is 0.01 or 0.002 in position and 5° or 1° in turn.
@@ -337,7 +337,7 @@ namespace ChromeCompany
             r.reach = Round(r.reach, 3);
             // Scale steps multiply, so they don't cancel: 1 * 1.05 * 0.95 = 0.9975, not 1.
             r.modelScale = Round(r.modelScale, 4);
-            Worn.All[code - 1] = r;
+            Sheets.Worn.All[code - 1] = r;
             // Forces Tick to rebuild the arm and the model with the new numbers.
             viewCode = -1; // rebuild the arm and the model with the new numbers
             Plugin.Log.LogInfo("Mirror tune: " + Numbers(r));
@@ -363,7 +363,7 @@ namespace ChromeCompany
         {
             string head = "MIRROR  view: " + Angles[angle] + "  (M: next view)\n";
             if (code <= 0) return head + "Draw a weapon to see it.";
-            WornRow r = Worn.All[code - 1];
+            WornRow r = Sheets.Worn.All[code - 1];
             return head + r.weapon + "  model " + r.model
                 + "\nmove  J/L left-right " + r.modelX.ToString("0.000") + "   I/K up-down " + r.modelY.ToString("0.000")
                 + "   U/O back-forward " + r.modelZ.ToString("0.000")
