@@ -217,14 +217,14 @@ namespace ChromeCompany
                     // If a spawn fails, the loop stops and fewer lives are noted.
                     if (b == null) break;
                     lives += "life " + (life + 1) + ": health " + b.MaxHealth + ", damage x" + b.DamageNow.ToString("0.00")
-                        + " (melee " + Mathf.RoundToInt(AdamSmasher.meleeDamage * b.DamageNow) + "); ";
+                        + " (melee " + Mathf.RoundToInt(Enemies.AdamSmasher.meleeDamage * b.DamageNow) + "); ";
                     // An overwhelming hit kills the boss, so the kill is saved and the next life
                     // spawns stronger.
                     b.TakeHit(100000, false);
                     yield return new WaitForSecondsRealtime(0.5f);
                     rig.Bosses.Destroy();
                 }
-                Note(String.Concat("boss.grows"), lives + "kills saved " + Boss.Kills + "; sheet base health " + AdamSmasher.health + ", melee " + AdamSmasher.meleeDamage);
+                Note(String.Concat("boss.grows"), lives + "kills saved " + Boss.Kills + "; sheet base health " + Enemies.AdamSmasher.health + ", melee " + Enemies.AdamSmasher.meleeDamage);
             }
 
             // Reset again so the boss used for the checks below has base health and damage.

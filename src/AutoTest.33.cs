@@ -452,7 +452,7 @@ namespace ChromeCompany {
                                 // TestHold freezes the syringe animation at the given fraction of
                                 // the push, and the shot name uses that fraction as a percentage,
                                 // such as 0.35 becoming "35".
-                                rig.Hands.TestHold("heal", at);
+                                rig.Hands.TestHold("heal", at, 1f);
                                 yield return new WaitForSecondsRealtime(0.3f);
                                 yield return Shot("04e_syringe_" + Mathf.RoundToInt(at * 100f).ToString("00"));
                                 yield return new WaitForSecondsRealtime(0.6f);
@@ -696,7 +696,7 @@ namespace ChromeCompany {
                         Note("launchers.view_model", rig.Launcher.HasViewModel + ", meshes " + rig.Launcher.MeshesDrawn);
 
                         foreach (float at in new [] { 0.10f, 0.25f, 0.40f, 0.60f, 0.85f }) {
-                                rig.Launcher.TestHold(at);
+                                rig.Launcher.TestHold(at, 1f);
                                 yield return new WaitForSecondsRealtime(0.3f);
                                 yield return Shot("06a_launcher_" + Mathf.RoundToInt(at * 100f).ToString("00"));
                                 yield return new WaitForSecondsRealtime(0.8f);

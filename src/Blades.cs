@@ -116,7 +116,7 @@ internal class Blades : FirstPersonRig
         if (!Cyberware.Has(Row.id)) return;
         // With nothing drawn it asks whether the hands are free, so the blades never come out while the
         // player is holding something.
-        if (!Deployed) { if (!HandsFree) { HUDManager.Instance.DisplayTip(Row.name, "Your hands are full. Switch to an empty slot first.", false, false); return; } Rig.Instance.PutAwayOthers(this); state = State.Equipping; standInProgress = 0f; PlayClip(equip); PlaySound(Row.sndEquip, 0.9f * Handling); }
+        if (!Deployed) { if (!HandsFree) { HUDManager.Instance.DisplayTip(Row.name, "Your hands are full. Switch to an empty slot first.", false, false); return; } Rig.Instance.PutAwayOthers(this); state = State.Equipping; standInProgress = 0f; PlayClip(equip, 0f); PlaySound(Row.sndEquip, 0.9f * Handling); }
         else Retract();
     }
 
@@ -160,7 +160,7 @@ internal class Blades : FirstPersonRig
         if (canAct && firePressed) TrySwing();
 
         float dt = Time.unscaledDeltaTime;
-        if (state != State.Hidden) Locomotion(standing: state == State.Idle);
+        if (state != State.Hidden) Locomotion(state == State.Idle);
         // With no viewmodel, progress is faked at a fixed 0.4 s a clip, so one clip takes 0.4 s of
         // unscaled time.
         if (view != null) view.Advance(dt); else standInProgress += dt / 0.4f;

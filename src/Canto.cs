@@ -818,7 +818,7 @@ namespace ChromeCompany
             {
                 Kind.Turret => TakeControl.What.Turret,
                 Kind.Drone => TakeControl.What.Drone,
-                Kind.OldBird => TakeControl.What.Bird,
+                Kind.OldBird => TakeControl.What.OldBird,
                 Kind.SeekerMine => TakeControl.What.Seeker,
                 _ => TakeControl.What.None,
             };

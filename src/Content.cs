@@ -276,7 +276,7 @@ namespace ChromeCompany
         }
         // `linear`: data packed into a "picture", read without sRGB conversion.
         // Pictures stay sRGB.
-        public static Texture2D Texture(string file, bool linear, bool normalMap)
+        public static Texture2D Texture(string file, bool linear = false, bool normalMap = false)
         {
             if (string.IsNullOrEmpty(file)) return null;
             if (textures.TryGetValue(file, out var shown)) return shown;

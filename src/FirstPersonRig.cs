@@ -31,7 +31,7 @@ namespace ChromeCompany
         readonly Vector3 headOffset;
 
         // Animation rows from the sheet, looked up once.
-        readonly AnimationsRow? idle, sprint, sway, walk, jog, run;
+        protected readonly AnimationsRow? idle, sprint, sway, walk, jog, run;
         protected bool sprintPose;
         bool hidLethalArms;
 
