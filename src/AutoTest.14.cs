@@ -217,7 +217,7 @@ namespace ChromeCompany
             yield return new WaitForSecondsRealtime(4f);
             Note("scavtime.at_0903", clock() + "; " + SpaceScav.Plan + "; inside " + inside()
                 + " (2-6 wanted), nearest door " + SpaceScav.LastDoorDistance.ToString("0")
-                + " m (" + SpaceScav.doorClear + "+ wanted)");
+                + " m (" + Sheets.Scavs.SpaceScav.doorClear + "+ wanted)");
         }
 
         IEnumerator ThumperSpeedOnly(PlayerControllerB player)
