@@ -473,7 +473,7 @@ namespace ChromeCompany
             Vector3 delta2 = flying * Time.deltaTime;
             // An obstacle ahead slows the drone and lifts it over.
             if (delta2.sqrMagnitude > 0.000001f && Physics.SphereCast(transform.position, 1.2f, flying.normalized,
-                out RaycastHit ahead, 4f, s.collidersAndRoomMask, QueryTriggerInteraction.Ignore))
+                out RaycastHit _, 4f, s.collidersAndRoomMask, QueryTriggerInteraction.Ignore))
             { flying = flying * 0.9f + Vector3.up * Row.accel * Time.deltaTime * 2f; delta2 = flying * Time.deltaTime; }
             Vector3 at2 = transform.position + delta2;
             // Eases back up to the minimum clearance above the ground.
