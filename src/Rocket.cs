@@ -100,7 +100,7 @@ namespace ChromeCompany {
             r.velocity = direction * Row.speed;
             r.start = origin;
             r.owner = owner;
-            Fx.Light(host.transform, origin, new Color(1f, 0.6f, 0.3f), Row.trailLight, 10);
+            Fx.Light(host.transform, origin, new Color(1f, 0.6f, 0.3f), Row.trailLight, 10, 0f);
             r.trail = Fx.Trail(host.transform);
             Launched++;
             return r;
