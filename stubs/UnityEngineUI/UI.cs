@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine: UnityEngine.UI and UnityEngine.EventSystems, the uGUI components the
+// plug-in builds its screens from. Inert: they keep what is set on them and draw nothing.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+
+    public class BaseEventData { }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        void OnEnable() => current = this;
+        void OnDisable() { if (current == this) current = null; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.EventSystems;
+
+    public abstract class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public Material material;
+        public RectTransform rectTransform => transform as RectTransform;
+        // The nearest canvas above it, as the engine finds it.
+        public Canvas canvas => null; // until the engine core lands
+        // A graphic always draws through a CanvasRenderer on its object; it is added if missing.
+        public CanvasRenderer canvasRenderer
+        {
+            get
+            {
+                return null; // until the engine core lands
+            }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public Sprite sprite;
+        public Type type;
+        public FillMethod fillMethod = FillMethod.Radial360;
+        public int fillOrigin;
+        public bool preserveAspect;
+        float fill = 1f;
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+        public Rect uvRect;
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public ScaleMode uiScaleMode;
+        public Vector2 referenceResolution;
+        public float matchWidthOrHeight;
+    }
+
+    public class RectMask2D : UIBehaviour
+    {
+        public Vector2Int softness;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public Transition transition = Transition.ColorTint;
+        public Graphic targetGraphic;
+        // Selection only changes how it looks, which nothing here draws.
+        public virtual void OnSelect(BaseEventData eventData) { }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEngine.Events.UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Scrollbar : Selectable
+    {
+        float at, part = 0.2f;
+        public float value { get => at; set => at = Mathf.Clamp01(value); }
+        public float size { get => part; set => part = Mathf.Clamp01(value); }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+        public RectTransform viewport;
+        public Scrollbar verticalScrollbar;
+    }
+}
