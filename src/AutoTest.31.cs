@@ -39,7 +39,7 @@ namespace ChromeCompany
 				waited += 1f;
 				if (waited > 120f)
 				{
-					AutoTest.Note("FAIL landing", "never landed");
+					Note("FAIL landing", "never landed");
 					yield break;
 				}
 			}
@@ -66,7 +66,7 @@ namespace ChromeCompany
 			stand += Vector3.up * 0.6f;
 			player.TeleportPlayer(stand, false, 0f, false, true);
 			yield return new WaitForSecondsRealtime(1.5f);
-			AutoTest.Note("chase.player", "standing at " + player.transform.position.ToString("0.0") + " (ground point " + stand.ToString("0.0") + "), on the ground " + player.thisController.isGrounded);
+			Note("chase.player", "standing at " + player.transform.position.ToString("0.0") + " (ground point " + stand.ToString("0.0") + "), on the ground " + player.thisController.isGrounded);
 			// Spawn at the node whose distance from the player's standing point is closest to 40
 			// m, so the stalker starts well outside the stalking band.
 			CyberPsycho.HostSpawn((from x in nodes
@@ -79,7 +79,7 @@ namespace ChromeCompany
 			PsychoLook look = ((psycho != null) ? psycho.GetComponent<PsychoLook>() : null);
 			if (look == null)
 			{
-				AutoTest.Note("FAIL chase", "no Cyber Psycho: " + CyberPsycho.LastSpawn);
+				Note("FAIL chase", "no Cyber Psycho: " + CyberPsycho.LastSpawn);
 				yield break;
 			}
 			// Stop its own behaviour and pathing so both suit screenshots show it standing in one
@@ -108,14 +108,14 @@ namespace ChromeCompany
 					}
 					yield return null;
 				}
-				yield return AutoTest.Shot((side == 0) ? "psycho_suit_front" : "psycho_suit_back");
+				yield return Shot((side == 0) ? "psycho_suit_front" : "psycho_suit_back");
 			}
 			psycho.agent.isStopped = false;
 			look.enabled = true;
 			player.TeleportPlayer(stand, false, 0f, false, true);
 			yield return new WaitForSecondsRealtime(1f);
 			PsychoRow sheet = Psycho.CyberPsycho;
-			AutoTest.Note("chase.sheet", "walk " + sheet.stalkWalk.ToString() + ", run " + sheet.stalkRun.ToString() + ", sprint " + sheet.sprintTimes + "x, first run after " + sheet.sprintAfter.ToString() + " s, heartbeat volume " + sheet.heartVolume.ToString() + ", fear starts at " + sheet.chaseFearStart.ToString());
+			Note("chase.sheet", "walk " + sheet.stalkWalk.ToString() + ", run " + sheet.stalkRun.ToString() + ", sprint " + sheet.sprintTimes + "x, first run after " + sheet.sprintAfter.ToString() + " s, heartbeat volume " + sheet.heartVolume.ToString() + ", fear starts at " + sheet.chaseFearStart.ToString());
 			float t0 = Time.time;
 			float nextNote = 0f;
 			float nextTip = 0f;
@@ -203,7 +203,7 @@ namespace ChromeCompany
 				if (creepSeenAt >= 0f && lookUntil < 0f && t - creepSeenAt > 0.5f)
 				{
 					lookUntil = t + 5f;
-					AutoTest.Note("chase.creep_caught", "it was creeping closer at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away; the player turns to look");
+					Note("chase.creep_caught", "it was creeping closer at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away; the player turns to look");
 				}
 				// The player faces the stalker for the first 15 s, during the look-back window,
 				// during the sprint, and at all times after the sprint ends. Otherwise the
@@ -219,7 +219,7 @@ namespace ChromeCompany
 				{
 					sprintAt = t;
 					fearAtStart = fear;
-					AutoTest.Note("chase.sprint_begins", "at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away, " + look.HuntInfo + "; fear level this frame " + fear.ToString("0.00") + ", screen filter " + filter.ToString("0.00") + ", quarry id " + look.QuarryId + " (player is " + player.playerClientId + ")");
+					Note("chase.sprint_begins", "at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away, " + look.HuntInfo + "; fear level this frame " + fear.ToString("0.00") + ", screen filter " + filter.ToString("0.00") + ", quarry id " + look.QuarryId + " (player is " + player.playerClientId + ")");
 				}
 				// If fear read almost zero on the first sprint frame, read it again once 0.15 s
 				// have passed, because fear may not have risen in the same frame the sprint began.
@@ -232,8 +232,8 @@ namespace ChromeCompany
 				if (look.Sprinting && !shotRun && t - sprintAt > 0.45f)
 				{
 					shotRun = true;
-					AutoTest.Note("chase.sprint_mid", "0.45 s in: moving " + speed.ToString("0.0") + " m/s, running animation " + anim + ", fear " + fear.ToString("0.00") + ", screen filter " + filter.ToString("0.00") + ", " + d.ToString("0") + " m away");
-					yield return AutoTest.Shot("chase_sprint");
+					Note("chase.sprint_mid", "0.45 s in: moving " + speed.ToString("0.0") + " m/s, running animation " + anim + ", fear " + fear.ToString("0.00") + ", screen filter " + filter.ToString("0.00") + ", " + d.ToString("0") + " m away");
+					yield return Shot("chase_sprint");
 				}
 				// Hit it once, 0.9 s into the sprint, to check whether damage breaks off the run
 				// and how far it retreats.
@@ -243,12 +243,12 @@ namespace ChromeCompany
 					hitAt = t;
 					dAtHit = d;
 					psycho.HitEnemy(1);
-					AutoTest.Note("chase.hit", "hit it at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away, health now " + psycho.enemyHP);
+					Note("chase.hit", "hit it at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away, health now " + psycho.enemyHP);
 				}
 				if (!look.Sprinting && was)
 				{
 					endedAt = t;
-					AutoTest.Note("chase.sprint_ends", "at " + t.ToString("0.0") + " s (" + (t - sprintAt).ToString("0.00") + " s after it began, " + ((hitAt >= 0f) ? ((t - hitAt).ToString("0.00") + " s after the hit") : "never hit") + "); " + look.CreepInfo + ", " + look.StalkInfo + "; runs broken off by damage " + PsychoLook.HurtRetreats);
+					Note("chase.sprint_ends", "at " + t.ToString("0.0") + " s (" + (t - sprintAt).ToString("0.00") + " s after it began, " + ((hitAt >= 0f) ? ((t - hitAt).ToString("0.00") + " s after the hit") : "never hit") + "); " + look.CreepInfo + ", " + look.StalkInfo + "; runs broken off by damage " + PsychoLook.HurtRetreats);
 				}
 				was = look.Sprinting;
 				if (endedAt >= 0f)
@@ -260,7 +260,7 @@ namespace ChromeCompany
 					// Log every second during and after the sprint, and every 4 s while it is only
 					// stalking.
 					nextNote = t + ((look.Sprinting || endedAt >= 0f) ? 1f : 4f);
-					AutoTest.Note("chase.at_" + t.ToString("000") + "s", ((!look.Sprinting) ? look.CreepInfo : "SPRINT") + ", " + d.ToString("0") + " m away, moving " + speed.ToString("0.0") + " m/s, running animation " + anim + ", " + (look.SeenNow ? "seen" : "unseen") + ", player " + (watching ? "looking" : "back turned") + ", fear " + fear.ToString("0.00") + ", filter " + filter.ToString("0.00"));
+					Note("chase.at_" + t.ToString("000") + "s", ((!look.Sprinting) ? look.CreepInfo : "SPRINT") + ", " + d.ToString("0") + " m away, moving " + speed.ToString("0.0") + " m/s, running animation " + anim + ", " + (look.SeenNow ? "seen" : "unseen") + ", player " + (watching ? "looking" : "back turned") + ", fear " + fear.ToString("0.00") + ", filter " + filter.ToString("0.00"));
 				}
 				if (t >= nextTip)
 				{
@@ -274,13 +274,13 @@ namespace ChromeCompany
 					break;
 				}
 			}
-			yield return AutoTest.Shot("chase_after");
-			AutoTest.Note("chase.suit", "painted " + PsychoLook.SuitsPainted + " time(s), from " + PsychoLook.LastSuit);
-			AutoTest.Note("chase.creeps", "crept nearer unseen " + PsychoLook.Crept + " time(s), caught in the act and sent back " + (PsychoLook.CaughtCreeping - caughtBefore));
-			AutoTest.Note("chase.fear", "at the start of the run " + fearAtStart.ToString("0.00") + " (wanted " + sheet.chaseFearStart + "), peak " + fearPeak.ToString("0.00") + ", screen filter peak " + filterPeak.ToString("0.00") + "; now fear " + StartOfRound.Instance.fearLevel.ToString("0.00") + ", filter " + ((HUDManager.Instance.insanityScreenFilter != null) ? HUDManager.Instance.insanityScreenFilter.weight.ToString("0.00") : "?"));
+			yield return Shot("chase_after");
+			Note("chase.suit", "painted " + PsychoLook.SuitsPainted + " time(s), from " + PsychoLook.LastSuit);
+			Note("chase.creeps", "crept nearer unseen " + PsychoLook.Crept + " time(s), caught in the act and sent back " + (PsychoLook.CaughtCreeping - caughtBefore));
+			Note("chase.fear", "at the start of the run " + fearAtStart.ToString("0.00") + " (wanted " + sheet.chaseFearStart + "), peak " + fearPeak.ToString("0.00") + ", screen filter peak " + filterPeak.ToString("0.00") + "; now fear " + StartOfRound.Instance.fearLevel.ToString("0.00") + ", filter " + ((HUDManager.Instance.insanityScreenFilter != null) ? HUDManager.Instance.insanityScreenFilter.weight.ToString("0.00") : "?"));
 			// The wanted sprint speed is the player's speed, but at least 4, times the sheet
 			// multiplier. For example, max(4, 4.6) × 2 gives 9.2 m/s.
-			AutoTest.Note("chase.summary", "fastest walking " + peakWalk.ToString("0.0") + " m/s (sheet " + sheet.stalkWalk + "), running to cover " + peakRun.ToString("0.0") + " (sheet " + sheet.stalkRun + "), sprinting " + peakSprint.ToString("0.0") + " (wanted " + (Mathf.Max(4f, player.movementSpeed) * (float)sheet.sprintTimes).ToString("0.0") + "); biggest change of speed in one frame " + biggestJump.ToString("0.0") + " m/s; running animation during the sprint " + runAnimSeen + ", while walking " + runAnimWhileWalking + "; " + dAtHit.ToString("0") + " m away when hit, got to " + dAfter.ToString("0") + " m afterwards; runs " + PsychoLook.Sprints + ", broken off by damage " + PsychoLook.HurtRetreats);
+			Note("chase.summary", "fastest walking " + peakWalk.ToString("0.0") + " m/s (sheet " + sheet.stalkWalk + "), running to cover " + peakRun.ToString("0.0") + " (sheet " + sheet.stalkRun + "), sprinting " + peakSprint.ToString("0.0") + " (wanted " + (Mathf.Max(4f, player.movementSpeed) * (float)sheet.sprintTimes).ToString("0.0") + "); biggest change of speed in one frame " + biggestJump.ToString("0.0") + " m/s; running animation during the sprint " + runAnimSeen + ", while walking " + runAnimWhileWalking + "; " + dAtHit.ToString("0") + " m away when hit, got to " + dAfter.ToString("0") + " m afterwards; runs " + PsychoLook.Sprints + ", broken off by damage " + PsychoLook.HurtRetreats);
 		}
 
 		private IEnumerator StalkOnly(Rig rig, PlayerControllerB player)
@@ -302,7 +302,7 @@ namespace ChromeCompany
 			{
 				StartOfRound.Instance.currentLevel.currentWeather = LevelWeatherType.None;
 			}
-			AutoTest.Note("stalk.moon", (StartOfRound.Instance.currentLevel != null) ? StartOfRound.Instance.currentLevel.PlanetName : "?");
+			Note("stalk.moon", (StartOfRound.Instance.currentLevel != null) ? StartOfRound.Instance.currentLevel.PlanetName : "?");
 			StartMatchLever lever = FindObjectOfType<StartMatchLever>();
 			lever.StartGame();
 			float waited = 0f;
@@ -312,7 +312,7 @@ namespace ChromeCompany
 				waited += 1f;
 				if (waited > 120f)
 				{
-					AutoTest.Note("FAIL landing", "never landed");
+					Note("FAIL landing", "never landed");
 					yield break;
 				}
 			}
@@ -340,13 +340,13 @@ namespace ChromeCompany
 			PsychoLook look = ((psycho != null) ? psycho.GetComponent<PsychoLook>() : null);
 			if (look == null)
 			{
-				AutoTest.Note("FAIL stalk", "no Cyber Psycho: " + CyberPsycho.LastSpawn);
+				Note("FAIL stalk", "no Cyber Psycho: " + CyberPsycho.LastSpawn);
 				yield break;
 			}
 			// One hit at the start, before stalking begins, so the stalker is already hurt for the
 			// rest of the stalk test.
 			psycho.HitEnemy(1);
-			AutoTest.Note("stalk.start", "psycho " + Vector3.Distance(psycho.transform.position, player.transform.position).ToString("0") + " m away, health " + psycho.enemyHP + "; sheet: keeps " + Psycho.CyberPsycho.stalkMin + "-" + Psycho.CyberPsycho.stalkMax + " m, peeks after " + Psycho.CyberPsycho.peekAfter + " s hidden; " + nodes.Length + " outside points to choose from");
+			Note("stalk.start", "psycho " + Vector3.Distance(psycho.transform.position, player.transform.position).ToString("0") + " m away, health " + psycho.enemyHP + "; sheet: keeps " + Psycho.CyberPsycho.stalkMin + "-" + Psycho.CyberPsycho.stalkMax + " m, peeks after " + Psycho.CyberPsycho.peekAfter + " s hidden; " + nodes.Length + " outside points to choose from");
 			Transform cam = player.gameplayCamera.transform;
 			float t0 = Time.time;
 			float nextNote = 0f;
@@ -421,7 +421,7 @@ namespace ChromeCompany
 				}
 				if (look.PeekInfo != wasPeek)
 				{
-					AutoTest.Note("stalk.peek_at_" + t.ToString("00.0") + "s", look.PeekInfo + " (player " + (watching ? "looking its way" : "back turned") + "), " + d.ToString("0") + " m away, clear line between them " + los);
+					Note("stalk.peek_at_" + t.ToString("00.0") + "s", look.PeekInfo + " (player " + (watching ? "looking its way" : "back turned") + "), " + d.ToString("0") + " m away, clear line between them " + los);
 					// At most three peek screenshots are taken. If the player's back is turned,
 					// they are turned toward the stalker for one frame first so the peek is in
 					// view.
@@ -432,7 +432,7 @@ namespace ChromeCompany
 							player.transform.rotation = Quaternion.LookRotation(toward);
 							yield return null;
 						}
-						yield return AutoTest.Shot("stalk_peek_" + shots++);
+						yield return Shot("stalk_peek_" + shots++);
 					}
 					wasPeek = look.PeekInfo;
 				}
@@ -447,7 +447,7 @@ namespace ChromeCompany
 				if (t >= nextNote)
 				{
 					nextNote = t + 3f;
-					AutoTest.Note("stalk.at_" + t.ToString("00") + "s", d.ToString("0") + " m away, moving " + speed.ToString("0.0") + " m/s, " + look.CreepInfo + ", " + look.StalkInfo + ", " + look.PeekInfo + ", clear line between them " + los + ", player " + (watching ? "looking its way" : "back turned"));
+					Note("stalk.at_" + t.ToString("00") + "s", d.ToString("0") + " m away, moving " + speed.ToString("0.0") + " m/s, " + look.CreepInfo + ", " + look.StalkInfo + ", " + look.PeekInfo + ", clear line between them " + los + ", player " + (watching ? "looking its way" : "back turned"));
 				}
 				if (t >= nextTip)
 				{
@@ -455,14 +455,14 @@ namespace ChromeCompany
 					HUDManager.Instance.DisplayTip("CYBER PSYCHO - " + look.PeekInfo, d.ToString("0") + " m away, " + speed.ToString("0.0") + " m/s. " + (look.SeenNow ? "It knows it is seen." : "It thinks it is hidden.") + (watching ? " You are looking its way." : " Your back is turned."));
 				}
 			}
-			AutoTest.Note("stalk.giggles", PsychoLook.Giggles + " in " + "85" + " s, clip \"" + PsychoLook.LastGiggle + "\"; the Masked's sounds: " + string.Join(", ", psycho.enemyType.audioClips.Select((AudioClip c, int i) => i + "=" + ((c != null) ? c.name : "none")).ToArray()));
-			AutoTest.Note("stalk.facing", "turned away from the player by " + ((faceN > 0) ? (faceSum / (float)faceN).ToString("0") : "?") + " degrees on average, " + faceWorst.ToString("0") + " at worst (0 = facing them)");
-			AutoTest.Note("stalk.creeps", "crept nearer unseen " + PsychoLook.Crept + " time(s), caught in the act and sent back " + PsychoLook.CaughtCreeping + " time(s)");
-			AutoTest.Note("stalk.picks", "chose a spot " + PsychoLook.Picks + " time(s) in " + "85" + " s; stopped dead on going out of sight " + PsychoLook.Freezes + " time(s)");
+			Note("stalk.giggles", PsychoLook.Giggles + " in " + "85" + " s, clip \"" + PsychoLook.LastGiggle + "\"; the Masked's sounds: " + string.Join(", ", psycho.enemyType.audioClips.Select((AudioClip c, int i) => i + "=" + ((c != null) ? c.name : "none")).ToArray()));
+			Note("stalk.facing", "turned away from the player by " + ((faceN > 0) ? (faceSum / (float)faceN).ToString("0") : "?") + " degrees on average, " + faceWorst.ToString("0") + " at worst (0 = facing them)");
+			Note("stalk.creeps", "crept nearer unseen " + PsychoLook.Crept + " time(s), caught in the act and sent back " + PsychoLook.CaughtCreeping + " time(s)");
+			Note("stalk.picks", "chose a spot " + PsychoLook.Picks + " time(s) in " + "85" + " s; stopped dead on going out of sight " + PsychoLook.Freezes + " time(s)");
 			// The peek counts before and after the 45 s snapshot are split into peeks while
 			// watched and peeks with the player's back turned. A stalk with no sprint at all is
 			// expected.
-			AutoTest.Note("stalk.summary", "after settling: seen by the player " + ((total > 0f) ? (seenTime / total * 100f).ToString("0") : "?") + "% of the time, inside the distance band " + ((total > 0f) ? (inBand / total * 100f).ToString("0") : "?") + "% (closest " + minD.ToString("0") + " m, farthest " + maxD.ToString("0") + " m); peeks while watched " + peeksA + " (ducked back " + caughtA + "), peeks with back turned " + (PsychoLook.Peeks - peeksA) + " (ducked back " + (PsychoLook.Caught - caughtA) + "); runs started " + PsychoLook.Sprints + " (0 wanted)");
+			Note("stalk.summary", "after settling: seen by the player " + ((total > 0f) ? (seenTime / total * 100f).ToString("0") : "?") + "% of the time, inside the distance band " + ((total > 0f) ? (inBand / total * 100f).ToString("0") : "?") + "% (closest " + minD.ToString("0") + " m, farthest " + maxD.ToString("0") + " m); peeks while watched " + peeksA + " (ducked back " + caughtA + "), peeks with back turned " + (PsychoLook.Peeks - peeksA) + " (ducked back " + (PsychoLook.Caught - caughtA) + "); runs started " + PsychoLook.Sprints + " (0 wanted)");
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using ChromeCompany.Sheets;
-using ChromeCompany.View;
 using GameNetcodeStuff;
 using System;
 using System.Collections;
