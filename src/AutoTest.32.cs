@@ -216,6 +216,42 @@ namespace ChromeCompany
             Note("psychosis.restored", "load " + Psychosis.Load + ", sanity " + Psychosis.Value.ToString("0"));
         }
 
+        /// <summary>
+        /// The sanity effects at each level: the red and the glitch bursts, the colour grade, the
+        /// laugh and the hallucinated masks, then all of them gone again at full sanity. The
+        /// sanity value found at the start is put back at the end.
+        /// </summary>
+        private IEnumerator SanityFxOnly(Rig rig, PlayerControllerB player)
+        {
+            IgnoreInput = true;
+            var terminal = FindObjectOfType<Terminal>();
+            if (player.inTerminalMenu && terminal != null)
+            {
+                terminal.QuitTerminal(true);
+            }
+            yield return new WaitForSecondsRealtime(2f);
+            var savedValue = Psychosis.Value;
+            var meter = Sanity.Meter;
+            foreach (var level in new float[] { 100f, 50f, 20f, 5f, 99f })
+            {
+                var bursts = SanityGlitch.Bursts;
+                // Held every frame, so regeneration can't lift it while the picture catches up
+                // and the hallucinations wait out their seconds below the threshold.
+                for (float t = 0f; t < meter.hallucinateAfter + 2f; t += Time.unscaledDeltaTime)
+                {
+                    Psychosis.Value = level;
+                    yield return null;
+                }
+                Note("sanityfx.at_" + level.ToString(), $"shown {Psychosis.Shown:0.00}; red {SanityGlitch.RedNow:0.00} (below {meter.redBelow}%)"
+                    + $"; glitch {SanityGlitch.GlitchNow:0.00}, {SanityGlitch.Bursts - bursts} bursts (below {meter.glitchBelow}%)"
+                    + $"; grade saturation {Psychosis.GradeSaturation:0}; laugh {Psychosis.LaughVolume:0.00} (below {meter.laughBelow}%)"
+                    + $"; hallucinating {Hallucinate.On}, {Hallucinate.Shown} mask(s) (below {meter.hallucinateBelow}% for {meter.hallucinateAfter} s)");
+                yield return Shot("sanityfx_" + level.ToString());
+            }
+            Psychosis.Value = savedValue;
+            Note("sanityfx.restored", "sanity " + Psychosis.Value.ToString("0"));
+        }
+
         private IEnumerator SmgOnly(Rig rig, PlayerControllerB player)
         {
             IgnoreInput = true;
