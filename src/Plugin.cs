@@ -37,7 +37,7 @@ namespace ChromeCompany
         internal static ConfigEntry<Key>[] SlotKeys;   // in the slot order
         internal static ConfigEntry<Key> BladesKey, SandevistanKey, CantoKey,
             ReloadKey, DashKey, StimKey, LauncherKey, OpticsKey, EyeLightKey,
-            ScrapKey, AminoKey;
+            ScrapKey, AminoKey, DropKey, PickupKey;
 
         internal static ConfigEntry<bool> HideVanillaStatus, MenuMusicOn, IntroSpeechOn, MovementFeelOn;
 
@@ -83,7 +83,7 @@ namespace ChromeCompany
                 Config.Bind<Key>("Keys", "GunSlot2", ParseKey(Slots.Gun2.key),
                     "Draw or holster the second gun you bought."),
             };
-            CantoKey = Config.Bind<Key>("Keys", "Canto", ParseKey(Canto.CantoMk6.key),
+            CantoKey = Config.Bind<Key>("Keys", "Canto", ParseKey(Sheets.Canto.CantoMk6.key),
                 "Open or close the Canto MK.6 overlay.");
             DashKey = Config.Bind<Key>("Keys", "Dash", ParseKey(Moves.Dash.key),
                 "Evasive dash in the direction you are moving.");
@@ -102,6 +102,11 @@ namespace ChromeCompany
             // Reload has a fixed default of R rather than one from a sheet.
             ReloadKey = Config.Bind<Key>("Keys", "Reload", Key.R,
                 "Reload the pistol.");
+            // No sheet row names these two: the game's own drop and grab keys.
+            DropKey = Config.Bind<Key>("Keys", "DropWeapon", Key.G,
+                "Drop the weapon in your hands, with what is in its magazine.");
+            PickupKey = Config.Bind<Key>("Keys", "PickUpWeapon", Key.E,
+                "Pick up the weapon you are looking at.");
             MovementFeelOn = Config.Bind("Movement", "CyberpunkFeel", true,
                 "Snappier starting, stopping, turning, sprinting and jumping. Set to false for "
                 + "Lethal Company's own movement (takes effect on the next launch for the jump height).");
