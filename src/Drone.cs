@@ -73,7 +73,7 @@ namespace ChromeCompany
                 // The model's first 40 clip names, for diagnostics.
                 Drones.LastClips = string.Join(", ", view.ClipNames.Take(40).ToArray());
                 foreach (string c in row.idleClip.Split('|'))
-                    if (view.HasClip(c)) { view.Play(c, loop: true); break; }
+                    if (view.HasClip(c)) { view.Play(c, true, 1f, 0f); break; }
                 try { Dot(view.Root.transform, row); }
                 catch (Exception e) { Plugin.Log.LogWarning("Drone dot: " + e.Message); }
             }
