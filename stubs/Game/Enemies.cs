@@ -52,6 +52,7 @@ public class EnemyAI : Unity.Netcode.NetworkBehaviour
     public NavMeshAgent agent;
     public Animator creatureAnimator;
     public AudioSource creatureSFX;
+    public AudioSource creatureVoice;
     public Transform eye;
     public Unity.Netcode.NetworkObject thisNetworkObject;
     public GameObject[] allAINodes;
@@ -132,7 +133,7 @@ public class EnemyAI : Unity.Netcode.NetworkBehaviour
     public PlayerControllerB MeetsStandardPlayerCollisionConditions(Collider other, bool inKillAnimation = false, bool overrideIsInsideFactoryCheck = false)
     {
         if (isEnemyDead || inKillAnimation || other == null) return null;
-        PlayerControllerB player = null;
+        PlayerControllerB player = other.GetComponent<PlayerControllerB>();
         if (player == null || GameNetworkManager.Instance == null || player != GameNetworkManager.Instance.localPlayerController) return null;
         return PlayerIsTargetable(player, false, overrideIsInsideFactoryCheck) ? player : null;
     }

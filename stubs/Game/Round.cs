@@ -15,6 +15,7 @@ public class SelectableLevel : ScriptableObject
     public string PlanetName;
     public string sceneName;
     public string LevelDescription;
+    public string riskLevel;
     public LevelWeatherType currentWeather = LevelWeatherType.None;
     public bool overrideWeather;
     public bool spawnEnemiesAndScrap;
@@ -162,7 +163,7 @@ public class EntranceTeleport : NetworkBehaviour
     public void TeleportPlayer()
     {
         PlayerControllerB player = GameNetworkManager.Instance.localPlayerController;
-        foreach (EntranceTeleport exit in new EntranceTeleport[0])
+        foreach (EntranceTeleport exit in FindObjectsOfType<EntranceTeleport>())
         {
             if (exit.entranceId != entranceId || exit.isEntranceToBuilding == isEntranceToBuilding) continue;
             player.TeleportPlayer(exit.entrancePoint.position);
@@ -185,6 +186,7 @@ public class StartOfRound : NetworkBehaviour
     public bool inShipPhase = true;
     public bool shipHasLanded;
     public bool shipIsLeaving;
+    public bool travellingToNewLevel;
     public bool hangarDoorsClosed;
     public bool isChallengeFile;
     public float fearLevel;
@@ -238,7 +240,7 @@ public class StartOfRound : NetworkBehaviour
 
     public void ChangeLevelServerRpc(int levelID, int newGroupCredits)
     {
-        Terminal terminal = null;
+        Terminal terminal = FindObjectOfType<Terminal>();
         if (terminal != null) terminal.groupCredits = newGroupCredits;
         ChangeLevel(levelID);
     }
@@ -246,7 +248,7 @@ public class StartOfRound : NetworkBehaviour
     public void BuyShipUnlockableServerRpc(int unlockableID, int newGroupCredits)
     {
         unlockablesList.unlockables[unlockableID].hasBeenUnlockedByPlayer = true;
-        Terminal terminal = null;
+        Terminal terminal = FindObjectOfType<Terminal>();
         if (terminal != null) terminal.groupCredits = newGroupCredits;
     }
 
@@ -325,12 +327,16 @@ public class RoundManager : NetworkBehaviour
     public NetworkObjectReference SpawnEnemyGameObject(Vector3 spawnPosition, float yRot, int enemyNumber, EnemyType enemyType = null)
     {
         if (enemyType == null || enemyType.enemyPrefab == null) return default;
-        return default;
+        GameObject made = Instantiate(enemyType.enemyPrefab, spawnPosition, Quaternion.Euler(0f, yRot, 0f));
+        NetworkObject network = made.GetComponentInChildren<NetworkObject>();
+        network.Spawn(true);
+        SpawnedEnemies.Add(made.GetComponent<EnemyAI>());
+        return network;
     }
 
     public void DespawnEnemyOnServer(NetworkObject enemyNetworkObject)
     {
-        
+        SpawnedEnemies.Remove(enemyNetworkObject.GetComponent<EnemyAI>());
         enemyNetworkObject.Despawn(true);
     }
 
@@ -348,7 +354,7 @@ public class RoundManager : NetworkBehaviour
     /// <summary>The main entrance (id 0) outside or inside; its teleport point or its own position.</summary>
     public static Vector3 FindMainEntrancePosition(bool getTeleportPosition = false, bool getOutsideEntrance = false)
     {
-        foreach (EntranceTeleport entrance in new EntranceTeleport[0])
+        foreach (EntranceTeleport entrance in FindObjectsOfType<EntranceTeleport>())
         {
             if (entrance.entranceId != 0 || entrance.isEntranceToBuilding != getOutsideEntrance) continue;
             return getTeleportPosition ? entrance.entrancePoint.position : entrance.transform.position;
