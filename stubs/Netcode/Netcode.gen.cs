@@ -189,7 +189,7 @@ namespace Unity.Netcode
         NetworkObject networkObject;
 
         public bool IsServer => NetworkManager.Singleton != null && NetworkManager.Singleton.IsServer;
-        public NetworkObject NetworkObject => networkObject; // TODO(loader-net): ??= GetComponentInParent<NetworkObject>() once the engine stand-in has it
+        public NetworkObject NetworkObject => networkObject ??= GetComponentInParent<NetworkObject>();
         public bool IsOwner => NetworkObject != null && NetworkObject.IsOwner;
         public ulong NetworkObjectId => NetworkObject != null ? NetworkObject.NetworkObjectId : 0;
     }
