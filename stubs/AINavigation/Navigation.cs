@@ -76,7 +76,7 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) =>
             NavMesh.CalculatePath(transform.position, targetPosition, NavMesh.AllAreas, path);
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; return true; }
-        public void Move(Vector3 offset) { }
+        public void Move(Vector3 offset) => transform.position += offset;
     }
 
     public class NavMeshObstacle : Behaviour { }
@@ -93,7 +93,7 @@ namespace Unity.AI.Navigation
     {
         public int agentTypeID;
         public CollectObjects collectObjects;
-        public LayerMask layerMask;
+        public LayerMask layerMask = -1;
         public NavMeshCollectGeometry useGeometry;
         public NavMeshData navMeshData;
     }

@@ -57,9 +57,9 @@ namespace UnityEngine.Rendering.HighDefinition
 
     public class ColorCurves : VolumeComponent
     {
-        public TextureCurveParameter master = new TextureCurveParameter(new TextureCurve(new Keyframe[0], 0f, false, default));
-        public TextureCurveParameter lumVsSat = new TextureCurveParameter(new TextureCurve(new Keyframe[0], 0.5f, false, default));
-        public TextureCurveParameter satVsSat = new TextureCurveParameter(new TextureCurve(new Keyframe[0], 0.5f, false, default));
+        public TextureCurveParameter master = new TextureCurveParameter(new TextureCurve(new Keyframe[0], 0f, false, new Vector2(0f, 1f)));
+        public TextureCurveParameter lumVsSat = new TextureCurveParameter(new TextureCurve(new Keyframe[0], 0.5f, false, new Vector2(0f, 1f)));
+        public TextureCurveParameter satVsSat = new TextureCurveParameter(new TextureCurve(new Keyframe[0], 0.5f, false, new Vector2(0f, 1f)));
     }
 
     public class DepthOfField : VolumeComponent
@@ -116,7 +116,8 @@ namespace UnityEngine.Rendering.HighDefinition
         // The range lives on the Light it extends.
         public void SetRange(float range)
         {
-
+            var light = GetComponent<Light>();
+            if (light != null) light.range = range;
         }
     }
 

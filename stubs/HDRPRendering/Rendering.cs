@@ -112,10 +112,10 @@ namespace UnityEngine.Rendering
     {
         public List<VolumeComponent> components = new List<VolumeComponent>();
 
-        public T Add<T>(bool overrides = false) where T : VolumeComponent, new()
+        public T Add<T>(bool overrides = false) where T : VolumeComponent
         {
             if (components.Any(c => c is T)) throw new InvalidOperationException("Component already exists in the volume");
-            var component = new T();
+            var component = CreateInstance<T>();
             component.SetAllOverridesTo(overrides);
             components.Add(component);
             return component;

@@ -26,7 +26,7 @@ namespace TMPro
         public Font sourceFontFile;
         public static TMP_FontAsset CreateFontAsset(Font font)
         {
-            var asset = new TMP_FontAsset();
+            var asset = ScriptableObject.CreateInstance<TMP_FontAsset>();
             asset.sourceFontFile = font;
             return asset;
         }

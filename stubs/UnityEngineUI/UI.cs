@@ -20,6 +20,7 @@ namespace UnityEngine.UI
 {
     using UnityEngine.EventSystems;
 
+    [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
@@ -27,15 +28,8 @@ namespace UnityEngine.UI
         public Material material;
         public RectTransform rectTransform => transform as RectTransform;
         // The nearest canvas above it, as the engine finds it.
-        public Canvas canvas => null; // until the engine core lands
-        // A graphic always draws through a CanvasRenderer on its object; it is added if missing.
-        public CanvasRenderer canvasRenderer
-        {
-            get
-            {
-                return null; // until the engine core lands
-            }
-        }
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -56,14 +50,14 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect;
+        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
     }
 
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public ScaleMode uiScaleMode;
-        public Vector2 referenceResolution;
+        public Vector2 referenceResolution = new Vector2(800f, 600f);
         public float matchWidthOrHeight;
     }
 
