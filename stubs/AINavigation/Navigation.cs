@@ -1,10 +1,15 @@
-// Stand-in for the Unity engine's navigation (UnityEngine.AI and Unity.AI.Navigation). No navigation
-// mesh is ever built here, so queries on it find nothing; agents keep what is set on them, and
-// Warp/Move move their transform directly.
+// Stand-in for the Unity engine's navigation (UnityEngine.AI and Unity.AI.Navigation). Every navigation
+// mesh here is empty (nothing is baked), so queries on it find nothing; agents keep what is set on
+// them, and Warp/Move move their transform directly.
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
     public enum NavMeshCollectGeometry { RenderMeshes, PhysicsColliders }
+    public enum ObstacleAvoidanceType
+    {
+        NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance,
+        GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance,
+    }
 
     public struct NavMeshHit
     {
@@ -70,6 +75,7 @@ namespace UnityEngine.AI
         public bool isOnNavMesh, hasPath;
         public float remainingDistance;
         public NavMeshPathStatus pathStatus;
+        public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 
         public bool SetDestination(Vector3 target) { destination = target; return true; }
         public void ResetPath() => hasPath = false;
@@ -79,7 +85,10 @@ namespace UnityEngine.AI
         public void Move(Vector3 offset) => transform.position += offset;
     }
 
-    public class NavMeshObstacle : Behaviour { }
+    public class NavMeshObstacle : Behaviour
+    {
+        public bool carving;
+    }
 }
 
 namespace Unity.AI.Navigation
@@ -95,6 +104,11 @@ namespace Unity.AI.Navigation
         public CollectObjects collectObjects;
         public LayerMask layerMask = -1;
         public NavMeshCollectGeometry useGeometry;
+        public Vector3 size = new Vector3(10f, 10f, 10f);
         public NavMeshData navMeshData;
+
+        // Physics here has no geometry to collect, so the mesh built is empty: it adds no ground.
+        public void BuildNavMesh() => navMeshData = new NavMeshData();
+        public void RemoveData() => navMeshData = null;
     }
 }
