@@ -50,8 +50,8 @@ namespace ChromeCompany
                     Transform part = canvas.Find(row.id);
                     if (part != null && part.gameObject.activeInHierarchy && Seen(part)) torn[(RectTransform)part] = ((RectTransform)part).anchoredPosition;
                 }
-                PartsTorn = torn.Count;
             }
+            PartsTorn = torn.Count;
             Sound(Row.sndStart);
             AudioClip[] hum = Content.Clips(Row.sndLoop);
             if (loop != null && hum.Length > 0)
