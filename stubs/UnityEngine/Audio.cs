@@ -57,6 +57,7 @@ namespace UnityEngine
         public float maxDistance { get; set; } = 500f;
         public int priority { get; set; } = 128;
         public bool loop { get; set; }
+        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public AudioRolloffMode rolloffMode { get; set; }
         public float time { get; set; }

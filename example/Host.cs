@@ -1,0 +1,100 @@
+// The host's part, and no more: what the mod loader and the game do around the plug-in.
+// The loader points its config folder at a folder of this machine, creates its root object and adds
+// the plug-in (Awake runs). The game sets up a round with the local player and the ship's terminal,
+// connects the local player and runs frames; typed terminal lines and key presses are passed on.
+using System.IO;
+using GameNetcodeStuff;
+using Unity.Netcode;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
+
+public static class Host
+{
+    public static PlayerControllerB Player;
+    public static Terminal Terminal;
+
+    public static void Start(string folder)
+    {
+        BepInEx.Paths.ConfigPath = Path.Combine(folder, "config");
+        ES3.Folder = Path.Combine(folder, "saves");
+        Directory.CreateDirectory(BepInEx.Paths.ConfigPath);
+
+        // The mod loader: its root object, with the plug-in.
+        new GameObject("BepInEx_Manager").AddComponent<ChromeCompany.Plugin>();
+
+        // The game: a session hosted on this machine, and a round. The objects are filled in while
+        // inactive, as a scene's are before their Awake.
+        NetworkManager.Singleton = new GameObject("NetworkManager").AddComponent<NetworkManager>();
+        NetworkManager.Singleton.StartHost();
+        var world = new GameObject("Environment");
+        world.SetActive(false);
+        GameNetworkManager.Instance = world.AddComponent<GameNetworkManager>();
+        GameNetworkManager.Instance.currentSaveFileName = "LCSaveFile1";
+        HUDManager.Instance = world.AddComponent<HUDManager>();
+        TimeOfDay.Instance = world.AddComponent<TimeOfDay>();
+        RoundManager.Instance = world.AddComponent<RoundManager>();
+        StartOfRound.Instance = world.AddComponent<StartOfRound>();
+        var level = ScriptableObject.CreateInstance<SelectableLevel>();
+        level.PlanetName = "41 Experimentation";
+        level.sceneName = "Level1Experimentation";
+        StartOfRound.Instance.levels = new[] { level };
+        StartOfRound.Instance.currentLevel = level;
+        Player = new GameObject("Player").AddComponent<PlayerControllerB>();
+        Player.transform.SetParent(world.transform);
+        Player.playerUsername = "Player";
+        Player.gameplayCamera = new GameObject("MainCamera", typeof(Camera)).GetComponent<Camera>();
+        Player.gameplayCamera.transform.SetParent(Player.transform, false);
+        Player.movementAudio = Player.gameObject.AddComponent<AudioSource>();
+        Player.thisController = Player.gameObject.AddComponent<CharacterController>();
+        Player.playerBodyAnimator = Player.gameObject.AddComponent<Animator>();
+        StartOfRound.Instance.allPlayerScripts = new[] { Player };
+        Terminal = new GameObject("Terminal").AddComponent<Terminal>();
+        Terminal.transform.SetParent(world.transform);
+        Terminal.screenText = Terminal.gameObject.AddComponent<TMPro.TMP_InputField>();
+        Terminal.terminalNodes = new TerminalNodesList { allKeywords = new[] {
+            Keyword("help", ">MOONS\nTo see the list of moons the autopilot can route to.\n\n>STORE\nTo see the company store's selection of useful items.\n"),
+            Keyword("moons", "Welcome to the exomoons catalogue.\n\n* The Company Building\n* Experimentation\n") } };
+        Terminal.groupCredits = 60;
+        world.SetActive(true);
+        EngineHost.RunFrame();
+        Player.ConnectClientToPlayerObject();
+        Frames(60);
+    }
+
+    /// <summary>Types a line into the terminal as the player does, and gives what it then shows.</summary>
+    public static string Type(string line)
+    {
+        if (!Terminal.terminalInUse) Terminal.BeginUsingTerminal();
+        Terminal.screenText.text += "\n\n" + line;
+        Terminal.textAdded = line.Length;
+        Terminal.OnSubmit();
+        EngineHost.RunFrame();
+        return Terminal.screenText.text;
+    }
+
+    /// <summary>Steps away from the terminal and holds a key down for one frame.</summary>
+    public static void Press(Key key)
+    {
+        if (Terminal.terminalInUse) Terminal.QuitTerminal();
+        InputSystem.QueueStateEvent(Keyboard.current, new KeyboardState(key));
+        EngineHost.RunFrame();
+        InputSystem.QueueStateEvent(Keyboard.current, new KeyboardState());
+        EngineHost.RunFrame();
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) EngineHost.RunFrame();
+    }
+
+    static TerminalKeyword Keyword(string word, string text)
+    {
+        var keyword = ScriptableObject.CreateInstance<TerminalKeyword>();
+        keyword.word = word;
+        keyword.specialKeywordResult = ScriptableObject.CreateInstance<TerminalNode>();
+        keyword.specialKeywordResult.displayText = text;
+        keyword.specialKeywordResult.clearPreviousText = true;
+        return keyword;
+    }
+}
