@@ -133,11 +133,18 @@ namespace ChromeCompany
         [HarmonyPatch(typeof(EnemyAI), "HitEnemyOnLocalClient")]
         private static class EnemyHitPatch
         {
-            private static void Prefix(EnemyAI __instance, out bool __state)
+            private static void Prefix(EnemyAI __instance, PlayerControllerB playerWhoHit, out bool __state)
             {
                 // Captures whether the enemy was alive before the hit, so a blow that kills still
                 // counts while hits on an already dead body give nothing.
                 __state = __instance != null && !__instance.isEnemyDead;
+                // The kill window starts before the blow lands, since a blow that kills runs
+                // KillEnemy inside this call.
+                if (__state && GameNetworkManager.Instance != null && (CreditBlast
+                    || (playerWhoHit != null && playerWhoHit == GameNetworkManager.Instance.localPlayerController)))
+                {
+                    NoteHit(__instance);
+                }
             }
 
             private static void Postfix(EnemyAI __instance, int force,
@@ -155,9 +162,8 @@ namespace ChromeCompany
 
                 if (credit)
                 {
-                    // A force of zero or less restores nothing but still starts the kill window.
+                    // A force of zero or less restores nothing; the prefix started the kill window.
                     Gain(force);
-                    NoteHit(__instance);
                 }
             }
         }
