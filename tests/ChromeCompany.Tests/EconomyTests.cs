@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using GameNetcodeStuff;
 using Unity.Netcode;
 using UnityEngine;
@@ -42,16 +44,26 @@ namespace ChromeCompany.Tests
             return enemy;
         }
 
-        /// <summary>A scrap item of the game's item list, with its prefab.</summary>
-        static Item Scrap(string name, Type kind = null)
+        /// <summary>An item of the game's item list, with its prefab.</summary>
+        static Item Item(string name, bool scrap = true, Type kind = null)
         {
             var item = ScriptableObject.CreateInstance<Item>();
             item.itemName = name;
-            item.isScrap = true;
+            item.isScrap = scrap;
             item.spawnPrefab = Prefab(name, typeof(NetworkObject), kind ?? typeof(GrabbableObject));
             item.spawnPrefab.GetComponent<GrabbableObject>().itemProperties = item;
             StartOfRound.Instance.allItemsList.itemsList.Add(item);
             return item;
+        }
+
+        /// <summary>A piece of an item spawned where the game spawns it, with its value.</summary>
+        static GrabbableObject Spawn(Item item, int value, bool aboard)
+        {
+            var piece = UnityEngine.Object.Instantiate(item.spawnPrefab).GetComponent<GrabbableObject>();
+            piece.NetworkObject.Spawn();
+            piece.scrapValue = value;
+            piece.isInShipRoom = aboard;
+            return piece;
         }
 
         static void Land()
@@ -162,6 +174,358 @@ namespace ChromeCompany.Tests
                 Host.Type("sell bloodpump");
             }
             Assert.Contains("0 / 16", Host.Type("ripperdoc"));
+        }
+
+        [Fact]
+        public void LowSanityGlitchesHallucinatesAndLaughsThenRunningOutKills()
+        {
+            Game.Start();
+            Host.Terminal.groupCredits = 5000;
+            Host.Type("buy launcher");
+            Host.Type("buy armor");
+            Land();
+            try
+            {
+                Psychosis.Value = 3f;
+                Seconds(11f);
+                Assert.True(SanityGlitch.RedNow > 0f && SanityGlitch.GlitchNow > 0f);
+                Assert.True(Hallucinate.On);
+                Assert.True(Psychosis.LaughVolume > 0f);
+
+                Psychosis.Value = 0.01f;
+                Seconds(0.5f);
+                Assert.True(Host.Player.isPlayerDead);
+            }
+            finally
+            {
+                Orbit();
+                StartOfRound.Instance.ReviveDeadPlayers();
+                Host.Player.isPlayerControlled = true;
+                Host.Type("sell launcher");
+                Host.Type("sell armor");
+                Psychosis.Value = 100f;
+            }
+            Seconds(3f);
+            Assert.False(Hallucinate.On);
+            Assert.Equal(0f, Psychosis.LaughVolume);
+            Assert.Equal(0f, SanityGlitch.RedNow);
+        }
+
+        // ---------------------------------------------------------------- job 16: contracts, scrap, compressor
+
+        [Fact]
+        public void AContractDoneOnTheMoonPaysInOrbitAndTheHudPanelMovesOn()
+        {
+            Game.Start();
+            Cyberware.SetInt("quest_index", 0);
+            Cyberware.SetInt("quest_progress", 0);
+            Cyberware.SetInt("quest_done", 0);
+            Quests.Reset();
+            Host.Terminal.QuitTerminal();
+            Host.Frames(2);
+            var title = GameObject.Find("contract").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal(Sheets.Quests.Q01.title.ToUpperInvariant(), title.text);
+            var scrap = Spawn(Item("Bottles"), 30, aboard: true);
+            int credits = Host.Terminal.groupCredits;
+            Land();
+            try
+            {
+                Host.Frames(2);
+                Assert.False(Quests.Done);                        // only decided at take-off
+                StartOfRound.Instance.shipIsLeaving = true;
+                Host.Frames(2);
+                Assert.True(Quests.Done);
+                Assert.True(GameObject.Find("contract_done").GetComponent<TMPro.TextMeshProUGUI>().enabled);
+                Assert.Equal(credits, Host.Terminal.groupCredits);
+            }
+            finally { Orbit(); UnityEngine.Object.Destroy(scrap.gameObject); }
+            Host.Frames(2);
+            Assert.Equal(credits + Sheets.Quests.Q01.reward, Host.Terminal.groupCredits);
+            Assert.Equal(Sheets.Quests.Q02.title.ToUpperInvariant(), title.text);
+        }
+
+        [Fact]
+        public void ScrapAboardIsHandedOverAtDayEndOnlyWhenItMeetsTheQuota()
+        {
+            Game.Start();
+            var time = TimeOfDay.Instance;
+            time.profitQuota = 300;
+            time.quotaFulfilled = 100;
+            var bottles = Item("Bottles");
+            var first = Spawn(bottles, 150, aboard: true);
+            var outside = Spawn(bottles, 500, aboard: false);
+            StartOfRound.Instance.PassTimeToNextDay();
+            Host.Frames(1);
+            Assert.Equal(100, time.quotaFulfilled);               // 250 of 300: all is kept
+            Assert.True(first != null);
+
+            var second = Spawn(bottles, 60, aboard: true);
+            StartOfRound.Instance.PassTimeToNextDay();
+            Host.Frames(1);
+            Assert.Equal(310, time.quotaFulfilled);
+            Assert.True(first == null && second == null);
+            Assert.True(outside != null);
+            UnityEngine.Object.Destroy(outside.gameObject);
+        }
+
+        [Fact]
+        public void AChromeCompressorFlownHomeRaisesTheLoadLimit()
+        {
+            Game.Start();
+            if (Scrapyard.Find("Big bolt") == null) Item("Big bolt");
+            int limit = Psychosis.Limit;
+            Land();
+            try
+            {
+                Assert.True(Compressor.HostDrop(Host.Player.transform.position, aboard: true));
+                Assert.True(Compressor.HostDrop(new Vector3(0f, 0f, 60f)));   // left on the moon
+                Host.Frames(2);
+                StartOfRound.Instance.shipIsLeaving = true;      // the day ends as the ship leaves
+                Host.Frames(1);
+                StartOfRound.Instance.PassTimeToNextDay();
+                Orbit();
+                Assert.Equal(limit + Sheets.Compressor.ChromeCompressor.loadBonus, Psychosis.Limit);
+                Assert.Contains(" / " + Psychosis.Limit, Host.Type("ripperdoc"));
+            }
+            finally { Orbit(); Psychosis.RaiseLimit(limit - Psychosis.Limit); }
+        }
+
+        [Fact]
+        public void EddiesAreLeftInTheFacilityWhenTheMoonsScrapSpawns()
+        {
+            Game.Start();
+            if (Scrapyard.Find("Pill bottle") == null) Item("Pill bottle");
+            var node = new GameObject("AINode");
+            RoundManager.Instance.insideAINodes = new[] { node };
+            try
+            {
+                Sync(new NetworkObjectReference[0], new int[0]);
+                Seconds(4f);
+                var eddies = UnityEngine.Object.FindObjectsOfType<GrabbableObject>().Where(g => Scrapyard.OwnName(g) == "Eddies").ToArray();
+                Assert.InRange(eddies.Length, Sheets.Scrapitems.Eddies.spawnMin, Sheets.Scrapitems.Eddies.spawnMax);
+                Assert.All(eddies, e => Assert.InRange(e.scrapValue, Sheets.Scrapitems.Eddies.minValue, Sheets.Scrapitems.Eddies.maxValue));
+                Assert.All(eddies, e => Assert.True(e.isInFactory));
+                foreach (var e in eddies) UnityEngine.Object.Destroy(e.gameObject);
+            }
+            finally { RoundManager.Instance.insideAINodes = null; UnityEngine.Object.Destroy(node); }
+        }
+
+        /// <summary>The round tells the clients the values of the scrap it spawned.</summary>
+        static void Sync(NetworkObjectReference[] scrap, int[] values)
+        {
+            typeof(RoundManager).GetMethod("waitForScrapToSpawnToSync", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(RoundManager.Instance, new object[] { scrap, values });
+        }
+
+        [Fact]
+        public void TheReactorLungHurtsItsCarrierAndBlowsWhenSetDownOutside()
+        {
+            Game.Start();
+            if (Scrapyard.Find("Apparatus") == null) Item("Apparatus", kind: typeof(LungProp));
+            var box = new GameObject("BreakerBox").AddComponent<BreakerBox>();
+            var player = Host.Player;
+            var row = Sheets.Reactor.Fission;
+            Land();
+            try
+            {
+                Seconds(9f);
+                var lung = UnityEngine.Object.FindObjectsOfType<LungProp>().Single();
+                Assert.Equal(Math.Min(row.valueMax, row.value), lung.scrapValue);
+                var dog = Enemy<MouthDogAI>(outside: true);
+                var crawler = Enemy<CrawlerAI>();
+                dog.HitEnemyOnLocalClient(1, Vector3.forward, player);
+                int quota = TimeOfDay.Instance.quotaFulfilled;
+
+                lung.isLungDocked = false;
+                lung.isHeld = true;
+                lung.playerHeldBy = player;
+                player.currentlyHeldObjectServer = lung;
+                int health = player.health;
+                Seconds(2.5f);
+                Assert.True(player.health < health);
+
+                lung.isHeld = false;
+                lung.playerHeldBy = null;
+                player.currentlyHeldObjectServer = null;
+                player.isInHangarShipRoom = true;                 // behind closed doors
+                StartOfRound.Instance.hangarDoorsClosed = true;
+                Seconds(row.countdown + 1f);
+                Assert.True(Reactor.Exploded);
+                Assert.True(dog.isEnemyDead);
+                Assert.False(crawler.isEnemyDead);                // the blast was outside
+                Assert.False(player.isPlayerDead);
+                Assert.Equal(quota, TimeOfDay.Instance.quotaFulfilled);   // a blast pays no bounty
+            }
+            finally
+            {
+                Orbit();
+                UnityEngine.Object.Destroy(box.gameObject);
+                player.health = 100;
+                player.isInHangarShipRoom = false;
+                StartOfRound.Instance.hangarDoorsClosed = false;
+            }
+            Assert.False(Reactor.Exploded);
+        }
+
+        [Fact]
+        public void OrdersAreHandedOverAtTheFeetOfThePlayerNearestTheTerminal()
+        {
+            Game.Start();
+            var shovel = Item("Shovel", scrap: false);
+            Host.Terminal.buyableItemsList = new[] { shovel };
+            Host.Player.isInHangarShipRoom = true;
+            Host.Terminal.orderedItemsFromTerminal.AddRange(new[] { 0, 0, 5 });   // 5: no such item
+            Host.Terminal.numberOfItemsInDropship = 3;
+            Host.Frames(3);
+            var got = UnityEngine.Object.FindObjectsOfType<GrabbableObject>().Where(g => g.itemProperties == shovel).ToArray();
+            Host.Player.isInHangarShipRoom = false;
+            Assert.Equal(2, got.Length);
+            Assert.All(got, g => Assert.True(g.isInShipRoom));
+            Assert.All(got, g => Assert.True(Vector3.Distance(g.transform.position, Host.Player.transform.position) < 1f));
+            Assert.Empty(Host.Terminal.orderedItemsFromTerminal);
+            Assert.Equal(0, Host.Terminal.numberOfItemsInDropship);
+            foreach (var g in got) UnityEngine.Object.Destroy(g.gameObject);
+        }
+
+        // ---------------------------------------------------------------- job 16: ship upgrades
+
+        [Fact]
+        public void TheEntityTrackerListsWhatIsInsideOnceFittedAndLanded()
+        {
+            Game.Start();
+            Host.Terminal.groupCredits = 20;
+            Assert.Contains("Not enough credits", Host.Type("buy tracker"));
+            Assert.Contains("needs the Entity Tracker", Host.Type("track"));
+            Host.Terminal.groupCredits = 1000;
+            try
+            {
+                Assert.Contains("fitted", Host.Type("buy tracker"));
+                Assert.Equal(1000 - Sheets.Shop.ShopTracker.price, Host.Terminal.groupCredits);
+                Assert.Contains("Land first", Host.Type("track"));
+                Land();
+                var inside = Enemy<CrawlerAI>();
+                var outside = Enemy<MouthDogAI>(outside: true);
+                string shown = Host.Type("track");
+                Assert.Contains("* CrawlerAI", shown);
+                Assert.DoesNotContain("MouthDogAI", shown);
+                inside.KillEnemyOnOwnerClient();
+                outside.KillEnemyOnOwnerClient();
+            }
+            finally { Orbit(); Cyberware.SetInt("ship_" + Sheets.Shipupgrades.EntityTracker.id, 0); }
+        }
+
+        [Fact]
+        public void ThrustersDoorAndRgbLightsChangeTheShip()
+        {
+            Game.Start();
+            Host.Terminal.groupCredits = 5000;
+            var door = new GameObject("HangarShipDoor").AddComponent<HangarShipDoor>();
+            door.doorPowerDuration = 30f;
+            var lights = new GameObject("ShipLights").AddComponent<ShipLights>();
+            var lamp = new GameObject("Lamp").AddComponent<Light>();
+            lamp.transform.SetParent(lights.transform);
+            StartOfRound.Instance.shipRoomLights = lights;
+            int price = int.Parse(System.Text.RegularExpressions.Regex.Match(Host.Type("opposition"), @"\$(\d+)").Groups[1].Value);
+            try
+            {
+                Host.Type("buy thrusters");
+                Host.Type("buy door");
+                Host.Type("buy rgb");
+                Assert.Contains("$" + Mathf.CeilToInt(price * (1f - Sheets.Shipupgrades.FuelThrusters.routeDiscount)) + ".", Host.Type("opposition"));
+                Host.Frames(2);
+                Assert.Equal(30f * Sheets.Shipupgrades.DoorMechanism.doorTimes, door.doorPowerDuration);
+
+                lights.SetShipLightsBoolean(false);
+                Host.Frames(2);
+                Assert.NotEqual(Color.white, lamp.color);
+                lights.SetShipLightsBoolean(true);
+                Host.Frames(1);
+                Assert.Equal(Color.white, lamp.color);
+            }
+            finally
+            {
+                foreach (var upgrade in Sheets.Shipupgrades.All) Cyberware.SetInt("ship_" + upgrade.id, 0);
+                Host.Frames(1);
+                StartOfRound.Instance.shipRoomLights = null;
+                UnityEngine.Object.Destroy(lights.gameObject);
+                UnityEngine.Object.Destroy(door.gameObject);
+            }
+            Assert.Contains("$" + price + ".", Host.Type("opposition"));
+        }
+
+        // ---------------------------------------------------------------- job 18: moons
+
+        [Fact]
+        public void ARolledModifierNamesTheMoonAndSwapsItsSpawnsAndScrapValues()
+        {
+            Game.Start();
+            var level = StartOfRound.Instance.currentLevel;
+            var bug = new SpawnableEnemyWithRarity(Enemy<HoarderBugAI>().enemyType, 50);
+            var crawler = new SpawnableEnemyWithRarity(Enemy<CrawlerAI>().enemyType, 50);
+            var own = new System.Collections.Generic.List<SpawnableEnemyWithRarity> { bug, crawler };
+            level.Enemies = own;
+            level.spawnEnemiesAndScrap = true;
+            Sheets.ModifiersRow row = default;
+            try
+            {
+                for (int seed = 0; seed < 5000 && row.id != Sheets.Modifiers.Cerberus.id; seed++)
+                {
+                    StartOfRound.Instance.randomMapSeed = seed;
+                    StartOfRound.Instance.SetPlanetsWeather();
+                    MoonMods.Of(level, out row);
+                }
+                Assert.Contains("Experimentation (" + Sheets.Modifiers.Cerberus.name + ")", Host.Type("moons"));
+                Land();
+                Assert.Equal(new[] { crawler }, level.Enemies);
+                var bottle = Spawn(Item("Bottles"), 40, aboard: false);
+                var values = new[] { 40 };
+                Sync(new NetworkObjectReference[] { bottle.NetworkObject }, values);
+                Assert.Equal(Mathf.RoundToInt(40 * Sheets.Scrap.Facility.valueMultiplier * row.scrapTimes), values[0]);
+                UnityEngine.Object.Destroy(bottle.gameObject);
+            }
+            finally
+            {
+                Orbit();
+                MoonMods.Set(level.levelID, -1);
+                level.spawnEnemiesAndScrap = false;
+            }
+            Assert.Same(own, level.Enemies);
+        }
+
+        [Fact]
+        public void TheMonsterSpawnRateAndQuotaCreepReachTheLevelOnLanding()
+        {
+            Game.Start();
+            var own = StartOfRound.Instance.currentLevel;
+            var level = ScriptableObject.CreateInstance<SelectableLevel>();
+            level.levelID = 99;
+            level.PlanetName = "99 Test";
+            StartOfRound.Instance.currentLevel = level;
+            var time = TimeOfDay.Instance;
+            level.spawnEnemiesAndScrap = true;
+            level.maxDaytimeEnemyPowerCount = 5;
+            level.enemySpawnChanceThroughoutDay = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 3f));
+            int quotas = time.timesFulfilledQuota;
+            time.timesFulfilledQuota = 10;
+            SpawnRates.GameMonsters.Value = 200;
+            var creep = Sheets.Quotacreep.Quota;
+            float times = (1f + Mathf.Min(creep.maxExtra, creep.ratePerQuota * 10)) * 2f;
+            try
+            {
+                Land();
+                Assert.Equal(Mathf.RoundToInt(5 * times), level.maxDaytimeEnemyPowerCount);
+                Assert.Equal(3f * times, level.enemySpawnChanceThroughoutDay.keys[1].value, 3);
+                RoundManager.Instance.currentMaxInsidePower = 4f;
+                RoundManager.Instance.RefreshEnemiesList();
+                Assert.Equal(4f * times, RoundManager.Instance.currentMaxInsidePower, 3);
+            }
+            finally
+            {
+                Orbit();
+                SpawnRates.GameMonsters.Value = 100;
+                time.timesFulfilledQuota = quotas;
+                StartOfRound.Instance.currentLevel = own;
+            }
         }
     }
 }
