@@ -47,7 +47,9 @@ namespace ChromeCompany.Tests
         /// <summary>An item of the game's item list, with its prefab.</summary>
         static Item Item(string name, bool scrap = true, Type kind = null)
         {
-            var item = ScriptableObject.CreateInstance<Item>();
+            var item = Scrapyard.Find(name);
+            if (item != null) return item;
+            item = ScriptableObject.CreateInstance<Item>();
             item.itemName = name;
             item.isScrap = scrap;
             item.spawnPrefab = Prefab(name, typeof(NetworkObject), kind ?? typeof(GrabbableObject));
@@ -132,9 +134,11 @@ namespace ChromeCompany.Tests
         public void KillingAButlerPutsTheCleaverOnTheBlackMarket()
         {
             Game.Start();
+            Cyberware.SetInt("unlock_" + Sheets.Shop.ShopCleaver.unlock, 0);
             Host.Terminal.groupCredits = 1000;
             Assert.DoesNotContain("CLEAVER", Host.Type("blackmarket").ToUpperInvariant());
-            Assert.DoesNotContain("fitted", Host.Type("buy cleaver"));
+            Host.Type("buy cleaver");
+            Assert.Equal(1000, Host.Terminal.groupCredits);   // not for sale yet
             Land();
             try
             {
@@ -151,16 +155,17 @@ namespace ChromeCompany.Tests
         {
             Game.Start();
             Host.Terminal.groupCredits = 5000;
+            int load = Psychosis.Load;
             Host.Type("buy launcher");
             Host.Type("buy armor");
             Host.Type("buy bloodpump");
-            Assert.Contains("26 / 16", Host.Type("ripperdoc"));
+            Assert.Contains((load + 26) + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
             Land();
             try
             {
                 Psychosis.Value = 80f;
                 Seconds(10f);
-                Assert.InRange(Psychosis.Value, 80f - 10 * 0.025f * 10 - 0.1f, 80f - 10 * 0.025f * 10 + 0.1f);
+                Assert.Equal(80f - Psychosis.Over * Sheets.Sanity.Meter.drainPerPoint * 10f, Psychosis.Value, 1);
 
                 float drained = Psychosis.Value;
                 Enemy<HoarderBugAI>().HitEnemyOnLocalClient(5, Vector3.forward, Host.Player);
@@ -173,7 +178,7 @@ namespace ChromeCompany.Tests
                 Host.Type("sell armor");
                 Host.Type("sell bloodpump");
             }
-            Assert.Contains("0 / 16", Host.Type("ripperdoc"));
+            Assert.Contains(load + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
         }
 
         [Fact]
@@ -183,6 +188,7 @@ namespace ChromeCompany.Tests
             Host.Terminal.groupCredits = 5000;
             Host.Type("buy launcher");
             Host.Type("buy armor");
+            Host.Type("buy bloodpump");
             Land();
             try
             {
@@ -203,6 +209,7 @@ namespace ChromeCompany.Tests
                 Host.Player.isPlayerControlled = true;
                 Host.Type("sell launcher");
                 Host.Type("sell armor");
+                Host.Type("sell bloodpump");
                 Psychosis.Value = 100f;
             }
             Seconds(3f);
@@ -249,8 +256,8 @@ namespace ChromeCompany.Tests
         {
             Game.Start();
             var time = TimeOfDay.Instance;
-            time.profitQuota = 300;
             time.quotaFulfilled = 100;
+            time.profitQuota = 300 + Salvage.Aboard().Sum(g => g.scrapValue);
             var bottles = Item("Bottles");
             var first = Spawn(bottles, 150, aboard: true);
             var outside = Spawn(bottles, 500, aboard: false);
@@ -262,7 +269,7 @@ namespace ChromeCompany.Tests
             var second = Spawn(bottles, 60, aboard: true);
             StartOfRound.Instance.PassTimeToNextDay();
             Host.Frames(1);
-            Assert.Equal(310, time.quotaFulfilled);
+            Assert.Equal(time.profitQuota + 10, time.quotaFulfilled);
             Assert.True(first == null && second == null);
             Assert.True(outside != null);
             UnityEngine.Object.Destroy(outside.gameObject);
@@ -272,7 +279,7 @@ namespace ChromeCompany.Tests
         public void AChromeCompressorFlownHomeRaisesTheLoadLimit()
         {
             Game.Start();
-            if (Scrapyard.Find("Big bolt") == null) Item("Big bolt");
+            Item("Big bolt");
             int limit = Psychosis.Limit;
             Land();
             try
@@ -294,7 +301,7 @@ namespace ChromeCompany.Tests
         public void EddiesAreLeftInTheFacilityWhenTheMoonsScrapSpawns()
         {
             Game.Start();
-            if (Scrapyard.Find("Pill bottle") == null) Item("Pill bottle");
+            Item("Pill bottle");
             var node = new GameObject("AINode");
             RoundManager.Instance.insideAINodes = new[] { node };
             try
@@ -321,7 +328,7 @@ namespace ChromeCompany.Tests
         public void TheReactorLungHurtsItsCarrierAndBlowsWhenSetDownOutside()
         {
             Game.Start();
-            if (Scrapyard.Find("Apparatus") == null) Item("Apparatus", kind: typeof(LungProp));
+            Item("Apparatus", kind: typeof(LungProp));
             var box = new GameObject("BreakerBox").AddComponent<BreakerBox>();
             var player = Host.Player;
             var row = Sheets.Reactor.Fission;
