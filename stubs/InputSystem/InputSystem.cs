@@ -85,7 +85,10 @@ namespace UnityEngine.InputSystem
     {
         public struct CallbackContext
         {
-            public TValue ReadValue<TValue>() where TValue : struct => default;
+            readonly object value;
+            /// <summary>The engine's side: the value the action's control read (a wheel's notches...).</summary>
+            public CallbackContext(object value) { this.value = value; }
+            public TValue ReadValue<TValue>() where TValue : struct => value is TValue v ? v : default;
         }
     }
 }

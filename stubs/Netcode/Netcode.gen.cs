@@ -1,9 +1,11 @@
 // Stand-in for Unity Netcode for GameObjects (Unity.Netcode) and Unity.Collections' Allocator: one process
-// plays the host. FastBufferWriter/FastBufferReader really write and read the bytes, a named message sent
-// reaches the handler registered for its name in this same process at once, and spawned objects are kept
-// by id in the spawn manager.
+// plays the host and any clients the host's part connects. FastBufferWriter/FastBufferReader really write
+// and read the bytes, a named message sent reaches the handler registered for its name in this same
+// process at once, played as the client it was sent to, and spawned objects are kept by id in the spawn
+// manager.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
@@ -42,10 +44,27 @@ namespace Unity.Netcode
             SpawnManager = new NetworkSpawnManager();
             return true;
         }
+
+        /// <summary>The host's part: another player's game joins the session (this process plays it).</summary>
+        public void ConnectClient(ulong clientId) => ConnectedClientsIds = ConnectedClientsIds.Append(clientId).ToArray();
+
+        public void DisconnectClient(ulong clientId) => ConnectedClientsIds = ConnectedClientsIds.Where(id => id != clientId).ToArray();
+
+        /// <summary>The host's part: runs what the given client's game does, this process playing that client.</summary>
+        public void Play(ulong clientId, Action action)
+        {
+            ulong id = LocalClientId;
+            bool server = IsServer;
+            LocalClientId = clientId;
+            IsServer = clientId == ServerClientId;
+            try { action(); }
+            finally { LocalClientId = id; IsServer = server; }
+        }
     }
 
-    /// <summary>Named messages: one handler per name; a message sent is handed to the handler registered
-    /// for its name in this process, with the local client as the sender.</summary>
+    /// <summary>Named messages: one handler per name; a message sent to a connected client (or the server)
+    /// is handed to the handler registered for its name in this process, played as that client, with the
+    /// local client as the sender.</summary>
     public class CustomMessagingManager
     {
         public delegate void HandleNamedMessageDelegate(ulong senderClientId, FastBufferReader messagePayload);
@@ -60,8 +79,10 @@ namespace Unity.Netcode
         public void SendNamedMessage(string messageName, ulong clientId, FastBufferWriter messageStream, NetworkDelivery networkDelivery = NetworkDelivery.ReliableSequenced)
         {
             if (!handlers.TryGetValue(messageName, out var handler)) return;
+            if (clientId != NetworkManager.ServerClientId && !manager.ConnectedClientsIds.Contains(clientId)) return;
+            ulong sender = manager.LocalClientId;
             using (var reader = new FastBufferReader(messageStream, Allocator.Temp))
-                handler(manager.LocalClientId, reader);
+                manager.Play(clientId, () => handler(sender, reader));
         }
     }
 
