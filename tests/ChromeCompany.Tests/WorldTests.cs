@@ -111,6 +111,7 @@ namespace ChromeCompany.Tests
             other.playerClientId = 1;
             other.isPlayerControlled = true;
             round.allPlayerScripts = new[] { players[0], other };
+            Session.ConnectClient(1);
             try
             {
                 var row = Sheets.Worn.All[0];
@@ -127,6 +128,7 @@ namespace ChromeCompany.Tests
             }
             finally
             {
+                Session.DisconnectClient(1);
                 round.allPlayerScripts = players;
                 Object.Destroy(other.gameObject);
                 Host.Frames(1);
