@@ -52,6 +52,10 @@ public static class Host
         Terminal = new GameObject("Terminal").AddComponent<Terminal>();
         Terminal.transform.SetParent(world.transform);
         Terminal.screenText = Terminal.gameObject.AddComponent<TMPro.TMP_InputField>();
+        Terminal.terminalUIScreen = new GameObject("TerminalScreen").AddComponent<Canvas>();
+        Terminal.terminalUIScreen.transform.SetParent(Terminal.transform);
+        Terminal.terminalLight = new GameObject("TerminalLight").AddComponent<Light>();
+        Terminal.terminalLight.transform.SetParent(Terminal.transform);
         Terminal.terminalNodes = new TerminalNodesList { allKeywords = new[] {
             Keyword("help", ">MOONS\nTo see the list of moons the autopilot can route to.\n\n>STORE\nTo see the company store's selection of useful items.\n"),
             Keyword("moons", "Welcome to the exomoons catalogue.\n\n* The Company Building\n* Experimentation\n") } };
