@@ -30,14 +30,20 @@ namespace ChromeCompany.Tests
             return prefab;
         }
 
-        /// <summary>An enemy spawned by the round from its type's prefab, as the game spawns one.</summary>
-        static T Enemy<T>(bool outside = false) where T : EnemyAI
+        /// <summary>An enemy type of the game, with its prefab.</summary>
+        static EnemyType Type<T>() where T : EnemyAI
         {
             var type = ScriptableObject.CreateInstance<EnemyType>();
             type.enemyName = typeof(T).Name;
             type.enemyPrefab = Prefab(typeof(T).Name, typeof(NetworkObject), typeof(T));
             type.enemyPrefab.GetComponent<T>().enemyType = type;
-            RoundManager.Instance.SpawnEnemyGameObject(Vector3.zero, 0f, -1, type).TryGet(out NetworkObject made);
+            return type;
+        }
+
+        /// <summary>An enemy spawned by the round from its type's prefab, as the game spawns one.</summary>
+        static T Enemy<T>(bool outside = false) where T : EnemyAI
+        {
+            RoundManager.Instance.SpawnEnemyGameObject(Vector3.zero, 0f, -1, Type<T>()).TryGet(out NetworkObject made);
             var enemy = made.GetComponent<T>();
             enemy.enemyHP = 2;
             enemy.isOutside = outside;
@@ -80,6 +86,13 @@ namespace ChromeCompany.Tests
             Host.Frames(2);
         }
 
+        /// <summary>Installs 26 load of chrome at the ripperdoc (or sells it back).</summary>
+        static void Chrome(string verb)
+        {
+            Host.Terminal.groupCredits = 5000;
+            foreach (var ware in new[] { "launcher", "armor", "bloodpump" }) Host.Type(verb + " " + ware);
+        }
+
         static void Seconds(float seconds)
         {
             for (float t = 0; t < seconds; t += 0.25f) EngineHost.RunFrame(0.25f);
@@ -88,17 +101,26 @@ namespace ChromeCompany.Tests
         // ---------------------------------------------------------------- job 16: quota and bounties
 
         [Fact]
-        public void MeetingTheQuotaWiresACutOfItToTheCrew()
+        public void MeetingTheQuotaWiresACutOfItToTheCrewAndTheAccmRaisesTheLoadLimit()
         {
             Game.Start();
             var time = TimeOfDay.Instance;
             time.profitQuota = 130;
             time.quotaFulfilled = 140;
-            int credits = Host.Terminal.groupCredits;
-
-            time.SetNewProfitQuota();
-
-            Assert.Equal(credits + 130 * Sheets.Economy.QuotaPayout.amount / 100, Host.Terminal.groupCredits);
+            Host.Terminal.groupCredits = 2000;
+            Assert.Contains("fitted", Host.Type("buy accm"));
+            int credits = Host.Terminal.groupCredits, limit = Psychosis.Limit;
+            try
+            {
+                time.SetNewProfitQuota();
+                Assert.Equal(credits + 130 * Sheets.Economy.QuotaPayout.amount / 100, Host.Terminal.groupCredits);
+                Assert.Equal(limit + Sheets.Shipupgrades.Accm.quotaLoad, Psychosis.Limit);
+            }
+            finally
+            {
+                Cyberware.SetInt("ship_" + Sheets.Shipupgrades.Accm.id, 0);
+                Psychosis.RaiseLimit(limit - Psychosis.Limit);
+            }
         }
 
         [Fact]
@@ -154,11 +176,8 @@ namespace ChromeCompany.Tests
         public void ChromeOverTheLimitDrainsSanityOnAMoonAndAKillRefillsIt()
         {
             Game.Start();
-            Host.Terminal.groupCredits = 5000;
             int load = Psychosis.Load;
-            Host.Type("buy launcher");
-            Host.Type("buy armor");
-            Host.Type("buy bloodpump");
+            Chrome("buy");
             Assert.Contains((load + 26) + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
             Land();
             try
@@ -171,13 +190,7 @@ namespace ChromeCompany.Tests
                 Enemy<HoarderBugAI>().HitEnemyOnLocalClient(5, Vector3.forward, Host.Player);
                 Assert.Equal(drained + Sheets.Sanity.Meter.gainPerKill, Psychosis.Value, 1);
             }
-            finally
-            {
-                Orbit();
-                Host.Type("sell launcher");
-                Host.Type("sell armor");
-                Host.Type("sell bloodpump");
-            }
+            finally { Orbit(); Chrome("sell"); }
             Assert.Contains(load + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
         }
 
@@ -185,10 +198,7 @@ namespace ChromeCompany.Tests
         public void LowSanityGlitchesHallucinatesAndLaughsThenRunningOutKills()
         {
             Game.Start();
-            Host.Terminal.groupCredits = 5000;
-            Host.Type("buy launcher");
-            Host.Type("buy armor");
-            Host.Type("buy bloodpump");
+            Chrome("buy");
             Land();
             try
             {
@@ -207,9 +217,7 @@ namespace ChromeCompany.Tests
                 Orbit();
                 StartOfRound.Instance.ReviveDeadPlayers();
                 Host.Player.isPlayerControlled = true;
-                Host.Type("sell launcher");
-                Host.Type("sell armor");
-                Host.Type("sell bloodpump");
+                Chrome("sell");
                 Psychosis.Value = 100f;
             }
             Seconds(3f);
@@ -224,9 +232,7 @@ namespace ChromeCompany.Tests
         public void AContractDoneOnTheMoonPaysInOrbitAndTheHudPanelMovesOn()
         {
             Game.Start();
-            Cyberware.SetInt("quest_index", 0);
-            Cyberware.SetInt("quest_progress", 0);
-            Cyberware.SetInt("quest_done", 0);
+            foreach (var key in new[] { "quest_index", "quest_progress", "quest_done" }) Cyberware.SetInt(key, 0);
             Quests.Reset();
             Host.Terminal.QuitTerminal();
             Host.Frames(2);
@@ -343,17 +349,13 @@ namespace ChromeCompany.Tests
                 dog.HitEnemyOnLocalClient(1, Vector3.forward, player);
                 int quota = TimeOfDay.Instance.quotaFulfilled;
 
-                lung.isLungDocked = false;
-                lung.isHeld = true;
-                lung.playerHeldBy = player;
-                player.currentlyHeldObjectServer = lung;
+                lung.isLungDocked = false;                        // picked up and carried
+                lung.isHeld = true; lung.playerHeldBy = player; player.currentlyHeldObjectServer = lung;
                 int health = player.health;
                 Seconds(2.5f);
                 Assert.True(player.health < health);
 
-                lung.isHeld = false;
-                lung.playerHeldBy = null;
-                player.currentlyHeldObjectServer = null;
+                lung.isHeld = false; lung.playerHeldBy = null; player.currentlyHeldObjectServer = null;
                 player.isInHangarShipRoom = true;                 // behind closed doors
                 StartOfRound.Instance.hangarDoorsClosed = true;
                 Seconds(row.countdown + 1f);
@@ -467,9 +469,9 @@ namespace ChromeCompany.Tests
         {
             Game.Start();
             var level = StartOfRound.Instance.currentLevel;
-            var bug = new SpawnableEnemyWithRarity(Enemy<HoarderBugAI>().enemyType, 50);
-            var crawler = new SpawnableEnemyWithRarity(Enemy<CrawlerAI>().enemyType, 50);
-            var own = new System.Collections.Generic.List<SpawnableEnemyWithRarity> { bug, crawler };
+            var before = level.Enemies;
+            var crawler = new SpawnableEnemyWithRarity(Type<CrawlerAI>(), 50);
+            var own = new System.Collections.Generic.List<SpawnableEnemyWithRarity> { new SpawnableEnemyWithRarity(Type<HoarderBugAI>(), 50), crawler };
             level.Enemies = own;
             level.spawnEnemiesAndScrap = true;
             Sheets.ModifiersRow row = default;
@@ -497,6 +499,7 @@ namespace ChromeCompany.Tests
                 level.spawnEnemiesAndScrap = false;
             }
             Assert.Same(own, level.Enemies);
+            level.Enemies = before;
         }
 
         [Fact]
