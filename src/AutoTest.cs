@@ -38,26 +38,29 @@ internal partial class AutoTest : MonoBehaviour
     }
 
     /// <summary>
-    /// C# forbids a yield inside a try that has a catch, so the steps of Run are pulled by hand
-    /// here. An exception is then logged as a FAIL line, and the results are still written and the
-    /// game still quits instead of hanging.
+    /// C# forbids a yield inside a try that has a catch, so the steps of Run, and of the parts it
+    /// yields, are pulled by hand here. An exception is then logged as a FAIL line, and the results
+    /// are still written and the game still quits instead of hanging.
     /// </summary>
     IEnumerator Guarded()
     {
-        var e = Run();
-        while (true)
+        var steps = new System.Collections.Generic.Stack<IEnumerator>();
+        steps.Push(Run());
+        while (steps.Count > 0)
         {
             object current;
             try
             {
-                if (!e.MoveNext()) break;
-                current = e.Current;
+                if (!steps.Peek().MoveNext()) { steps.Pop(); continue; }
+                current = steps.Peek().Current;
             }
             catch (Exception x)
             {
                 Note("FAIL exception", x.ToString());
                 break;
             }
+            // A part yielded by Run is stepped here too, so its exceptions are caught as well.
+            if (current is IEnumerator part) { steps.Push(part); continue; }
             yield return current;
         }
         // Put the game's time back to normal before the file is written.
