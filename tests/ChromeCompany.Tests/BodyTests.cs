@@ -1,0 +1,211 @@
+using System.Linq;
+using GameNetcodeStuff;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace ChromeCompany.Tests
+{
+    /// <summary>The body: weapons, the switch between them, and the implants (jobs 7 to 14).</summary>
+    public class BodyTests
+    {
+        static Rig Rig => Rig.Instance;
+        static PlayerControllerB Me => Host.Player;
+
+        /// <summary>A living player with empty hands and plenty of credits.</summary>
+        static void Ready()
+        {
+            Game.Start();
+            Host.Terminal.groupCredits = 100000;
+            Me.health = 100;
+            Rig.PutEverythingAway();
+            Host.Frames(2);
+        }
+
+        static string Word(string id) => Sheets.Shop.All.First(r => r.grants == id).word;
+
+        /// <summary>Buys or sells at the terminal so that the item is owned or not; black market
+        /// goods are put on sale first, as the kill that unlocks them would.</summary>
+        static string Own(string id, bool own = true)
+        {
+            if (Cyberware.Has(id) == own) return "";
+            var row = Sheets.Shop.All.First(r => r.grants == id);
+            if (own && row.unlock != "-") BlackMarket.HostKilled(row.unlock);
+            string shown = Host.Type((own ? "buy " : "sell ") + row.word);
+            Assert.Equal(own, Cyberware.Has(id));
+            return shown;
+        }
+
+        /// <summary>Sells every other gun and buys these.</summary>
+        static void Guns(params string[] ids)
+        {
+            foreach (var g in Sheets.Guns.All) if (!ids.Contains(g.id)) Own(g.id, false);
+            foreach (string id in ids) Own(id);
+        }
+
+        static void EmptyMeleeSlot()
+        {
+            foreach (var w in Sheets.Weapons.All.Where(w => w.slot == "melee")) Own(w.id, false);
+        }
+
+        static void Seconds(float s) => Host.Frames(Mathf.CeilToInt(s * 60f));
+
+        [Fact]
+        public void MantisBladesComeOutOnTheirKeyAndSwing()
+        {
+            Ready();
+            Own(Sheets.Weapons.MantisBlades.id);
+            Host.Press(Plugin.BladesKey.Value);
+            Seconds(1);
+            Assert.True(Rig.Blades.Deployed, Rig.Blades.StateName);
+            Assert.True(Rig.Blades.TrySwing());
+            Assert.StartsWith("Attacking", Rig.Blades.StateName);
+            Seconds(1);
+            Assert.StartsWith("Idle", Rig.Blades.StateName);
+            Host.Press(Plugin.BladesKey.Value);
+            Seconds(1);
+            Assert.False(Rig.Blades.Visible);
+        }
+
+        [Fact]
+        public void MeleeSlotKeyDrawsFistsWhenEmptyAndTheBoughtWeaponOtherwise()
+        {
+            Ready();
+            EmptyMeleeSlot();
+            Host.Press(Plugin.SlotKeys[0].Value);
+            Seconds(1);
+            Assert.True(Rig.Fists.Deployed, Rig.Fists.StateName);
+
+            Own(Sheets.Weapons.BaseballBat.id);
+            Host.Press(Plugin.SlotKeys[0].Value);
+            Seconds(2);
+            Assert.False(Rig.Fists.Visible);
+            Assert.True(Rig.Bat.Deployed, Rig.Bat.StateName);
+        }
+
+        [Fact]
+        public void MeleeRefusals()
+        {
+            Ready();
+            // Blades not installed: the key does nothing.
+            Own(Sheets.Weapons.MantisBlades.id, false);
+            Host.Press(Plugin.BladesKey.Value);
+            Seconds(1);
+            Assert.False(Rig.Blades.Visible);
+            // One melee weapon only: a second is refused before any credit is spent.
+            EmptyMeleeSlot();
+            Own(Sheets.Weapons.Errata.id);
+            int credits = Host.Terminal.groupCredits;
+            string shown = Host.Type("buy " + Word(Sheets.Weapons.CombatKnife.id));
+            Assert.Contains(Sheets.Slots.Melee.fullTitle, shown);
+            Assert.Equal(credits, Host.Terminal.groupCredits);
+            Assert.False(Cyberware.Has(Sheets.Weapons.CombatKnife.id));
+        }
+
+        [Fact]
+        public void GunSlotDrawsFiresAndReloadsFromTheAmmoPool()
+        {
+            Ready();
+            Guns(Sheets.Guns.Unity.id);
+            Gun unity = Rig.Unity;
+            Host.Press(WeaponSlots.KeyFor(unity.Row.id));
+            Seconds(1);
+            Assert.True(unity.Deployed, unity.StateName);
+
+            AmmoPool.Add("small", 100);
+            int mag = unity.Magazine, shots = unity.ShotsFired, pool = AmmoPool.Get("small");
+            Assert.True(unity.TryFire());
+            Assert.Equal(mag - 1, unity.Magazine);
+            Assert.Equal(shots + 1, unity.ShotsFired);
+
+            Host.Press(Plugin.ReloadKey.Value);
+            Seconds(1);
+            Assert.Equal(unity.Row.magSize, unity.Magazine);
+            Assert.Equal(pool - (unity.Row.magSize - mag + 1), AmmoPool.Get("small"));
+        }
+
+        [Fact]
+        public void AmmoBoughtAtTheTerminalReachesThePool()
+        {
+            Ready();
+            Guns(Sheets.Guns.Unity.id);
+            int pool = AmmoPool.Get("small"), credits = Host.Terminal.groupCredits;
+            string shown = Host.Type("light ammo 2");
+            Assert.Equal(pool + 2 * Sheets.Shop.ShopSmallAmmo.amount, AmmoPool.Get("small"));
+            Assert.Contains("bought for $" + (credits - Host.Terminal.groupCredits), shown);
+        }
+
+        [Fact]
+        public void GunRefusals()
+        {
+            Ready();
+            // Two gun slots: a third gun is refused before any credit is spent.
+            Guns(Sheets.Guns.Unity.id, Sheets.Guns.Lexington.id);
+            int credits = Host.Terminal.groupCredits;
+            Assert.Contains(Sheets.Slots.Gun1.fullTitle, Host.Type("buy " + Word(Sheets.Guns.Nue.id)));
+            Assert.Equal(credits, Host.Terminal.groupCredits);
+            // Ammo for no gun carried is refused.
+            foreach (var g in Sheets.Guns.All.Where(g => g.ammo == "shotgun")) Own(g.id, false);
+            Assert.Contains("You have no gun that takes", Host.Type("shotgun ammo"));
+            Assert.Equal(credits, Host.Terminal.groupCredits);
+            // An empty magazine with an empty pool: the trigger clicks dry and nothing reloads.
+            Gun lex = Rig.Lex;
+            Host.Press(WeaponSlots.KeyFor(lex.Row.id));
+            Seconds(1);
+            AmmoPool.Add("small", -AmmoPool.Get("small"));
+            for (int i = 0; i < 100 && lex.Magazine > 0; i++) { lex.TryFire(); Host.Frames(10); }
+            Assert.False(lex.TryFire());
+            Assert.False(lex.TryReload());
+            Assert.Equal(0, lex.Magazine);
+        }
+
+        [Fact]
+        public void DrawingAGunWhileTheBladesAreOutWaitsTheSwitchDelay()
+        {
+            Ready();
+            Own(Sheets.Weapons.MantisBlades.id);
+            Guns(Sheets.Guns.Unity.id);
+            Host.Press(Plugin.BladesKey.Value);
+            Seconds(1);
+            Assert.True(Rig.Blades.Deployed);
+
+            int slot = WeaponSlots.SlotOf(Sheets.Guns.Unity.id);
+            float delay = Sheets.Slots.All[slot].switchDelay;
+            Host.Press(Plugin.SlotKeys[slot].Value);
+            Assert.False(Rig.Blades.Deployed);
+            Assert.False(Rig.Unity.Visible);
+            Seconds(delay * 0.8f);
+            Assert.False(Rig.Unity.Visible);
+            Seconds(delay * 0.4f);
+            Assert.True(Rig.Unity.Deployed, Rig.Unity.StateName);
+        }
+
+        [Fact]
+        public void AGunDroppedOnItsKeyCanBePickedUpWithItsMagazine()
+        {
+            Ready();
+            Guns(Sheets.Guns.Unity.id);
+            Gun unity = Rig.Unity;
+            Host.Press(WeaponSlots.KeyFor(unity.Row.id));
+            Seconds(1);
+            unity.TryFire();
+            int mag = unity.Magazine;
+            // Looking down at the feet, where the gun lands with no floor below the stand-in.
+            Transform eye = Me.gameplayCamera.transform;
+            eye.localPosition = Vector3.up * 1.6f;
+            eye.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            try
+            {
+                Host.Press(Plugin.DropKey.Value);
+                Assert.False(Cyberware.Has(unity.Row.id));
+                Assert.Contains("unity " + mag, WeaponDrops.Describe);
+
+                Host.Press(Plugin.PickupKey.Value);
+                Assert.True(Cyberware.Has(unity.Row.id));
+                Assert.Equal(mag, unity.Magazine);
+                Assert.StartsWith("0 on the ground", WeaponDrops.Describe);
+            }
+            finally { eye.localPosition = Vector3.zero; eye.localRotation = Quaternion.identity; }
+        }
+    }
+}
