@@ -318,6 +318,10 @@ namespace ChromeCompany
             // has an empty clip; otherwise the normal clip is used.
             emptyReload = Magazine < Mathf.Max(1, Row.roundsPerShot) && reloadEmpty != null;
             Begin(State.Reloading, emptyReload ? reloadEmpty : reload, Row.blend);
+            // The implants' reload factor (the Enhanced Processor's 0.5) shortens the reload, clip and all.
+            clipLength *= Cyberware.ReloadTimes;
+            AnimationsRow? clip = emptyReload ? reloadEmpty : reload;
+            if (view != null && clip != null) view.SetSpeed(clip.Value.speed / Cyberware.ReloadTimes);
             return true;
         }
 

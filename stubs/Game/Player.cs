@@ -75,7 +75,7 @@ namespace GameNetcodeStuff
         public float movementSpeed;
         public float climbSpeed;
         public float jumpForce;
-        public float sprintMeter;
+        public float sprintMeter = 1f;
         private float sprintMultiplier;
         private Vector3 walkForce;
         private bool isJumping;

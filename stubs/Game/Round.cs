@@ -147,8 +147,9 @@ public class StartMatchLever : NetworkBehaviour
         StartOfRound.Instance.StartGame();
     }
 
+    /// <summary>The player pulls (or pushes back) the lever.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void LeverAnimation() { }
+    public void LeverAnimation() { leverHasBeenPulled = !leverHasBeenPulled; }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStartingShipEffects() { }
 }

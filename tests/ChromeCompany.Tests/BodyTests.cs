@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameNetcodeStuff;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -7,7 +10,7 @@ using Xunit;
 namespace ChromeCompany.Tests
 {
     /// <summary>The body: weapons, the switch between them, and the implants (jobs 7 to 14).</summary>
-    public class BodyTests
+    public class BodyTests : IDisposable
     {
         static Rig Rig => Rig.Instance;
         static PlayerControllerB Me => Host.Player;
@@ -19,6 +22,15 @@ namespace ChromeCompany.Tests
             Host.Terminal.groupCredits = 100000;
             Me.health = 100;
             Rig.PutEverythingAway();
+            Host.Frames(2);
+        }
+
+        /// <summary>After each test: everything sold back, hands empty, health full.</summary>
+        public void Dispose()
+        {
+            foreach (var row in Sheets.Shop.All) if (row.gives != "ammo" && Cyberware.Has(row.grants)) Host.Type("sell " + row.word);
+            Rig.PutEverythingAway();
+            Me.health = 100;
             Host.Frames(2);
         }
 
@@ -206,6 +218,184 @@ namespace ChromeCompany.Tests
                 Assert.StartsWith("0 on the ground", WeaponDrops.Describe);
             }
             finally { eye.localPosition = Vector3.zero; eye.localRotation = Quaternion.identity; }
+        }
+    
+        /// <summary>A living thing of the level, with a mesh, a few metres ahead.</summary>
+        static T Thing<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.position = Me.transform.position + Vector3.forward * 5f;
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>();
+            return go.AddComponent<T>();
+        }
+
+        [Fact]
+        public void SandevistanBlocksDamageGradesColourAndIsHeardByOthers()
+        {
+            Ready();
+            var row = Sheets.Abilities.Sandevistan;
+            File.WriteAllBytes(Path.Combine(Content.DataDir, row.sndOn + "_1.wav"), Wav());
+            Own(row.id);
+            Host.Press(Plugin.SandevistanKey.Value);
+            Assert.True(Rig.Sandevistan.Active);
+            Me.DamagePlayer(40);
+            Assert.Equal(100, Me.health);
+            Seconds(0.5f);
+            Assert.True(Rig.Sandevistan.SaturationNow > 0f);
+
+            // Another player's start, as the network brings it: played from their body.
+            var other = new GameObject("Other").AddComponent<PlayerControllerB>();
+            other.playerClientId = 7;
+            other.isPlayerControlled = true;
+            var all = StartOfRound.Instance.allPlayerScripts;
+            StartOfRound.Instance.allPlayerScripts = new[] { Me, other };
+            int heard = Sandevistan.Heard;
+            try { Sandevistan.HeardFrom(7, false); }
+            finally { StartOfRound.Instance.allPlayerScripts = all; }
+            Assert.Equal(heard + 1, Sandevistan.Heard);
+            Assert.Equal(row.hearRange, other.transform.Find("ChromeCompany_BerserkHeard").GetComponent<AudioSource>().maxDistance);
+            UnityEngine.Object.Destroy(other.gameObject);
+
+            Seconds(row.duration);
+            Assert.False(Rig.Sandevistan.Active);
+            Me.DamagePlayer(40);
+            Assert.True(Me.health < 100);
+            // Cooling down: the key does nothing.
+            Host.Press(Plugin.SandevistanKey.Value);
+            Assert.False(Rig.Sandevistan.Active);
+        }
+
+        static byte[] Wav()
+        {
+            var m = new MemoryStream();
+            var w = new BinaryWriter(m);
+            w.Write("RIFF".ToCharArray()); w.Write(36 + 200); w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            w.Write("data".ToCharArray()); w.Write(200); w.Write(new byte[200]);
+            return m.ToArray();
+        }
+
+        [Fact]
+        public void DashNeedsSpringJointsAndStamina()
+        {
+            Ready();
+            Vector3 start = Me.transform.position;
+            Own(Sheets.Upgrades.SpringJoints.id, false);
+            Host.Press(Plugin.DashKey.Value);
+            Seconds(0.5f);
+            Assert.Equal(start, Me.transform.position);
+
+            Own(Sheets.Upgrades.SpringJoints.id);
+            Me.sprintMeter = 1f;
+            Host.Press(Plugin.DashKey.Value);
+            Seconds(0.5f);
+            Assert.Equal(Sheets.Moves.Dash.distance, Vector3.Distance(start, Me.transform.position), 2);
+            Assert.Equal(1f - Sheets.Moves.Dash.staminaCost, Me.sprintMeter, 2);
+
+            // Out of breath: no dash.
+            Me.TeleportPlayer(start);
+            Me.sprintMeter = 0f;
+            Seconds(Sheets.Moves.Dash.cooldown);
+            Host.Press(Plugin.DashKey.Value);
+            Seconds(0.5f);
+            Assert.Equal(start, Me.transform.position);
+            Me.sprintMeter = 1f;
+        }
+
+        [Fact]
+        public void StimHealsWhenHurtAndIsRefusedAtFullHealth()
+        {
+            Ready();
+            Own(Sheets.Heals.Stim.id);
+            Rig.Stim.TestRefill();
+            Host.Press(Plugin.StimKey.Value);
+            Assert.Equal(Rig.Stim.MaxCharges, Rig.Stim.Charges);
+
+            Me.health = 40;
+            Seconds(Sheets.Heals.Stim.useCooldown);
+            Host.Press(Plugin.StimKey.Value);
+            Assert.True(Me.health > 40);
+            Assert.Equal(Rig.Stim.MaxCharges - 1, Rig.Stim.Charges);
+        }
+
+        [Fact]
+        public void AminoBlockersBringSanityBackToFull()
+        {
+            Ready();
+            Own(Sheets.Heals.Amino.id);
+            Rig.Amino.TestRefill();
+            Psychosis.Value = 30f;
+            Host.Press(Plugin.AminoKey.Value);
+            Assert.Equal(Sheets.Sanity.Meter.max, Psychosis.Value);
+        }
+
+        [Fact]
+        public void TheLauncherFiresARocketThatExplodes()
+        {
+            Ready();
+            Assert.Equal("not installed", Rig.TryLauncher());
+            Own(Sheets.Launchers.ProjectileLauncher.id);
+            int fired = Rig.Launcher.Fired, exploded = Rocket.Exploded;
+            Seconds(Sheets.Launchers.ProjectileLauncher.cooldown);
+            Host.Press(Plugin.LauncherKey.Value);
+            Assert.Equal(fired + 1, Rig.Launcher.Fired);
+            Assert.Equal("not ready", Rig.TryLauncher());
+            Seconds(Sheets.Launchers.ProjectileLauncher.range / Sheets.Launchers.ProjectileLauncher.speed + 1f);
+            Assert.Equal(exploded + 1, Rocket.Exploded);
+        }
+
+        [Fact]
+        public void KiroshiOpticsMarkEnemiesAndTheScrapScannerScrap()
+        {
+            Ready();
+            var enemy = Thing<EnemyAI>("Enemy");
+            RoundManager.Instance.SpawnedEnemies.Add(enemy);
+            var scrap = Thing<GrabbableObject>("Scrap");
+            scrap.itemProperties = ScriptableObject.CreateInstance<Item>();
+            scrap.itemProperties.isScrap = true;
+            try
+            {
+                Own(Sheets.Optics.KiroshiOptics.id);
+                Own(Sheets.Upgrades.EnhancedProcessor.id);
+                Host.Press(Plugin.OpticsKey.Value);
+                Assert.True(Rig.Scan.Active);
+                Assert.Equal(1, Rig.Scan.Highlighted);
+                Assert.NotNull(enemy.transform.Find("ChromeCompany_Scan"));
+                Seconds(Sheets.Optics.KiroshiOptics.duration);
+                Assert.False(Rig.Scan.Active);
+                // The Enhanced Processor halves the cooldown.
+                Assert.Equal(Sheets.Optics.KiroshiOptics.cooldown * 0.5f, Rig.Scan.CooldownLeft, 0);
+
+                Own(Sheets.Optics.ScrapScanner.id);
+                Host.Press(Plugin.ScrapKey.Value);
+                Assert.Equal(1, Rig.ScrapScan.Highlighted);
+                Assert.NotNull(scrap.transform.Find("ChromeCompany_Scan"));
+            }
+            finally
+            {
+                RoundManager.Instance.SpawnedEnemies.Remove(enemy);
+                UnityEngine.Object.Destroy(enemy.gameObject);
+                UnityEngine.Object.Destroy(scrap.gameObject);
+            }
+        }
+
+        [Fact]
+        public void HeadlampTurnsOnAndOffOnItsKey()
+        {
+            Ready();
+            // The game's player wears a helmet light, which the headlamp copies.
+            if (Me.helmetLight == null)
+            {
+                Me.helmetLight = new GameObject("HelmetLight").AddComponent<Light>();
+                Me.helmetLight.transform.SetParent(Me.gameplayCamera.transform, false);
+            }
+            Own(Sheets.Optics.EyeLight.id);
+            Host.Press(Plugin.EyeLightKey.Value);
+            Assert.True(Rig.EyeLight.On, Rig.EyeLight.Info);
+            Host.Press(Plugin.EyeLightKey.Value);
+            Assert.False(Rig.EyeLight.On);
         }
     }
 }
