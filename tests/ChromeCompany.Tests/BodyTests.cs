@@ -44,6 +44,7 @@ namespace ChromeCompany.Tests
             var row = Sheets.Shop.All.First(r => r.grants == id);
             if (own && row.unlock != "-") BlackMarket.HostKilled(row.unlock);
             string shown = Host.Type((own ? "buy " : "sell ") + row.word);
+            Host.Terminal.QuitTerminal();
             Assert.Equal(own, Cyberware.Has(id));
             return shown;
         }
@@ -396,6 +397,201 @@ namespace ChromeCompany.Tests
             Assert.True(Rig.EyeLight.On, Rig.EyeLight.Info);
             Host.Press(Plugin.EyeLightKey.Value);
             Assert.False(Rig.EyeLight.On);
+        }
+    
+        [Fact]
+        public void CantoOpensOnItsKeyOnlyWhenOwnedAndTakesControlOfATurret()
+        {
+            Ready();
+            Own(Sheets.Canto.CantoMk6.id, false);
+            Host.Press(Plugin.CantoKey.Value);
+            Assert.False(Rig.Canto.Active);
+
+            Own(Sheets.Canto.CantoMk6.id);
+            Rig.Canto.TestReady();
+            var turret = Thing<Turret>("Turret");
+            Rig.Canto.TestTarget = turret;
+            StartOfRound.Instance.inShipPhase = false;    // landed
+            try
+            {
+                Host.Press(Plugin.CantoKey.Value);
+                Assert.True(Rig.Canto.Active);
+                Assert.Equal(Canto.Kind.Turret, Rig.Canto.Aimed);
+                Host.Press(TakeControl.ControlKey);
+                Assert.True(TakeControl.Active);
+                Assert.False(Rig.Canto.Active);
+                Assert.False(turret.turretActive);
+                Assert.True(Me.disableMoveInput);
+
+                Host.Press(Key.Z);                          // the deck's release key
+                Assert.False(TakeControl.Active);
+                Assert.True(turret.turretActive);
+                Assert.False(Me.disableMoveInput);
+                Assert.Equal(Me.transform, Me.gameplayCamera.transform.parent);
+            }
+            finally
+            {
+                TakeControl.End("test over");
+                Rig.Canto.TestTarget = null;
+                StartOfRound.Instance.inShipPhase = true;
+                UnityEngine.Object.Destroy(turret.gameObject);
+            }
+        }
+
+        [Fact]
+        public void PullingTheShipLeverPlaysTheJackIn()
+        {
+            Ready();
+            // Its view model, with the sheet's clips: plug in, hold, unplug.
+            var w = new BinaryWriter(File.Create(Path.Combine(Content.DataDir, "viewmodel_" + Sheets.Jackin.ShipLever.viewmodel + ".ccvm")));
+            w.Write("CCV4".ToCharArray()); w.Write(0); w.Write(0);
+            var clips = Sheets.Animations.All.Where(a => a.viewmodel == Sheets.Jackin.ShipLever.viewmodel).ToArray();
+            w.Write(clips.Length);
+            foreach (var a in clips) { w.Write(a.clip); w.Write(0.5f); w.Write(30f); w.Write(1); w.Write(0); }
+            w.Close();
+            Me.ConnectClientToPlayerObject();               // joining again builds the rigs anew
+            Assert.Equal(Me, Rig.Player);
+
+            var lever = new GameObject("Lever").AddComponent<StartMatchLever>();
+            try
+            {
+                int played = Rig.JackIn.Played;
+                lever.LeverAnimation();
+                Assert.Equal(played + 1, Rig.JackIn.Played);
+                Assert.True(Rig.JackIn.Visible);
+                Seconds(2f);
+                Assert.False(Rig.JackIn.Visible);
+            }
+            finally { UnityEngine.Object.Destroy(lever.gameObject); }
+        }
+
+        [Fact]
+        public void BloodPumpHealsOverTime()
+        {
+            Ready();
+            Own(Sheets.Upgrades.BloodPump.id, false);
+            Me.health = 50;
+            Seconds(3);
+            Assert.Equal(50, Me.health);
+            Own(Sheets.Upgrades.BloodPump.id);
+            Seconds(3);
+            Assert.InRange(Me.health, 55, 57);
+        }
+
+        [Fact]
+        public void SyntheticLungsSlowTheDrainAndSpeedTheRefillOfStamina()
+        {
+            Ready();
+            Own(Sheets.Upgrades.SyntheticLungs.id);
+            Me.sprintMeter = 0.5f;
+            Host.Frames(1);
+            Me.sprintMeter = 0.4f;                          // the game drains 0.1 in a frame
+            Host.Frames(1);
+            Assert.True(Me.sprintMeter > 0.4f);
+            float now = Me.sprintMeter;
+            Me.sprintMeter = now + 0.1f;                    // and refills 0.1
+            Host.Frames(1);
+            Assert.True(Me.sprintMeter > now + 0.1f);
+            Me.sprintMeter = 1f;
+        }
+
+        [Fact]
+        public void SubdermalArmorTakesLessDamage()
+        {
+            Ready();
+            Own(Sheets.Upgrades.SubdermalArmor.id, false);
+            Me.DamagePlayer(30);
+            int bare = 100 - Me.health;
+            Me.health = 100;
+            Own(Sheets.Upgrades.SubdermalArmor.id);
+            Me.DamagePlayer(30);
+            Assert.True(100 - Me.health < bare, bare + " then " + (100 - Me.health));
+            Assert.True(Me.health < 100);
+        }
+
+        [Fact]
+        public void EnhancedProcessorReloadsFaster()
+        {
+            Ready();
+            Guns(Sheets.Guns.Unity.id);
+            Own(Sheets.Upgrades.EnhancedProcessor.id);
+            Gun unity = Rig.Unity;
+            Host.Press(WeaponSlots.KeyFor(unity.Row.id));
+            Seconds(1);
+            AmmoPool.Add("small", 100);
+            Seconds(unity.Row.fireInterval);
+            Assert.True(unity.TryFire());
+            Host.Press(Plugin.ReloadKey.Value);
+            Seconds(0.2f);
+            Assert.Equal(unity.Row.magSize, unity.Magazine);
+        }
+
+        [Fact]
+        public void HolsterSystemGivesRoomForMoreWeapons()
+        {
+            Ready();
+            Own(Sheets.Upgrades.HolsterSystem.id, false);
+            int room = Carry.Max;
+            Own(Sheets.Upgrades.HolsterSystem.id);
+            Assert.Equal(room + Sheets.Upgrades.HolsterSystem.extraHolsters, Carry.Max);
+        }
+
+        [Fact]
+        public void ShockAbsorbersStopFallDamageOnly()
+        {
+            Ready();
+            Own(Sheets.Upgrades.ShockAbsorbers.id, false);
+            Me.DamagePlayer(20, causeOfDeath: CauseOfDeath.Gravity, fallDamage: true);
+            Assert.True(Me.health < 100);
+            Me.health = 100;
+            Assert.Contains("installed", Host.Type("buy " + Word(Sheets.Upgrades.ShockAbsorbers.id)));
+            Me.DamagePlayer(20, causeOfDeath: CauseOfDeath.Gravity, fallDamage: true);
+            Assert.Equal(100, Me.health);
+            Me.DamagePlayer(20, causeOfDeath: CauseOfDeath.Mauling);
+            Assert.True(Me.health < 100);
+        }
+
+        [Fact]
+        public void PainConverterGivesHealthBackForAKill()
+        {
+            Ready();
+            Own(Sheets.Upgrades.PainConverter.id);
+            var enemy = Thing<EnemyAI>("Enemy");
+            var bystander = Thing<EnemyAI>("Other enemy");
+            try
+            {
+                Me.health = 50;
+                bystander.KillEnemy();                      // not the player's kill
+                Assert.Equal(50, Me.health);
+                enemy.HitEnemyOnLocalClient(1, Vector3.forward, Me);
+                enemy.KillEnemy();
+                Assert.True(Me.health > 50);
+            }
+            finally { UnityEngine.Object.Destroy(enemy.gameObject); UnityEngine.Object.Destroy(bystander.gameObject); }
+        }
+
+        [Fact]
+        public void CompressedPropulsionGivesOneJumpInMidAir()
+        {
+            Ready();
+            Own(Sheets.Upgrades.PropulsionSystem.id);
+            MethodInfo jump = typeof(PlayerControllerB).GetMethod("Jump_performed", BindingFlags.NonPublic | BindingFlags.Instance);
+            Me.thisController.isGrounded = true;
+            Host.Frames(1);
+            Me.thisController.isGrounded = false;
+            Me.isFallingFromJump = true;
+            try
+            {
+                Me.fallValue = 0f;
+                jump.Invoke(Me, new object[] { default(InputAction.CallbackContext) });
+                Host.Frames(1);
+                Assert.Equal(Mathf.Sqrt(2f * 9.81f * Sheets.Moves.DoubleJump.height), Me.fallValue, 3);
+                Me.fallValue = 0f;
+                jump.Invoke(Me, new object[] { default(InputAction.CallbackContext) });
+                Host.Frames(1);
+                Assert.Equal(0f, Me.fallValue);             // one only, until landing
+            }
+            finally { Me.isFallingFromJump = false; Me.thisController.isGrounded = true; Me.fallValue = 0f; Host.Frames(1); }
         }
     }
 }
