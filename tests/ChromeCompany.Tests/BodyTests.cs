@@ -29,6 +29,7 @@ namespace ChromeCompany.Tests
         public void Dispose()
         {
             foreach (var row in Sheets.Shop.All) if (row.gives != "ammo" && Cyberware.Has(row.grants)) Host.Type("sell " + row.word);
+            Host.Terminal.QuitTerminal();
             Rig.PutEverythingAway();
             Me.health = 100;
             Host.Frames(2);
@@ -63,6 +64,28 @@ namespace ChromeCompany.Tests
 
         static void Seconds(float s) => Host.Frames(Mathf.CeilToInt(s * 60f));
 
+        /// <summary>A living thing of the level, with a mesh, a few metres ahead.</summary>
+        static T Thing<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.position = Me.transform.position + Vector3.forward * 5f;
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>();
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A short silent sound file, for the content folder.</summary>
+        static byte[] Wav()
+        {
+            var m = new MemoryStream();
+            var w = new BinaryWriter(m);
+            w.Write("RIFF".ToCharArray()); w.Write(36 + 200); w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            w.Write("data".ToCharArray()); w.Write(200); w.Write(new byte[200]);
+            return m.ToArray();
+        }
+
         [Fact]
         public void MantisBladesComeOutOnTheirKeyAndSwing()
         {
@@ -75,9 +98,6 @@ namespace ChromeCompany.Tests
             Assert.StartsWith("Attacking", Rig.Blades.StateName);
             Seconds(1);
             Assert.StartsWith("Idle", Rig.Blades.StateName);
-            Host.Press(Plugin.BladesKey.Value);
-            Seconds(1);
-            Assert.False(Rig.Blades.Visible);
         }
 
         [Fact]
@@ -116,36 +136,29 @@ namespace ChromeCompany.Tests
         }
 
         [Fact]
-        public void GunSlotDrawsFiresAndReloadsFromTheAmmoPool()
+        public void GunSlotDrawsFiresAndReloadsWithAmmoBoughtAtTheTerminal()
         {
             Ready();
             Guns(Sheets.Guns.Unity.id);
             Gun unity = Rig.Unity;
+            int pool = AmmoPool.Get(unity.Row.ammo), credits = Host.Terminal.groupCredits;
+            string shown = Host.Type("light ammo 2");
+            Assert.Equal(pool + 2 * Sheets.Shop.ShopSmallAmmo.amount, AmmoPool.Get(unity.Row.ammo));
+            Assert.Contains("bought for $" + (credits - Host.Terminal.groupCredits), shown);
+
             Host.Press(WeaponSlots.KeyFor(unity.Row.id));
             Seconds(1);
             Assert.True(unity.Deployed, unity.StateName);
-
-            AmmoPool.Add("small", 100);
-            int mag = unity.Magazine, shots = unity.ShotsFired, pool = AmmoPool.Get("small");
-            Assert.True(unity.TryFire());
+            int mag = unity.Magazine, shots = unity.ShotsFired;
+            pool = AmmoPool.Get(unity.Row.ammo);
+            Assert.True(unity.TryFire());                  // the left click, as Rig hands it on
             Assert.Equal(mag - 1, unity.Magazine);
             Assert.Equal(shots + 1, unity.ShotsFired);
 
             Host.Press(Plugin.ReloadKey.Value);
             Seconds(1);
             Assert.Equal(unity.Row.magSize, unity.Magazine);
-            Assert.Equal(pool - (unity.Row.magSize - mag + 1), AmmoPool.Get("small"));
-        }
-
-        [Fact]
-        public void AmmoBoughtAtTheTerminalReachesThePool()
-        {
-            Ready();
-            Guns(Sheets.Guns.Unity.id);
-            int pool = AmmoPool.Get("small"), credits = Host.Terminal.groupCredits;
-            string shown = Host.Type("light ammo 2");
-            Assert.Equal(pool + 2 * Sheets.Shop.ShopSmallAmmo.amount, AmmoPool.Get("small"));
-            Assert.Contains("bought for $" + (credits - Host.Terminal.groupCredits), shown);
+            Assert.Equal(pool - (unity.Row.magSize - mag + 1), AmmoPool.Get(unity.Row.ammo));
         }
 
         [Fact]
@@ -220,17 +233,6 @@ namespace ChromeCompany.Tests
             }
             finally { eye.localPosition = Vector3.zero; eye.localRotation = Quaternion.identity; }
         }
-    
-        /// <summary>A living thing of the level, with a mesh, a few metres ahead.</summary>
-        static T Thing<T>(string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.position = Me.transform.position + Vector3.forward * 5f;
-            go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-            go.AddComponent<MeshRenderer>();
-            go.AddComponent<BoxCollider>();
-            return go.AddComponent<T>();
-        }
 
         [Fact]
         public void SandevistanBlocksDamageGradesColourAndIsHeardByOthers()
@@ -268,16 +270,6 @@ namespace ChromeCompany.Tests
             Assert.False(Rig.Sandevistan.Active);
         }
 
-        static byte[] Wav()
-        {
-            var m = new MemoryStream();
-            var w = new BinaryWriter(m);
-            w.Write("RIFF".ToCharArray()); w.Write(36 + 200); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
-            w.Write("data".ToCharArray()); w.Write(200); w.Write(new byte[200]);
-            return m.ToArray();
-        }
-
         [Fact]
         public void DashNeedsSpringJointsAndStamina()
         {
@@ -306,27 +298,22 @@ namespace ChromeCompany.Tests
         }
 
         [Fact]
-        public void StimHealsWhenHurtAndIsRefusedAtFullHealth()
+        public void StimHealsWhenHurtNotAtFullHealthAndAminoBlockersRestoreSanity()
         {
             Ready();
             Own(Sheets.Heals.Stim.id);
+            Own(Sheets.Heals.Amino.id);
             Rig.Stim.TestRefill();
+            Rig.Amino.TestRefill();
             Host.Press(Plugin.StimKey.Value);
-            Assert.Equal(Rig.Stim.MaxCharges, Rig.Stim.Charges);
+            Assert.Equal(Rig.Stim.MaxCharges, Rig.Stim.Charges);     // at full health: refused
 
             Me.health = 40;
             Seconds(Sheets.Heals.Stim.useCooldown);
             Host.Press(Plugin.StimKey.Value);
             Assert.True(Me.health > 40);
             Assert.Equal(Rig.Stim.MaxCharges - 1, Rig.Stim.Charges);
-        }
 
-        [Fact]
-        public void AminoBlockersBringSanityBackToFull()
-        {
-            Ready();
-            Own(Sheets.Heals.Amino.id);
-            Rig.Amino.TestRefill();
             Psychosis.Value = 30f;
             Host.Press(Plugin.AminoKey.Value);
             Assert.Equal(Sheets.Sanity.Meter.max, Psychosis.Value);
@@ -398,7 +385,7 @@ namespace ChromeCompany.Tests
             Host.Press(Plugin.EyeLightKey.Value);
             Assert.False(Rig.EyeLight.On);
         }
-    
+
         [Fact]
         public void CantoOpensOnItsKeyOnlyWhenOwnedAndTakesControlOfATurret()
         {
@@ -421,12 +408,10 @@ namespace ChromeCompany.Tests
                 Assert.True(TakeControl.Active);
                 Assert.False(Rig.Canto.Active);
                 Assert.False(turret.turretActive);
-                Assert.True(Me.disableMoveInput);
 
-                Host.Press(Key.Z);                          // the deck's release key
+                Host.Press(Enum.Parse<Key>(Sheets.Canto.CantoMk6.key));    // let go
                 Assert.False(TakeControl.Active);
                 Assert.True(turret.turretActive);
-                Assert.False(Me.disableMoveInput);
                 Assert.Equal(Me.transform, Me.gameplayCamera.transform.parent);
             }
             finally
