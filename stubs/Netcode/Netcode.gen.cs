@@ -1,9 +1,11 @@
 // Stand-in for Unity Netcode for GameObjects (Unity.Netcode) and Unity.Collections' Allocator: one process
-// plays the host. FastBufferWriter/FastBufferReader really write and read the bytes, a named message sent
-// reaches the handler registered for its name in this same process at once, and spawned objects are kept
-// by id in the spawn manager.
+// plays the host and any clients the host's part connects. FastBufferWriter/FastBufferReader really write
+// and read the bytes, a named message sent reaches the handler registered for its name in this same
+// process at once (handled as the machine it is sent to), and spawned objects are kept by id in the
+// spawn manager.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
@@ -24,10 +26,10 @@ namespace Unity.Netcode
         public const ulong ServerClientId = 0;
         public static NetworkManager Singleton { get; set; }
 
-        public bool IsServer { get; private set; }
+        public bool IsServer { get; internal set; }
         public bool IsListening { get; private set; }
         public bool IsConnectedClient { get; private set; }
-        public ulong LocalClientId { get; private set; }
+        public ulong LocalClientId { get; internal set; }
         public IReadOnlyList<ulong> ConnectedClientsIds { get; private set; } = Array.Empty<ulong>();
         public CustomMessagingManager CustomMessagingManager { get; private set; }
         public NetworkSpawnManager SpawnManager { get; private set; }
@@ -42,10 +44,15 @@ namespace Unity.Netcode
             SpawnManager = new NetworkSpawnManager();
             return true;
         }
+
+        /// <summary>The host's part: another player's machine joins the session, or leaves it.</summary>
+        public void ConnectClient(ulong clientId) => ConnectedClientsIds = new List<ulong>(ConnectedClientsIds) { clientId };
+        public void DisconnectClient(ulong clientId) => ConnectedClientsIds = ConnectedClientsIds.Where(id => id != clientId).ToArray();
     }
 
     /// <summary>Named messages: one handler per name; a message sent is handed to the handler registered
-    /// for its name in this process, with the local client as the sender.</summary>
+    /// for its name in this process, with the local client as the sender, and handled as the machine it
+    /// is sent to (the server, or a client with that id).</summary>
     public class CustomMessagingManager
     {
         public delegate void HandleNamedMessageDelegate(ulong senderClientId, FastBufferReader messagePayload);
@@ -60,8 +67,16 @@ namespace Unity.Netcode
         public void SendNamedMessage(string messageName, ulong clientId, FastBufferWriter messageStream, NetworkDelivery networkDelivery = NetworkDelivery.ReliableSequenced)
         {
             if (!handlers.TryGetValue(messageName, out var handler)) return;
-            using (var reader = new FastBufferReader(messageStream, Allocator.Temp))
-                handler(manager.LocalClientId, reader);
+            ulong sender = manager.LocalClientId;
+            bool server = manager.IsServer;
+            manager.LocalClientId = clientId;
+            manager.IsServer = clientId == NetworkManager.ServerClientId;
+            try
+            {
+                using (var reader = new FastBufferReader(messageStream, Allocator.Temp))
+                    handler(sender, reader);
+            }
+            finally { manager.LocalClientId = sender; manager.IsServer = server; }
         }
     }
 

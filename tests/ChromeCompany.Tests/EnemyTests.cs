@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using Unity.Netcode;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace ChromeCompany.Tests
+{
+    /// <summary>What the game's own content would hold for a moon: enemy types with their prefabs in the
+    /// level's lists, AI nodes, and the ship landing on it and leaving.</summary>
+    static class Moon
+    {
+        static readonly GameObject prefabs = Inactive("Prefabs");
+
+        static GameObject Inactive(string name) { var g = new GameObject(name); g.SetActive(false); return g; }
+
+        /// <summary>The level's enemy type whose prefab carries T, made once as the game's content has it.</summary>
+        public static EnemyType Enemy<T>(string name, int hp = 3, bool outside = false, Action<T> build = null) where T : EnemyAI
+        {
+            var level = StartOfRound.Instance.currentLevel;
+            var list = outside ? level.OutsideEnemies : level.Enemies;
+            var had = list.FirstOrDefault(e => e.enemyType.enemyPrefab.GetComponent<T>() != null);
+            if (had != null) return had.enemyType;
+            var type = ScriptableObject.CreateInstance<EnemyType>();
+            type.enemyName = name;
+            type.isOutsideEnemy = outside;
+            type.enemyPrefab = new GameObject(name);
+            type.enemyPrefab.transform.SetParent(prefabs.transform);
+            type.enemyPrefab.AddComponent<NetworkObject>();
+            var ai = type.enemyPrefab.AddComponent<T>();
+            ai.enemyType = type;
+            ai.enemyHP = hp;
+            build?.Invoke(ai);
+            list.Add(new SpawnableEnemyWithRarity(type, 0));
+            return type;
+        }
+
+        /// <summary>A suited body, as the Masked and the players wear: a skinned mesh with a colour map.</summary>
+        public static void Suit(EnemyAI ai)
+        {
+            var body = new GameObject("ScavengerModel");
+            body.transform.SetParent(ai.transform, false);
+            var suit = new Material(Shader.Find("HDRP/Lit"));
+            suit.SetTexture("_BaseColorMap", new Texture2D(4, 4));
+            body.AddComponent<SkinnedMeshRenderer>().sharedMaterial = suit;
+        }
+
+        /// <summary>One of the type made by the game's own spawning, at a place.</summary>
+        public static T Spawn<T>(EnemyType type, Vector3 at) where T : EnemyAI
+        {
+            RoundManager.Instance.SpawnEnemyGameObject(at, 0f, -1, type).TryGet(out var made);
+            return made.GetComponent<T>();
+        }
+
+        public static void Land()
+        {
+            var round = RoundManager.Instance;
+            round.insideAINodes ??= new[] { new GameObject("AINode") };
+            round.outsideAINodes ??= new[] { new GameObject("OutsideAINode") };
+            TimeOfDay.Instance.numberOfHours = 18f;
+            TimeOfDay.Instance.normalizedTimeOfDay = 0f;
+            StartOfRound.Instance.StartGame();
+            Host.Frames(2);
+        }
+
+        /// <summary>The ship leaves; what the round spawned goes with the level.</summary>
+        public static void Leave()
+        {
+            StartOfRound.Instance.EndGameServerRpc(0);
+            foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
+                if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
+            RoundManager.Instance.SpawnedEnemies.Clear();
+            Host.Player.isInsideFactory = false;
+            Host.Player.health = 100;
+            Host.Player.isPlayerDead = false;
+            Host.Frames(2);
+        }
+    }
+
+    public class EnemyTests
+    {
+        [Fact]
+        public void ScavGroupComesOnTheClockDressedAndTakesAnOrder()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            int rate = SpawnRates.SpaceScavs.Value, painted = ScavLook.SuitsPainted;
+            SpawnRates.SpaceScavs.Value = 1000;
+            try
+            {
+                Moon.Land();
+                Host.Player.isInsideFactory = true;
+                Host.Player.transform.position = RoundManager.Instance.insideAINodes[0].transform.position;
+                TimeOfDay.Instance.normalizedTimeOfDay = 0.2f;   // 9:36, past the scavs' first hour
+                Host.Frames(120);
+                var looks = SpaceScav.AllLooks;
+                Assert.InRange(looks.Count, SpaceScav.Row.groupMin, SpaceScav.Row.groupMax);
+                Assert.Equal(painted + looks.Count, ScavLook.SuitsPainted);
+                Assert.All(looks, l => Assert.NotEqual(SpaceScav.Idle, l.Mode));
+            }
+            finally { SpawnRates.SpaceScavs.Value = rate; Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void OldBirdGoesDownPastItsHealthOnTheHostAndOnAClient()
+        {
+            Game.Start();
+            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            Moon.Land();
+            var net = NetworkManager.Singleton;
+            net.ConnectClient(1);
+            try
+            {
+                var bird = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                float full = OldBird.HealthOf(bird);
+                int seen = Net.Seen[(int)Net.Kind.OldBirdDown];
+                OldBird.HostDamage(bird, full - 1f, 0);
+                Assert.False(bird.isEnemyDead);
+                Assert.Equal(1f, OldBird.HealthOf(bird));
+                OldBird.HostDamage(bird, 2f, 0);
+                Assert.True(bird.isEnemyDead && OldBird.IsDown(bird) && !bird.enabled);
+                Assert.Equal(seen + 1, Net.Seen[(int)Net.Kind.OldBirdDown]);
+
+                // A client downs the bird the host's word names, though its own hits never reached it.
+                var other = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
+                Net.Send(Net.Kind.OldBirdDown, (int)other.NetworkObjectId, 0, 0f, Vector3.forward);
+                Assert.True(other.isEnemyDead && OldBird.IsDown(other) && !other.enabled);
+            }
+            finally { net.DisconnectClient(1); Moon.Leave(); }
+        }
+    }
+}
