@@ -18,7 +18,7 @@ namespace ChromeCompany.Tests
         /// <summary>The level's enemy type whose prefab carries T, made once as the game's content has it.</summary>
         public static EnemyType Enemy<T>(string name, int hp = 3, bool outside = false, Action<T> build = null) where T : EnemyAI
         {
-            var level = StartOfRound.Instance.currentLevel;
+            var level = StartOfRound.Instance.levels[0];
             var list = outside ? level.OutsideEnemies : level.Enemies;
             var had = list.FirstOrDefault(e => e.enemyType.enemyPrefab.GetComponent<T>() != null);
             if (had != null) return had.enemyType;
@@ -43,6 +43,7 @@ namespace ChromeCompany.Tests
             body.transform.SetParent(ai.transform, false);
             var suit = new Material(Shader.Find("HDRP/Lit"));
             suit.SetTexture("_BaseColorMap", new Texture2D(4, 4));
+            suit.SetColor("_BaseColor", Color.white);
             body.AddComponent<SkinnedMeshRenderer>().sharedMaterial = suit;
         }
 
@@ -53,8 +54,31 @@ namespace ChromeCompany.Tests
             return made.GetComponent<T>();
         }
 
-        public static void Land()
+        /// <summary>Opens the dev panel at the ship's terminal and buys one of its tools.</summary>
+        public static string Dev(string tool)
         {
+            Host.Terminal.groupCredits = Math.Max(Host.Terminal.groupCredits, 100000);
+            Host.Type("dev " + Sheets.Economy.DevCode.amount);
+            return Host.Type("dev " + tool);
+        }
+
+        /// <summary>Lands on the moon named (one with a facility, added to the game's moons if new), or the one routed to.</summary>
+        public static void Land(string planet = null)
+        {
+            var start = StartOfRound.Instance;
+            if (planet != null)
+            {
+                var level = start.levels.FirstOrDefault(l => l.PlanetName == planet);
+                if (level == null)
+                {
+                    level = ScriptableObject.CreateInstance<SelectableLevel>();
+                    level.PlanetName = planet;
+                    level.levelID = start.levels.Length;
+                    level.spawnEnemiesAndScrap = true;
+                    start.levels = start.levels.Append(level).ToArray();
+                }
+                start.currentLevel = level;
+            }
             var round = RoundManager.Instance;
             round.insideAINodes ??= new[] { new GameObject("AINode") };
             round.outsideAINodes ??= new[] { new GameObject("OutsideAINode") };
@@ -65,9 +89,17 @@ namespace ChromeCompany.Tests
         }
 
         /// <summary>The ship leaves; what the round spawned goes with the level.</summary>
+        /// <summary>Runs frames of a tenth of a second until the test holds, for at most the seconds given.</summary>
+        public static bool Until(Func<bool> test, float seconds)
+        {
+            for (float t = 0f; t < seconds && !test(); t += 0.1f) EngineHost.RunFrame(0.1f);
+            return test();
+        }
+
         public static void Leave()
         {
             StartOfRound.Instance.EndGameServerRpc(0);
+            StartOfRound.Instance.currentLevel = StartOfRound.Instance.levels[0];
             foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
                 if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
             RoundManager.Instance.SpawnedEnemies.Clear();
@@ -128,6 +160,65 @@ namespace ChromeCompany.Tests
                 Assert.True(other.isEnemyDead && OldBird.IsDown(other) && !other.enabled);
             }
             finally { net.DisconnectClient(1); Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void DevPsychoComesDressedAndPicksWhereToStalk()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            Moon.Dev("psycho");
+            Moon.Land();
+            try
+            {
+                int painted = PsychoLook.SuitsPainted, picks = PsychoLook.Picks, dressed = CyberPsycho.Dressed;
+                Host.Player.isInsideFactory = true;
+                Host.Player.transform.position = RoundManager.Instance.outsideAINodes[0].transform.position + new Vector3(12f, 0f, 0f);
+                Host.Press(DevPsycho.Key);
+                Host.Frames(30);
+                Assert.Equal(dressed + 1, CyberPsycho.Dressed);
+                Assert.Equal(painted + 1, PsychoLook.SuitsPainted);
+                Assert.True(PsychoLook.Picks > picks);
+            }
+            finally { Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void NetrunnerBreachShowsItsPopUpAndEndsIt()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            Moon.Land("220 Assurance");   // a moon that always has one
+            try
+            {
+                int completed = Netrunner.Completed;
+                Host.Player.isInsideFactory = true;
+                Assert.True(Moon.Until(() => BreachHud.Showing, 150f));
+                Assert.True(Moon.Until(() => !BreachHud.Showing, 15f));
+                Assert.Equal(completed + 1, Netrunner.Completed);
+            }
+            finally { Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void ArcadeReelStopsOnThePickAndGivesIt()
+        {
+            Game.Start();
+            var reel = Sheets.Modeui.Reel;
+            int pick = Sheets.Arcade.All.Length - 1, given = 0;
+            string shown = null;
+            ArcadeReel.Play(pick, () =>
+            {
+                given++;
+                shown = GameObject.Find("ChromeCompany_ArcadeReel").GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text;
+            });
+            Host.Frames(2);
+            Assert.NotNull(GameObject.Find("ChromeCompany_ArcadeReel"));
+            Assert.Equal(0, given);
+            Assert.True(Moon.Until(() => given > 0, reel.spinFor * 2f));
+            Assert.Equal(Sheets.Arcade.All[pick].name.ToUpperInvariant(), shown);
+            Assert.True(Moon.Until(() => GameObject.Find("ChromeCompany_ArcadeReel") == null, reel.holdFor + 1f));
+            Assert.Equal(1, given);
         }
     }
 }
