@@ -220,5 +220,115 @@ namespace ChromeCompany.Tests
             Assert.True(Moon.Until(() => GameObject.Find("ChromeCompany_ArcadeReel") == null, reel.holdFor + 1f));
             Assert.Equal(1, given);
         }
+    
+        [Fact]
+        public void DevCerberusWarnsThenArrivesAndTauntsOnTheHud()
+        {
+            Game.Start();
+            Moon.Dev("cerberus");
+            Moon.Land();
+            try
+            {
+                int warnings = CerberusDirector.Warnings, arrivals = CerberusDirector.Arrivals, taunts = CerberusHud.Taunts;
+                Host.Press(DevCerberus.Key);
+                Assert.Equal(warnings + 1, CerberusDirector.Warnings);
+                Assert.Null(CerberusDirector.Mech);
+                Assert.True(Moon.Until(() => CerberusDirector.Mech != null, Sheets.Cerberus.Mk2.countdown + 2f));
+                Assert.Equal(arrivals + 1, CerberusDirector.Arrivals);
+                Assert.True(Moon.Until(() => CerberusHud.Taunts > taunts, Sheets.Cerberus.Mk2.tauntMax + 1f));
+            }
+            finally { Moon.Leave(); }
+            Assert.Null(CerberusDirector.Mech);
+        }
+    
+        [Fact]
+        public void DevDroneSendsAGriffinInAndOrbitTakesItAway()
+        {
+            Game.Start();
+            Moon.Dev("drone");
+            Moon.Land();
+            int spawned = Drones.Spawned;
+            try
+            {
+                Host.Press(DevDrone.Key);
+                Assert.Equal(spawned + 1, Drones.Spawned);
+                Assert.Equal(1, Drones.Count);
+                Host.Frames(30);
+                Assert.NotNull(Drones.All.Single());
+            }
+            finally { Moon.Leave(); }
+            Assert.Equal(0, Drones.Count);
+        }
+
+        [Fact]
+        public void DevSeekerPutsADressedMineAheadOfThePlayer()
+        {
+            Game.Start();
+            Moon.Enemy<SandSpiderAI>("Bunker Spider");
+            Moon.Dev("seeker");
+            Moon.Land();
+            try
+            {
+                int dressed = Seeker.Dressed;
+                Host.Player.isInsideFactory = true;
+                Host.Press(DevSeeker.Key);
+                Host.Frames(10);
+                var mine = RoundManager.Instance.SpawnedEnemies.OfType<SandSpiderAI>().Single();
+                Assert.True(Seeker.Is(mine));
+                Assert.NotNull(mine.GetComponent<SeekerLook>());
+                Assert.Equal(dressed + 1, Seeker.Dressed);
+                Assert.Equal(6f, Vector3.Distance(Host.Player.transform.position, mine.transform.position), 1);
+            }
+            finally { Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void HordeComesOnItsHourWithTheKindsTheGameHas()
+        {
+            Game.Start();
+            Moon.Enemy<CrawlerAI>("Crawler");
+            Moon.Enemy<SandSpiderAI>("Bunker Spider");
+            Moon.Enemy<HoarderBugAI>("Hoarding bug");
+            int rate = SpawnRates.Horde.Value;
+            SpawnRates.Horde.Value = 1000;
+            Moon.Land("56 Vow");
+            try
+            {
+                Host.Player.transform.position = RoundManager.Instance.insideAINodes[0].transform.position + new Vector3(20f, 0f, 0f);
+                Func<int> crawlers = () => RoundManager.Instance.SpawnedEnemies.OfType<CrawlerAI>().Count();
+                Host.Frames(2);
+                Assert.Equal(0, crawlers());
+                TimeOfDay.Instance.normalizedTimeOfDay = 0.95f;   // 23:06, past the last hour it can come
+                Host.Frames(2);
+                Assert.Equal(6, crawlers());
+                Assert.Equal(5, RoundManager.Instance.SpawnedEnemies.OfType<HoarderBugAI>().Count());
+                Assert.StartsWith("18 spawned", Horde.LastReport);   // 6 + 5 + 5 + 2 Seeker Mines
+                Assert.Contains("not found: BaboonBirdAI", Horde.LastReport);
+                Host.Frames(2);
+                Assert.Equal(6, crawlers());   // one horde a landing
+            }
+            finally { SpawnRates.Horde.Value = rate; Moon.Leave(); }
+        }
+
+        [Fact]
+        public void IrradiatedMoonMarksAndDressesWhatTheGameSpawns()
+        {
+            Game.Start();
+            var type = Moon.Enemy<CrawlerAI>("Crawler");
+            Assert.Contains("now has the Irradiated modifier", Moon.Dev("modifier irradiated"));
+            Moon.Land();
+            try
+            {
+                Assert.True(Reactor.Ambient);
+                int dressed = Irradiated.Dressed;
+                var crawler = Moon.Spawn<CrawlerAI>(type, new Vector3(0f, 0f, 30f));
+                Assert.True(Irradiated.Is(crawler));
+                Assert.True(Moon.Until(() => crawler.GetComponent<IrradiatedLook>() != null, 2f));
+                Assert.Equal(dressed + 1, Irradiated.Dressed);
+                Assert.StartsWith(Sheets.Irradiated.Thumper.name + ": health", Irradiated.LastDress);
+            }
+            finally { Moon.Leave(); Moon.Dev("modifier none"); }
+            Assert.False(Reactor.Ambient);
+        }
     }
 }
