@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's navigation (UnityEngine.AI and Unity.AI.Navigation). Every navigation
-// mesh here is empty (nothing is baked), so queries on it find nothing; agents keep what is set on
-// them, and Warp/Move move their transform directly.
+// Stand-in for the Unity engine's navigation (UnityEngine.AI and Unity.AI.Navigation). The navigation
+// mesh is the walkable ground a level comes with (boxes the host's part bakes; none until then):
+// queries find the nearest point on it, a path runs straight between two points on it. Agents keep
+// what is set on them, and Warp/Move move their transform directly.
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
@@ -42,17 +43,27 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
+        /// <summary>The host's part: the level's walkable ground, baked as it loads.</summary>
+        public static readonly System.Collections.Generic.List<Bounds> Baked = new System.Collections.Generic.List<Bounds>();
+
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = default;
-            return false;
+            foreach (Bounds ground in Baked)
+            {
+                Vector3 on = ground.ClosestPoint(sourcePosition);
+                if (Vector3.Distance(on, sourcePosition) <= maxDistance && (!hit.hit || Vector3.Distance(on, sourcePosition) < Vector3.Distance(hit.position, sourcePosition)))
+                    hit = new NavMeshHit { position = on, hit = true };
+            }
+            return hit.hit;
         }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
-            path.status = NavMeshPathStatus.PathInvalid;
-            path.corners = new Vector3[0];
-            return false;
+            bool on = SamplePosition(sourcePosition, out NavMeshHit from, 0.5f, areaMask) & SamplePosition(targetPosition, out NavMeshHit to, 0.5f, areaMask);
+            path.status = on ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
+            path.corners = on ? new[] { from.position, to.position } : new Vector3[0];
+            return on;
         }
 
         public static NavMeshTriangulation CalculateTriangulation() =>

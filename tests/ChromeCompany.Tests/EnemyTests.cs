@@ -330,5 +330,27 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); Moon.Dev("modifier none"); }
             Assert.False(Reactor.Ambient);
         }
+    
+        [Fact]
+        public void DevSmasherBringsAdamSmasherDownWithHisMusicOnce()
+        {
+            Game.Start();
+            var ground = new Bounds(Vector3.zero, new Vector3(400f, 0.2f, 400f));
+            UnityEngine.AI.NavMesh.Baked.Add(ground);
+            Moon.Dev("smasher");
+            Moon.Land();
+            var bosses = Rig.Instance.Bosses;
+            try
+            {
+                Host.Press(DevSmasher.Key);
+                var boss = bosses.Boss;
+                Assert.True(boss != null && boss.Alive);
+                Assert.True(Moon.Until(() => SmasherMusic.Last == "idle" || SmasherMusic.Last == "fight", 2f));
+                Host.Press(DevSmasher.Key);
+                Assert.Same(boss, bosses.Boss);
+            }
+            finally { Moon.Leave(); UnityEngine.AI.NavMesh.Baked.Remove(ground); }
+            Assert.Null(bosses.Boss);
+        }
     }
 }
