@@ -63,6 +63,18 @@ namespace ChromeCompany.Tests
         }
 
         /// <summary>Lands on the moon named (one with a facility, added to the game's moons if new), or the one routed to.</summary>
+        /// <summary>The tip the HUD shows last, on the game's tip panel.</summary>
+        public static string Tip
+        {
+            get
+            {
+                var hud = HUDManager.Instance;
+                hud.tipsPanelBody ??= new GameObject("TipsBody").AddComponent<TMPro.TextMeshProUGUI>();
+                return hud.tipsPanelBody.text;
+            }
+            set { _ = Tip; HUDManager.Instance.tipsPanelBody.text = value; }
+        }
+
         public static void Land(string planet = null)
         {
             var start = StartOfRound.Instance;
@@ -351,6 +363,95 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); UnityEngine.AI.NavMesh.Baked.Remove(ground); }
             Assert.Null(bosses.Boss);
+        }
+    
+        [Fact]
+        public void DevCallersWaitForALanding()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            Moon.Enemy<SandSpiderAI>("Bunker Spider");
+            foreach (var tool in new[] { "smasher", "cerberus", "drone", "seeker", "psycho" }) Moon.Dev(tool);
+            int warnings = CerberusDirector.Warnings, drones = Drones.Spawned;
+            foreach (var key in new[] { DevSmasher.Key, DevCerberus.Key, DevDrone.Key, DevSeeker.Key, DevPsycho.Key })
+            {
+                Moon.Tip = "";
+                Host.Press(key);
+                Assert.Equal("Land on a moon first.", Moon.Tip);
+            }
+            Assert.Null(Rig.Instance.Bosses.Boss);
+            Assert.Equal(warnings, CerberusDirector.Warnings);
+            Assert.Equal(drones, Drones.Spawned);
+            Assert.Empty(RoundManager.Instance.SpawnedEnemies);
+        }
+
+        [Fact]
+        public void MoonsAndSettingsThatSayNoKeepScavsNetrunnersAndPsychosAway()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            int scavs = SpawnRates.SpaceScavs.Value;
+            SpawnRates.SpaceScavs.Value = 1000;
+            Moon.Land("5 Embrion");
+            try
+            {
+                Assert.Equal("never on 5 Embrion", SpaceScav.Plan);
+                Assert.Equal("never on 5 Embrion", Netrunner.Plan);
+            }
+            finally { Moon.Leave(); }
+
+            SpawnRates.SpaceScavs.Value = 0;
+            int netrunners = SpawnRates.Netrunner.Value;
+            SpawnRates.Netrunner.Value = 0;
+            Moon.Land("220 Assurance");
+            try
+            {
+                Assert.EndsWith("against 0: not this landing", SpaceScav.Plan);
+                Assert.Equal("switched off in the config", Netrunner.Plan);
+                TimeOfDay.Instance.normalizedTimeOfDay = 0.5f;
+                Host.Frames(2);
+                Assert.Empty(SpaceScav.AllLooks);
+            }
+            finally { SpawnRates.SpaceScavs.Value = scavs; SpawnRates.Netrunner.Value = netrunners; Moon.Leave(); }
+
+            Moon.Land("61 Orion");
+            try
+            {
+                int barred = CyberPsycho.Barred, spawned = CyberPsycho.Spawned;
+                Assert.False(CyberPsycho.HostSpawn(Vector3.zero));
+                Assert.Equal(barred + 1, CyberPsycho.Barred);
+                Assert.Equal(spawned, CyberPsycho.Spawned);
+            }
+            finally { Moon.Leave(); }
+        }
+
+        [Fact]
+        public void OldBirdPaysItsBountyOnlyForAPlayersKill()
+        {
+            Game.Start();
+            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            Moon.Land();
+            try
+            {
+                var tod = TimeOfDay.Instance;
+                var bySmasher = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                var byPlayer = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
+                int quota = tod.quotaFulfilled;
+                OldBird.HostDamage(bySmasher, OldBird.HealthOf(bySmasher), 1);
+                Assert.True(OldBird.IsDown(bySmasher));
+                Assert.Equal(quota, tod.quotaFulfilled);
+
+                float full = OldBird.HealthOf(byPlayer);
+                OldBird.HostDamage(byPlayer, 0f, 0);
+                OldBird.HostDamage(byPlayer, -5f, 0);
+                Assert.Equal(full, OldBird.HealthOf(byPlayer));
+                OldBird.HostDamage(byPlayer, full + 10f, 0);
+                Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
+                OldBird.HostDamage(byPlayer, 5f, 0);   // down already: no second bounty
+                Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
+                Assert.Equal(0f, OldBird.HealthOf(byPlayer));
+            }
+            finally { Moon.Leave(); }
         }
     }
 }
