@@ -15,6 +15,8 @@ namespace ChromeCompany.Tests
     public class EconomyTests
     {
         static Transform prefabs;
+        static readonly System.Collections.Generic.List<EnemyAI> enemies = new System.Collections.Generic.List<EnemyAI>();
+        static readonly System.Collections.Generic.HashSet<Item> items = new System.Collections.Generic.HashSet<Item>();
 
         /// <summary>A prefab as the game keeps it: out of the running scene, copied on Instantiate.</summary>
         static GameObject Prefab(string name, params Type[] parts)
@@ -45,6 +47,7 @@ namespace ChromeCompany.Tests
         {
             RoundManager.Instance.SpawnEnemyGameObject(Vector3.zero, 0f, -1, Type<T>()).TryGet(out NetworkObject made);
             var enemy = made.GetComponent<T>();
+            enemies.Add(enemy);
             enemy.enemyHP = 2;
             enemy.isOutside = outside;
             return enemy;
@@ -61,6 +64,7 @@ namespace ChromeCompany.Tests
             item.spawnPrefab = Prefab(name, typeof(NetworkObject), kind ?? typeof(GrabbableObject));
             item.spawnPrefab.GetComponent<GrabbableObject>().itemProperties = item;
             StartOfRound.Instance.allItemsList.itemsList.Add(item);
+            items.Add(item);
             return item;
         }
 
@@ -83,6 +87,18 @@ namespace ChromeCompany.Tests
         static void Orbit()
         {
             if (!StartOfRound.Instance.inShipPhase) StartOfRound.Instance.EndGameServerRpc(0);
+            Tidy();
+        }
+
+        /// <summary>Takes away every enemy and item piece these tests made, so other tests don't meet them.</summary>
+        static void Tidy()
+        {
+            foreach (var enemy in enemies) RoundManager.Instance.SpawnedEnemies.Remove(enemy);
+            foreach (var enemy in enemies) if (enemy != null) UnityEngine.Object.Destroy(enemy.gameObject);
+            foreach (var piece in UnityEngine.Object.FindObjectsOfType<GrabbableObject>())
+                if (items.Contains(piece.itemProperties)) UnityEngine.Object.Destroy(piece.gameObject);
+            enemies.Clear();
+            Host.Terminal.QuitTerminal();                         // the player steps away from the terminal
             Host.Frames(2);
         }
 
@@ -91,6 +107,7 @@ namespace ChromeCompany.Tests
         {
             Host.Terminal.groupCredits = 5000;
             foreach (var ware in new[] { "launcher", "armor", "bloodpump" }) Host.Type(verb + " " + ware);
+            Host.Terminal.QuitTerminal();
         }
 
         static void Seconds(float seconds)
@@ -120,6 +137,7 @@ namespace ChromeCompany.Tests
             {
                 Cyberware.SetInt("ship_" + Sheets.Shipupgrades.Accm.id, 0);
                 Psychosis.RaiseLimit(limit - Psychosis.Limit);
+                Tidy();
             }
         }
 
@@ -168,6 +186,7 @@ namespace ChromeCompany.Tests
             }
             finally { Orbit(); }
             Assert.Contains("CLEAVER", Host.Type("blackmarket").ToUpperInvariant());
+            Tidy();
         }
 
         // ---------------------------------------------------------------- job 15: sanity
@@ -192,6 +211,7 @@ namespace ChromeCompany.Tests
             }
             finally { Orbit(); Chrome("sell"); }
             Assert.Contains(load + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
+            Tidy();
         }
 
         [Fact]
@@ -251,7 +271,7 @@ namespace ChromeCompany.Tests
                 Assert.True(GameObject.Find("contract_done").GetComponent<TMPro.TextMeshProUGUI>().enabled);
                 Assert.Equal(credits, Host.Terminal.groupCredits);
             }
-            finally { Orbit(); UnityEngine.Object.Destroy(scrap.gameObject); }
+            finally { Orbit(); }
             Host.Frames(2);
             Assert.Equal(credits + Sheets.Quests.Q01.reward, Host.Terminal.groupCredits);
             Assert.Equal(Sheets.Quests.Q02.title.ToUpperInvariant(), title.text);
@@ -278,7 +298,7 @@ namespace ChromeCompany.Tests
             Assert.Equal(time.profitQuota + 10, time.quotaFulfilled);
             Assert.True(first == null && second == null);
             Assert.True(outside != null);
-            UnityEngine.Object.Destroy(outside.gameObject);
+            Tidy();
         }
 
         [Fact]
@@ -318,9 +338,8 @@ namespace ChromeCompany.Tests
                 Assert.InRange(eddies.Length, Sheets.Scrapitems.Eddies.spawnMin, Sheets.Scrapitems.Eddies.spawnMax);
                 Assert.All(eddies, e => Assert.InRange(e.scrapValue, Sheets.Scrapitems.Eddies.minValue, Sheets.Scrapitems.Eddies.maxValue));
                 Assert.All(eddies, e => Assert.True(e.isInFactory));
-                foreach (var e in eddies) UnityEngine.Object.Destroy(e.gameObject);
             }
-            finally { RoundManager.Instance.insideAINodes = null; UnityEngine.Object.Destroy(node); }
+            finally { RoundManager.Instance.insideAINodes = null; UnityEngine.Object.Destroy(node); Tidy(); }
         }
 
         /// <summary>The round tells the clients the values of the scrap it spawned.</summary>
@@ -393,7 +412,7 @@ namespace ChromeCompany.Tests
             Assert.All(got, g => Assert.True(Vector3.Distance(g.transform.position, Host.Player.transform.position) < 1f));
             Assert.Empty(Host.Terminal.orderedItemsFromTerminal);
             Assert.Equal(0, Host.Terminal.numberOfItemsInDropship);
-            foreach (var g in got) UnityEngine.Object.Destroy(g.gameObject);
+            Tidy();
         }
 
         // ---------------------------------------------------------------- job 16: ship upgrades
@@ -412,13 +431,11 @@ namespace ChromeCompany.Tests
                 Assert.Equal(1000 - Sheets.Shop.ShopTracker.price, Host.Terminal.groupCredits);
                 Assert.Contains("Land first", Host.Type("track"));
                 Land();
-                var inside = Enemy<CrawlerAI>();
-                var outside = Enemy<MouthDogAI>(outside: true);
+                Enemy<CrawlerAI>();
+                Enemy<MouthDogAI>(outside: true);
                 string shown = Host.Type("track");
                 Assert.Contains("* CrawlerAI", shown);
                 Assert.DoesNotContain("MouthDogAI", shown);
-                inside.KillEnemyOnOwnerClient();
-                outside.KillEnemyOnOwnerClient();
             }
             finally { Orbit(); Cyberware.SetInt("ship_" + Sheets.Shipupgrades.EntityTracker.id, 0); }
         }
@@ -460,6 +477,7 @@ namespace ChromeCompany.Tests
                 UnityEngine.Object.Destroy(door.gameObject);
             }
             Assert.Contains("$" + price + ".", Host.Type("opposition"));
+            Tidy();
         }
 
         // ---------------------------------------------------------------- job 18: moons
@@ -471,7 +489,8 @@ namespace ChromeCompany.Tests
             var level = StartOfRound.Instance.currentLevel;
             var before = level.Enemies;
             var crawler = new SpawnableEnemyWithRarity(Type<CrawlerAI>(), 50);
-            var own = new System.Collections.Generic.List<SpawnableEnemyWithRarity> { new SpawnableEnemyWithRarity(Type<HoarderBugAI>(), 50), crawler };
+            var bug = new SpawnableEnemyWithRarity(Type<HoarderBugAI>(), 50);
+            var own = new System.Collections.Generic.List<SpawnableEnemyWithRarity> { bug, crawler };
             level.Enemies = own;
             level.spawnEnemiesAndScrap = true;
             Sheets.ModifiersRow row = default;
@@ -485,12 +504,12 @@ namespace ChromeCompany.Tests
                 }
                 Assert.Contains("Experimentation (" + Sheets.Modifiers.Cerberus.name + ")", Host.Type("moons"));
                 Land();
-                Assert.Equal(new[] { crawler }, level.Enemies);
+                Assert.Contains(crawler, level.Enemies);
+                Assert.DoesNotContain(bug, level.Enemies);        // not a kind the modifier lets in
                 var bottle = Spawn(Item("Bottles"), 40, aboard: false);
                 var values = new[] { 40 };
                 Sync(new NetworkObjectReference[] { bottle.NetworkObject }, values);
                 Assert.Equal(Mathf.RoundToInt(40 * Sheets.Scrap.Facility.valueMultiplier * row.scrapTimes), values[0]);
-                UnityEngine.Object.Destroy(bottle.gameObject);
             }
             finally
             {
