@@ -503,7 +503,7 @@ namespace ChromeCompany.Tests
             Gun unity = Rig.Unity;
             Host.Press(WeaponSlots.KeyFor(unity.Row.id));
             Seconds(1);
-            AmmoPool.Add("small", 100);
+            AmmoPool.Add(unity.Row.ammo, 100);
             Seconds(unity.Row.fireInterval);
             Assert.True(unity.TryFire());
             Host.Press(Plugin.ReloadKey.Value);
