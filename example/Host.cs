@@ -46,6 +46,8 @@ public static class Host
         Player.gameplayCamera = new GameObject("MainCamera", typeof(Camera)).GetComponent<Camera>();
         Player.gameplayCamera.transform.SetParent(Player.transform, false);
         Player.movementAudio = Player.gameObject.AddComponent<AudioSource>();
+        Player.helmetLight = new GameObject("HelmetLight").AddComponent<Light>();
+        Player.helmetLight.transform.SetParent(Player.gameplayCamera.transform, false);
         Player.thisController = Player.gameObject.AddComponent<CharacterController>();
         Player.playerBodyAnimator = Player.gameObject.AddComponent<Animator>();
         StartOfRound.Instance.allPlayerScripts = new[] { Player };

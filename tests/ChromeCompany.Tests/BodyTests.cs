@@ -373,12 +373,6 @@ namespace ChromeCompany.Tests
         public void HeadlampTurnsOnAndOffOnItsKey()
         {
             Ready();
-            // The game's player wears a helmet light, which the headlamp copies.
-            if (Me.helmetLight == null)
-            {
-                Me.helmetLight = new GameObject("HelmetLight").AddComponent<Light>();
-                Me.helmetLight.transform.SetParent(Me.gameplayCamera.transform, false);
-            }
             Own(Sheets.Optics.EyeLight.id);
             Host.Press(Plugin.EyeLightKey.Value);
             Assert.True(Rig.EyeLight.On, Rig.EyeLight.Info);
