@@ -12,11 +12,28 @@ namespace ChromeCompany.Tests
     public class ButlerEnemyAI : EnemyAI { }
 
     /// <summary>Sanity and cyberpsychosis (job 15), the economy (job 16), moon modifiers and spawn rates (job 18).</summary>
-    public class EconomyTests
+    public class EconomyTests : IDisposable
     {
         static Transform prefabs;
-        static readonly System.Collections.Generic.List<EnemyAI> enemies = new System.Collections.Generic.List<EnemyAI>();
-        static readonly System.Collections.Generic.HashSet<Item> items = new System.Collections.Generic.HashSet<Item>();
+        readonly System.Collections.Generic.HashSet<Component> found;
+
+        /// <summary>Each test starts with the enemies and items it finds in the world...</summary>
+        public EconomyTests()
+        {
+            Game.Start();
+            found = new System.Collections.Generic.HashSet<Component>(UnityEngine.Object.FindObjectsOfType<EnemyAI>());
+            found.UnionWith(UnityEngine.Object.FindObjectsOfType<GrabbableObject>());
+        }
+
+        /// <summary>...and leaves no others behind, with the player away from the terminal.</summary>
+        public void Dispose()
+        {
+            foreach (var enemy in UnityEngine.Object.FindObjectsOfType<EnemyAI>()) if (!found.Contains(enemy)) RoundManager.Instance.SpawnedEnemies.Remove(enemy);
+            foreach (var made in UnityEngine.Object.FindObjectsOfType<Component>())
+                if ((made is EnemyAI || made is GrabbableObject) && !found.Contains(made)) UnityEngine.Object.Destroy(made.gameObject);
+            Host.Terminal.QuitTerminal();
+            Host.Frames(2);
+        }
 
         /// <summary>A prefab as the game keeps it: out of the running scene, copied on Instantiate.</summary>
         static GameObject Prefab(string name, params Type[] parts)
@@ -47,7 +64,6 @@ namespace ChromeCompany.Tests
         {
             RoundManager.Instance.SpawnEnemyGameObject(Vector3.zero, 0f, -1, Type<T>()).TryGet(out NetworkObject made);
             var enemy = made.GetComponent<T>();
-            enemies.Add(enemy);
             enemy.enemyHP = 2;
             enemy.isOutside = outside;
             return enemy;
@@ -64,7 +80,6 @@ namespace ChromeCompany.Tests
             item.spawnPrefab = Prefab(name, typeof(NetworkObject), kind ?? typeof(GrabbableObject));
             item.spawnPrefab.GetComponent<GrabbableObject>().itemProperties = item;
             StartOfRound.Instance.allItemsList.itemsList.Add(item);
-            items.Add(item);
             return item;
         }
 
@@ -87,18 +102,6 @@ namespace ChromeCompany.Tests
         static void Orbit()
         {
             if (!StartOfRound.Instance.inShipPhase) StartOfRound.Instance.EndGameServerRpc(0);
-            Tidy();
-        }
-
-        /// <summary>Takes away every enemy and item piece these tests made, so other tests don't meet them.</summary>
-        static void Tidy()
-        {
-            foreach (var enemy in enemies) RoundManager.Instance.SpawnedEnemies.Remove(enemy);
-            foreach (var enemy in enemies) if (enemy != null) UnityEngine.Object.Destroy(enemy.gameObject);
-            foreach (var piece in UnityEngine.Object.FindObjectsOfType<GrabbableObject>())
-                if (items.Contains(piece.itemProperties)) UnityEngine.Object.Destroy(piece.gameObject);
-            enemies.Clear();
-            Host.Terminal.QuitTerminal();                         // the player steps away from the terminal
             Host.Frames(2);
         }
 
@@ -107,7 +110,6 @@ namespace ChromeCompany.Tests
         {
             Host.Terminal.groupCredits = 5000;
             foreach (var ware in new[] { "launcher", "armor", "bloodpump" }) Host.Type(verb + " " + ware);
-            Host.Terminal.QuitTerminal();
         }
 
         static void Seconds(float seconds)
@@ -120,7 +122,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void MeetingTheQuotaWiresACutOfItToTheCrewAndTheAccmRaisesTheLoadLimit()
         {
-            Game.Start();
             var time = TimeOfDay.Instance;
             time.profitQuota = 130;
             time.quotaFulfilled = 140;
@@ -137,14 +138,12 @@ namespace ChromeCompany.Tests
             {
                 Cyberware.SetInt("ship_" + Sheets.Shipupgrades.Accm.id, 0);
                 Psychosis.RaiseLimit(limit - Psychosis.Limit);
-                Tidy();
-            }
+                }
         }
 
         [Fact]
         public void AKillAfterThePlayersHitPaysItsBountyOnceAndAnUnhitKillPaysNothing()
         {
-            Game.Start();
             Land();
             try
             {
@@ -173,7 +172,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void KillingAButlerPutsTheCleaverOnTheBlackMarket()
         {
-            Game.Start();
             Cyberware.SetInt("unlock_" + Sheets.Shop.ShopCleaver.unlock, 0);
             Host.Terminal.groupCredits = 1000;
             Assert.DoesNotContain("CLEAVER", Host.Type("blackmarket").ToUpperInvariant());
@@ -186,7 +184,6 @@ namespace ChromeCompany.Tests
             }
             finally { Orbit(); }
             Assert.Contains("CLEAVER", Host.Type("blackmarket").ToUpperInvariant());
-            Tidy();
         }
 
         // ---------------------------------------------------------------- job 15: sanity
@@ -194,7 +191,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void ChromeOverTheLimitDrainsSanityOnAMoonAndAKillRefillsIt()
         {
-            Game.Start();
             int load = Psychosis.Load;
             Chrome("buy");
             Assert.Contains((load + 26) + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
@@ -211,13 +207,11 @@ namespace ChromeCompany.Tests
             }
             finally { Orbit(); Chrome("sell"); }
             Assert.Contains(load + " / " + Psychosis.Limit, Host.Type("ripperdoc"));
-            Tidy();
         }
 
         [Fact]
         public void LowSanityGlitchesHallucinatesAndLaughsThenRunningOutKills()
         {
-            Game.Start();
             Chrome("buy");
             Land();
             try
@@ -251,7 +245,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void AContractDoneOnTheMoonPaysInOrbitAndTheHudPanelMovesOn()
         {
-            Game.Start();
             foreach (var key in new[] { "quest_index", "quest_progress", "quest_done" }) Cyberware.SetInt(key, 0);
             Quests.Reset();
             Host.Terminal.QuitTerminal();
@@ -280,7 +273,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void ScrapAboardIsHandedOverAtDayEndOnlyWhenItMeetsTheQuota()
         {
-            Game.Start();
             var time = TimeOfDay.Instance;
             time.quotaFulfilled = 100;
             time.profitQuota = 300 + Salvage.Aboard().Sum(g => g.scrapValue);
@@ -298,13 +290,11 @@ namespace ChromeCompany.Tests
             Assert.Equal(time.profitQuota + 10, time.quotaFulfilled);
             Assert.True(first == null && second == null);
             Assert.True(outside != null);
-            Tidy();
         }
 
         [Fact]
         public void AChromeCompressorFlownHomeRaisesTheLoadLimit()
         {
-            Game.Start();
             Item("Big bolt");
             int limit = Psychosis.Limit;
             Land();
@@ -326,7 +316,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void EddiesAreLeftInTheFacilityWhenTheMoonsScrapSpawns()
         {
-            Game.Start();
             Item("Pill bottle");
             var node = new GameObject("AINode");
             RoundManager.Instance.insideAINodes = new[] { node };
@@ -339,7 +328,7 @@ namespace ChromeCompany.Tests
                 Assert.All(eddies, e => Assert.InRange(e.scrapValue, Sheets.Scrapitems.Eddies.minValue, Sheets.Scrapitems.Eddies.maxValue));
                 Assert.All(eddies, e => Assert.True(e.isInFactory));
             }
-            finally { RoundManager.Instance.insideAINodes = null; UnityEngine.Object.Destroy(node); Tidy(); }
+            finally { RoundManager.Instance.insideAINodes = null; UnityEngine.Object.Destroy(node); }
         }
 
         /// <summary>The round tells the clients the values of the scrap it spawned.</summary>
@@ -352,7 +341,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void TheReactorLungHurtsItsCarrierAndBlowsWhenSetDownOutside()
         {
-            Game.Start();
             Item("Apparatus", kind: typeof(LungProp));
             var box = new GameObject("BreakerBox").AddComponent<BreakerBox>();
             var player = Host.Player;
@@ -398,7 +386,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void OrdersAreHandedOverAtTheFeetOfThePlayerNearestTheTerminal()
         {
-            Game.Start();
             var shovel = Item("Shovel", scrap: false);
             Host.Terminal.buyableItemsList = new[] { shovel };
             Host.Player.isInHangarShipRoom = true;
@@ -412,7 +399,6 @@ namespace ChromeCompany.Tests
             Assert.All(got, g => Assert.True(Vector3.Distance(g.transform.position, Host.Player.transform.position) < 1f));
             Assert.Empty(Host.Terminal.orderedItemsFromTerminal);
             Assert.Equal(0, Host.Terminal.numberOfItemsInDropship);
-            Tidy();
         }
 
         // ---------------------------------------------------------------- job 16: ship upgrades
@@ -420,7 +406,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void TheEntityTrackerListsWhatIsInsideOnceFittedAndLanded()
         {
-            Game.Start();
             Host.Terminal.groupCredits = 20;
             Assert.Contains("Not enough credits", Host.Type("buy tracker"));
             Assert.Contains("needs the Entity Tracker", Host.Type("track"));
@@ -443,7 +428,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void ThrustersDoorAndRgbLightsChangeTheShip()
         {
-            Game.Start();
             Host.Terminal.groupCredits = 5000;
             var door = new GameObject("HangarShipDoor").AddComponent<HangarShipDoor>();
             door.doorPowerDuration = 30f;
@@ -477,7 +461,6 @@ namespace ChromeCompany.Tests
                 UnityEngine.Object.Destroy(door.gameObject);
             }
             Assert.Contains("$" + price + ".", Host.Type("opposition"));
-            Tidy();
         }
 
         // ---------------------------------------------------------------- job 18: moons
@@ -485,7 +468,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void ARolledModifierNamesTheMoonAndSwapsItsSpawnsAndScrapValues()
         {
-            Game.Start();
             var level = StartOfRound.Instance.currentLevel;
             var before = level.Enemies;
             var crawler = new SpawnableEnemyWithRarity(Type<CrawlerAI>(), 50);
@@ -524,7 +506,6 @@ namespace ChromeCompany.Tests
         [Fact]
         public void TheMonsterSpawnRateAndQuotaCreepReachTheLevelOnLanding()
         {
-            Game.Start();
             var own = StartOfRound.Instance.currentLevel;
             var level = ScriptableObject.CreateInstance<SelectableLevel>();
             level.levelID = 99;
