@@ -16,11 +16,13 @@ namespace ChromeCompany.Tests
     {
         static Transform prefabs;
         readonly System.Collections.Generic.HashSet<Component> found;
+        readonly int items;
 
-        /// <summary>Each test starts with the enemies and items it finds in the world...</summary>
+        /// <summary>Each test starts with the enemies, items and item kinds it finds in the game...</summary>
         public EconomyTests()
         {
             Game.Start();
+            items = StartOfRound.Instance.allItemsList.itemsList.Count;
             found = new System.Collections.Generic.HashSet<Component>(UnityEngine.Object.FindObjectsOfType<EnemyAI>());
             found.UnionWith(UnityEngine.Object.FindObjectsOfType<GrabbableObject>());
         }
@@ -31,6 +33,8 @@ namespace ChromeCompany.Tests
             foreach (var enemy in UnityEngine.Object.FindObjectsOfType<EnemyAI>()) if (!found.Contains(enemy)) RoundManager.Instance.SpawnedEnemies.Remove(enemy);
             foreach (var made in UnityEngine.Object.FindObjectsOfType<Component>())
                 if ((made is EnemyAI || made is GrabbableObject) && !found.Contains(made)) UnityEngine.Object.Destroy(made.gameObject);
+            var list = StartOfRound.Instance.allItemsList.itemsList;
+            list.RemoveRange(items, list.Count - items);
             Host.Terminal.QuitTerminal();
             Host.Frames(2);
         }
