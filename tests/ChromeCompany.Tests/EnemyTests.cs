@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Unity.Netcode;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using Xunit;
 
 namespace ChromeCompany.Tests
@@ -12,6 +11,7 @@ namespace ChromeCompany.Tests
     static class Moon
     {
         static readonly GameObject prefabs = Inactive("Prefabs");
+        static SelectableLevel routed, added;
 
         static GameObject Inactive(string name) { var g = new GameObject(name); g.SetActive(false); return g; }
 
@@ -54,15 +54,20 @@ namespace ChromeCompany.Tests
             return made.GetComponent<T>();
         }
 
-        /// <summary>Opens the dev panel at the ship's terminal and buys one of its tools.</summary>
+        /// <summary>Opens the dev panel at the ship's terminal and buys one of its tools; the crew's
+        /// credits and the panel's lock are put back as they were.</summary>
         public static string Dev(string tool)
         {
-            Host.Terminal.groupCredits = Math.Max(Host.Terminal.groupCredits, 100000);
+            int credits = Host.Terminal.groupCredits;
+            bool open = DevLock.Open;
+            Host.Terminal.groupCredits = 100000;
             Host.Type("dev " + Sheets.Economy.DevCode.amount);
-            return Host.Type("dev " + tool);
+            string shown = Host.Type("dev " + tool);
+            Host.Terminal.groupCredits = credits;
+            DevLock.Open = open;
+            return shown;
         }
 
-        /// <summary>Lands on the moon named (one with a facility, added to the game's moons if new), or the one routed to.</summary>
         /// <summary>The tip the HUD shows last, on the game's tip panel.</summary>
         public static string Tip
         {
@@ -75,32 +80,30 @@ namespace ChromeCompany.Tests
             set { _ = Tip; HUDManager.Instance.tipsPanelBody.text = value; }
         }
 
+        /// <summary>Lands on the moon named (one with a facility, added to the game's moons until the
+        /// ship leaves), or on the one routed to.</summary>
         public static void Land(string planet = null)
         {
             var start = StartOfRound.Instance;
+            routed = start.currentLevel;
             if (planet != null)
             {
-                var level = start.levels.FirstOrDefault(l => l.PlanetName == planet);
-                if (level == null)
-                {
-                    level = ScriptableObject.CreateInstance<SelectableLevel>();
-                    level.PlanetName = planet;
-                    level.levelID = start.levels.Length;
-                    level.spawnEnemiesAndScrap = true;
-                    start.levels = start.levels.Append(level).ToArray();
-                }
-                start.currentLevel = level;
+                var level = ScriptableObject.CreateInstance<SelectableLevel>();
+                level.PlanetName = planet;
+                level.levelID = start.levels.Length;
+                level.spawnEnemiesAndScrap = true;
+                start.levels = start.levels.Append(level).ToArray();
+                start.currentLevel = added = level;
             }
             var round = RoundManager.Instance;
             round.insideAINodes ??= new[] { new GameObject("AINode") };
             round.outsideAINodes ??= new[] { new GameObject("OutsideAINode") };
             TimeOfDay.Instance.numberOfHours = 18f;
             TimeOfDay.Instance.normalizedTimeOfDay = 0f;
-            StartOfRound.Instance.StartGame();
+            start.StartGame();
             Host.Frames(2);
         }
 
-        /// <summary>The ship leaves; what the round spawned goes with the level.</summary>
         /// <summary>Runs frames of a tenth of a second until the test holds, for at most the seconds given.</summary>
         public static bool Until(Func<bool> test, float seconds)
         {
@@ -108,16 +111,23 @@ namespace ChromeCompany.Tests
             return test();
         }
 
+        /// <summary>The ship leaves; what the round spawned goes with the level, the moons added go, the
+        /// player is back whole at the start and the dev tools bought are given up.</summary>
         public static void Leave()
         {
-            StartOfRound.Instance.EndGameServerRpc(0);
-            StartOfRound.Instance.currentLevel = StartOfRound.Instance.levels[0];
+            var start = StartOfRound.Instance;
+            start.EndGameServerRpc(0);
+            start.currentLevel = routed ?? start.currentLevel;
+            start.levels = start.levels.Where(l => l != added).ToArray();
+            added = routed = null;
             foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
                 if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
             RoundManager.Instance.SpawnedEnemies.Clear();
+            Host.Player.transform.position = Vector3.zero;
             Host.Player.isInsideFactory = false;
             Host.Player.health = 100;
             Host.Player.isPlayerDead = false;
+            DevPsycho.Owned = DevSmasher.Owned = DevCerberus.Owned = DevSeeker.Owned = DevDrone.Owned = false;
             Host.Frames(2);
         }
     }
@@ -373,16 +383,20 @@ namespace ChromeCompany.Tests
             Moon.Enemy<SandSpiderAI>("Bunker Spider");
             foreach (var tool in new[] { "smasher", "cerberus", "drone", "seeker", "psycho" }) Moon.Dev(tool);
             int warnings = CerberusDirector.Warnings, drones = Drones.Spawned;
-            foreach (var key in new[] { DevSmasher.Key, DevCerberus.Key, DevDrone.Key, DevSeeker.Key, DevPsycho.Key })
+            try
             {
-                Moon.Tip = "";
-                Host.Press(key);
-                Assert.Equal("Land on a moon first.", Moon.Tip);
+                foreach (var key in new[] { DevSmasher.Key, DevCerberus.Key, DevDrone.Key, DevSeeker.Key, DevPsycho.Key })
+                {
+                    Moon.Tip = "";
+                    Host.Press(key);
+                    Assert.Equal("Land on a moon first.", Moon.Tip);
+                }
+                Assert.Null(Rig.Instance.Bosses.Boss);
+                Assert.Equal(warnings, CerberusDirector.Warnings);
+                Assert.Equal(drones, Drones.Spawned);
+                Assert.Empty(RoundManager.Instance.SpawnedEnemies);
             }
-            Assert.Null(Rig.Instance.Bosses.Boss);
-            Assert.Equal(warnings, CerberusDirector.Warnings);
-            Assert.Equal(drones, Drones.Spawned);
-            Assert.Empty(RoundManager.Instance.SpawnedEnemies);
+            finally { Moon.Leave(); }
         }
 
         [Fact]
