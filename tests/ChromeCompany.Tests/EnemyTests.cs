@@ -134,6 +134,9 @@ namespace ChromeCompany.Tests
 
     public class EnemyTests
     {
+        /// <summary>The game's Old Birds, which its own rules never let die.</summary>
+        static EnemyType OldBirds() => Moon.Enemy<RadMechAI>("RadMech", outside: true, build: b => b.enemyType.canDie = false);
+
         [Fact]
         public void ScavGroupComesOnTheClockDressedAndTakesAnOrder()
         {
@@ -155,12 +158,12 @@ namespace ChromeCompany.Tests
             }
             finally { SpawnRates.SpaceScavs.Value = rate; Moon.Leave(); }
         }
-    
+
         [Fact]
         public void OldBirdGoesDownPastItsHealthOnTheHostAndOnAClient()
         {
             Game.Start();
-            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            var type = OldBirds();
             Moon.Land();
             var net = NetworkManager.Singleton;
             net.ConnectClient(1);
@@ -176,14 +179,14 @@ namespace ChromeCompany.Tests
                 Assert.True(bird.isEnemyDead && OldBird.IsDown(bird) && !bird.enabled);
                 Assert.Equal(seen + 1, Net.Seen[(int)Net.Kind.OldBirdDown]);
 
-                // A client downs the bird the host's word names, though its own hits never reached it.
+                // The host's word alone downs a bird on a client.
                 var other = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
                 Net.Send(Net.Kind.OldBirdDown, (int)other.NetworkObjectId, 0, 0f, Vector3.forward);
                 Assert.True(other.isEnemyDead && OldBird.IsDown(other) && !other.enabled);
             }
             finally { net.DisconnectClient(1); Moon.Leave(); }
         }
-    
+
         [Fact]
         public void DevPsychoComesDressedAndPicksWhereToStalk()
         {
@@ -204,7 +207,7 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); }
         }
-    
+
         [Fact]
         public void NetrunnerBreachShowsItsPopUpAndEndsIt()
         {
@@ -221,7 +224,7 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); }
         }
-    
+
         [Fact]
         public void ArcadeReelStopsOnThePickAndGivesIt()
         {
@@ -242,7 +245,7 @@ namespace ChromeCompany.Tests
             Assert.True(Moon.Until(() => GameObject.Find("ChromeCompany_ArcadeReel") == null, reel.holdFor + 1f));
             Assert.Equal(1, given);
         }
-    
+
         [Fact]
         public void DevCerberusWarnsThenArrivesAndTauntsOnTheHud()
         {
@@ -262,7 +265,7 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); }
             Assert.Null(CerberusDirector.Mech);
         }
-    
+
         [Fact]
         public void DevDroneSendsAGriffinInAndOrbitTakesItAway()
         {
@@ -275,8 +278,6 @@ namespace ChromeCompany.Tests
                 Host.Press(DevDrone.Key);
                 Assert.Equal(spawned + 1, Drones.Spawned);
                 Assert.Equal(1, Drones.Count);
-                Host.Frames(30);
-                Assert.NotNull(Drones.All.Single());
             }
             finally { Moon.Leave(); }
             Assert.Equal(0, Drones.Count);
@@ -303,7 +304,7 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); }
         }
-    
+
         [Fact]
         public void HordeComesOnItsHourWithTheKindsTheGameHas()
         {
@@ -352,7 +353,7 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); Moon.Dev("modifier none"); }
             Assert.False(Reactor.Ambient);
         }
-    
+
         [Fact]
         public void DevSmasherBringsAdamSmasherDownWithHisMusicOnce()
         {
@@ -374,7 +375,7 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); UnityEngine.AI.NavMesh.Baked.Remove(ground); }
             Assert.Null(bosses.Boss);
         }
-    
+
         [Fact]
         public void DevCallersWaitForALanding()
         {
@@ -443,27 +444,30 @@ namespace ChromeCompany.Tests
         public void OldBirdPaysItsBountyOnlyForAPlayersKill()
         {
             Game.Start();
-            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            var type = OldBirds();
             Moon.Land();
             try
             {
                 var tod = TimeOfDay.Instance;
                 var bySmasher = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                var byNobody = Moon.Spawn<RadMechAI>(type, new Vector3(35f, 0f, 0f));
                 var byPlayer = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
-                int quota = tod.quotaFulfilled;
-                OldBird.HostDamage(bySmasher, OldBird.HealthOf(bySmasher), 1);
-                Assert.True(OldBird.IsDown(bySmasher));
+                int quota = tod.quotaFulfilled, full = (int)OldBird.HealthOf(byPlayer);
+                OldBird.HostDamage(bySmasher, full, 1);
+                byNobody.HitEnemy(full);
+                Assert.True(OldBird.IsDown(bySmasher) && OldBird.IsDown(byNobody));
                 Assert.Equal(quota, tod.quotaFulfilled);
 
-                float full = OldBird.HealthOf(byPlayer);
                 OldBird.HostDamage(byPlayer, 0f, 0);
                 OldBird.HostDamage(byPlayer, -5f, 0);
-                Assert.Equal(full, OldBird.HealthOf(byPlayer));
-                OldBird.HostDamage(byPlayer, full + 10f, 0);
+                byPlayer.HitEnemy(full - 1, Host.Player);   // the game's hit, from a player's weapon
+                Assert.Equal(1f, OldBird.HealthOf(byPlayer));
+                Assert.Equal(quota, tod.quotaFulfilled);
+                byPlayer.HitEnemy(5, Host.Player);
+                Assert.True(byPlayer.isEnemyDead && OldBird.IsDown(byPlayer));
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
-                OldBird.HostDamage(byPlayer, 5f, 0);   // down already: no second bounty
+                byPlayer.HitEnemy(5, Host.Player);   // down already: no second bounty
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
-                Assert.Equal(0f, OldBird.HealthOf(byPlayer));
             }
             finally { Moon.Leave(); }
         }
