@@ -1,8 +1,8 @@
 // Stand-in for Unity Netcode for GameObjects (Unity.Netcode) and Unity.Collections' Allocator: one process
 // plays the host and any clients the host's part connects. FastBufferWriter/FastBufferReader really write
 // and read the bytes, a named message sent reaches the handler registered for its name in this same
-// process at once (handled as the machine it is sent to), and spawned objects are kept by id in the
-// spawn manager.
+// process at once, played as the client it was sent to, and spawned objects are kept by id in the spawn
+// manager.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,10 +26,10 @@ namespace Unity.Netcode
         public const ulong ServerClientId = 0;
         public static NetworkManager Singleton { get; set; }
 
-        public bool IsServer { get; internal set; }
+        public bool IsServer { get; private set; }
         public bool IsListening { get; private set; }
         public bool IsConnectedClient { get; private set; }
-        public ulong LocalClientId { get; internal set; }
+        public ulong LocalClientId { get; private set; }
         public IReadOnlyList<ulong> ConnectedClientsIds { get; private set; } = Array.Empty<ulong>();
         public CustomMessagingManager CustomMessagingManager { get; private set; }
         public NetworkSpawnManager SpawnManager { get; private set; }
@@ -45,14 +45,26 @@ namespace Unity.Netcode
             return true;
         }
 
-        /// <summary>The host's part: another player's machine joins the session, or leaves it.</summary>
-        public void ConnectClient(ulong clientId) => ConnectedClientsIds = new List<ulong>(ConnectedClientsIds) { clientId };
+        /// <summary>The host's part: another player's game joins the session (this process plays it).</summary>
+        public void ConnectClient(ulong clientId) => ConnectedClientsIds = ConnectedClientsIds.Append(clientId).ToArray();
+
         public void DisconnectClient(ulong clientId) => ConnectedClientsIds = ConnectedClientsIds.Where(id => id != clientId).ToArray();
+
+        /// <summary>The host's part: runs what the given client's game does, this process playing that client.</summary>
+        public void Play(ulong clientId, Action action)
+        {
+            ulong id = LocalClientId;
+            bool server = IsServer;
+            LocalClientId = clientId;
+            IsServer = clientId == ServerClientId;
+            try { action(); }
+            finally { LocalClientId = id; IsServer = server; }
+        }
     }
 
-    /// <summary>Named messages: one handler per name; a message sent is handed to the handler registered
-    /// for its name in this process, with the local client as the sender, and handled as the machine it
-    /// is sent to (the server, or a client with that id).</summary>
+    /// <summary>Named messages: one handler per name; a message sent to a connected client (or the server)
+    /// is handed to the handler registered for its name in this process, played as that client, with the
+    /// local client as the sender.</summary>
     public class CustomMessagingManager
     {
         public delegate void HandleNamedMessageDelegate(ulong senderClientId, FastBufferReader messagePayload);
@@ -67,16 +79,10 @@ namespace Unity.Netcode
         public void SendNamedMessage(string messageName, ulong clientId, FastBufferWriter messageStream, NetworkDelivery networkDelivery = NetworkDelivery.ReliableSequenced)
         {
             if (!handlers.TryGetValue(messageName, out var handler)) return;
+            if (clientId != NetworkManager.ServerClientId && !manager.ConnectedClientsIds.Contains(clientId)) return;
             ulong sender = manager.LocalClientId;
-            bool server = manager.IsServer;
-            manager.LocalClientId = clientId;
-            manager.IsServer = clientId == NetworkManager.ServerClientId;
-            try
-            {
-                using (var reader = new FastBufferReader(messageStream, Allocator.Temp))
-                    handler(sender, reader);
-            }
-            finally { manager.LocalClientId = sender; manager.IsServer = server; }
+            using (var reader = new FastBufferReader(messageStream, Allocator.Temp))
+                manager.Play(clientId, () => handler(sender, reader));
         }
     }
 
