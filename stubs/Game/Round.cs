@@ -268,6 +268,7 @@ public class StartOfRound : NetworkBehaviour
     {
         foreach (PlayerControllerB player in allPlayerScripts)
         {
+            if (player.isPlayerDead) player.isPlayerControlled = true;
             player.isPlayerDead = false;
             player.health = 100;
         }

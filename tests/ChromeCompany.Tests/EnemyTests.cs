@@ -11,28 +11,31 @@ namespace ChromeCompany.Tests
     static class Moon
     {
         static readonly GameObject prefabs = Inactive("Prefabs");
+        static readonly System.Collections.Generic.Dictionary<string, EnemyType> types = new System.Collections.Generic.Dictionary<string, EnemyType>();
+        static GrabbableObject[] items = new GrabbableObject[0];
         static SelectableLevel routed, added;
 
         static GameObject Inactive(string name) { var g = new GameObject(name); g.SetActive(false); return g; }
 
-        /// <summary>The level's enemy type whose prefab carries T, made once as the game's content has it.</summary>
-        public static EnemyType Enemy<T>(string name, int hp = 3, bool outside = false, Action<T> build = null) where T : EnemyAI
+        /// <summary>The enemy type of that name whose prefab carries T, as the game's content has it (made
+        /// once), on the routed moon's list until the ship leaves.</summary>
+        public static EnemyType Enemy<T>(string name, bool outside = false, Action<T> build = null) where T : EnemyAI
         {
-            var level = StartOfRound.Instance.levels[0];
-            var list = outside ? level.OutsideEnemies : level.Enemies;
-            var had = list.FirstOrDefault(e => e.enemyType.enemyPrefab.GetComponent<T>() != null);
-            if (had != null) return had.enemyType;
-            var type = ScriptableObject.CreateInstance<EnemyType>();
-            type.enemyName = name;
-            type.isOutsideEnemy = outside;
-            type.enemyPrefab = new GameObject(name);
-            type.enemyPrefab.transform.SetParent(prefabs.transform);
-            type.enemyPrefab.AddComponent<NetworkObject>();
-            var ai = type.enemyPrefab.AddComponent<T>();
-            ai.enemyType = type;
-            ai.enemyHP = hp;
-            build?.Invoke(ai);
-            list.Add(new SpawnableEnemyWithRarity(type, 0));
+            if (!types.TryGetValue(name, out var type))
+            {
+                types[name] = type = ScriptableObject.CreateInstance<EnemyType>();
+                type.enemyName = name;
+                type.isOutsideEnemy = outside;
+                type.enemyPrefab = new GameObject(name);
+                type.enemyPrefab.transform.SetParent(prefabs.transform);
+                type.enemyPrefab.AddComponent<NetworkObject>();
+                var ai = type.enemyPrefab.AddComponent<T>();
+                ai.enemyType = type;
+                ai.enemyHP = 3;
+                build?.Invoke(ai);
+            }
+            var level = StartOfRound.Instance.currentLevel;
+            (outside ? level.OutsideEnemies : level.Enemies).Add(new SpawnableEnemyWithRarity(type, 0));
             return type;
         }
 
@@ -60,7 +63,7 @@ namespace ChromeCompany.Tests
         {
             int credits = Host.Terminal.groupCredits;
             bool open = DevLock.Open;
-            Host.Terminal.groupCredits = 100000;
+            Host.Terminal.groupCredits = Math.Max(credits, 100);   // the tools cost a credit or so
             Host.Type("dev " + Sheets.Economy.DevCode.amount);
             string shown = Host.Type("dev " + tool);
             Host.Terminal.groupCredits = credits;
@@ -86,12 +89,15 @@ namespace ChromeCompany.Tests
         {
             var start = StartOfRound.Instance;
             routed = start.currentLevel;
+            items = UnityEngine.Object.FindObjectsOfType<GrabbableObject>();
             if (planet != null)
             {
                 var level = ScriptableObject.CreateInstance<SelectableLevel>();
                 level.PlanetName = planet;
                 level.levelID = start.levels.Length;
                 level.spawnEnemiesAndScrap = true;
+                level.Enemies = routed.Enemies;
+                level.OutsideEnemies = routed.OutsideEnemies;
                 start.levels = start.levels.Append(level).ToArray();
                 start.currentLevel = added = level;
             }
@@ -111,8 +117,9 @@ namespace ChromeCompany.Tests
             return test();
         }
 
-        /// <summary>The ship leaves; what the round spawned goes with the level, the moons added go, the
-        /// player is back whole at the start and the dev tools bought are given up.</summary>
+        /// <summary>The ship leaves; what the round spawned and left outside goes with the level, and so do
+        /// the moons and enemy types added; the player is back whole at the start and the dev tools bought
+        /// are given up.</summary>
         public static void Leave()
         {
             var start = StartOfRound.Instance;
@@ -120,13 +127,17 @@ namespace ChromeCompany.Tests
             start.currentLevel = routed ?? start.currentLevel;
             start.levels = start.levels.Where(l => l != added).ToArray();
             added = routed = null;
+            foreach (var level in start.levels)
+                foreach (var list in new[] { level.Enemies, level.OutsideEnemies })
+                    list.RemoveAll(e => types.ContainsValue(e.enemyType));
             foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
                 if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
             RoundManager.Instance.SpawnedEnemies.Clear();
+            foreach (var item in UnityEngine.Object.FindObjectsOfType<GrabbableObject>().Except(items))
+                if (!item.isInShipRoom && !item.isHeld) UnityEngine.Object.Destroy(item.gameObject);
+            start.ReviveDeadPlayers();
             Host.Player.transform.position = Vector3.zero;
             Host.Player.isInsideFactory = false;
-            Host.Player.health = 100;
-            Host.Player.isPlayerDead = false;
             DevPsycho.Owned = DevSmasher.Owned = DevCerberus.Owned = DevSeeker.Owned = DevDrone.Owned = false;
             Host.Frames(2);
         }
