@@ -227,10 +227,13 @@ namespace ChromeCompany.Tests
             Moon.Land("220 Assurance");   // a moon that always has one
             try
             {
+                var runner = Sheets.Netrunner.Runner;
                 int completed = Netrunner.Completed;
                 Host.Player.isInsideFactory = true;
-                Assert.True(Moon.Until(() => BreachHud.Showing, 150f));
-                Assert.True(Moon.Until(() => !BreachHud.Showing, 15f));
+                Assert.False(Moon.Until(() => BreachHud.Showing, runner.hackGrace - 1f));   // not in her first minute inside
+                Assert.True(Moon.Until(() => BreachHud.Showing, runner.hackMax + 2f));
+                Assert.Contains(BreachHud.LastName, new[] { runner.shortName, runner.shutdownName, runner.sanityName });
+                Assert.True(Moon.Until(() => !BreachHud.Showing, runner.hackTime + 1f));
                 Assert.Equal(completed + 1, Netrunner.Completed);
             }
             finally { Moon.Leave(); }
