@@ -1,0 +1,457 @@
+using System;
+using System.Linq;
+using Unity.Netcode;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace ChromeCompany.Tests
+{
+    /// <summary>What the game's own content would hold for a moon: enemy types with their prefabs in the
+    /// level's lists, AI nodes, and the ship landing on it and leaving.</summary>
+    static class Moon
+    {
+        static readonly GameObject prefabs = Inactive("Prefabs");
+
+        static GameObject Inactive(string name) { var g = new GameObject(name); g.SetActive(false); return g; }
+
+        /// <summary>The level's enemy type whose prefab carries T, made once as the game's content has it.</summary>
+        public static EnemyType Enemy<T>(string name, int hp = 3, bool outside = false, Action<T> build = null) where T : EnemyAI
+        {
+            var level = StartOfRound.Instance.levels[0];
+            var list = outside ? level.OutsideEnemies : level.Enemies;
+            var had = list.FirstOrDefault(e => e.enemyType.enemyPrefab.GetComponent<T>() != null);
+            if (had != null) return had.enemyType;
+            var type = ScriptableObject.CreateInstance<EnemyType>();
+            type.enemyName = name;
+            type.isOutsideEnemy = outside;
+            type.enemyPrefab = new GameObject(name);
+            type.enemyPrefab.transform.SetParent(prefabs.transform);
+            type.enemyPrefab.AddComponent<NetworkObject>();
+            var ai = type.enemyPrefab.AddComponent<T>();
+            ai.enemyType = type;
+            ai.enemyHP = hp;
+            build?.Invoke(ai);
+            list.Add(new SpawnableEnemyWithRarity(type, 0));
+            return type;
+        }
+
+        /// <summary>A suited body, as the Masked and the players wear: a skinned mesh with a colour map.</summary>
+        public static void Suit(EnemyAI ai)
+        {
+            var body = new GameObject("ScavengerModel");
+            body.transform.SetParent(ai.transform, false);
+            var suit = new Material(Shader.Find("HDRP/Lit"));
+            suit.SetTexture("_BaseColorMap", new Texture2D(4, 4));
+            suit.SetColor("_BaseColor", Color.white);
+            body.AddComponent<SkinnedMeshRenderer>().sharedMaterial = suit;
+        }
+
+        /// <summary>One of the type made by the game's own spawning, at a place.</summary>
+        public static T Spawn<T>(EnemyType type, Vector3 at) where T : EnemyAI
+        {
+            RoundManager.Instance.SpawnEnemyGameObject(at, 0f, -1, type).TryGet(out var made);
+            return made.GetComponent<T>();
+        }
+
+        /// <summary>Opens the dev panel at the ship's terminal and buys one of its tools.</summary>
+        public static string Dev(string tool)
+        {
+            Host.Terminal.groupCredits = Math.Max(Host.Terminal.groupCredits, 100000);
+            Host.Type("dev " + Sheets.Economy.DevCode.amount);
+            return Host.Type("dev " + tool);
+        }
+
+        /// <summary>Lands on the moon named (one with a facility, added to the game's moons if new), or the one routed to.</summary>
+        /// <summary>The tip the HUD shows last, on the game's tip panel.</summary>
+        public static string Tip
+        {
+            get
+            {
+                var hud = HUDManager.Instance;
+                hud.tipsPanelBody ??= new GameObject("TipsBody").AddComponent<TMPro.TextMeshProUGUI>();
+                return hud.tipsPanelBody.text;
+            }
+            set { _ = Tip; HUDManager.Instance.tipsPanelBody.text = value; }
+        }
+
+        public static void Land(string planet = null)
+        {
+            var start = StartOfRound.Instance;
+            if (planet != null)
+            {
+                var level = start.levels.FirstOrDefault(l => l.PlanetName == planet);
+                if (level == null)
+                {
+                    level = ScriptableObject.CreateInstance<SelectableLevel>();
+                    level.PlanetName = planet;
+                    level.levelID = start.levels.Length;
+                    level.spawnEnemiesAndScrap = true;
+                    start.levels = start.levels.Append(level).ToArray();
+                }
+                start.currentLevel = level;
+            }
+            var round = RoundManager.Instance;
+            round.insideAINodes ??= new[] { new GameObject("AINode") };
+            round.outsideAINodes ??= new[] { new GameObject("OutsideAINode") };
+            TimeOfDay.Instance.numberOfHours = 18f;
+            TimeOfDay.Instance.normalizedTimeOfDay = 0f;
+            StartOfRound.Instance.StartGame();
+            Host.Frames(2);
+        }
+
+        /// <summary>The ship leaves; what the round spawned goes with the level.</summary>
+        /// <summary>Runs frames of a tenth of a second until the test holds, for at most the seconds given.</summary>
+        public static bool Until(Func<bool> test, float seconds)
+        {
+            for (float t = 0f; t < seconds && !test(); t += 0.1f) EngineHost.RunFrame(0.1f);
+            return test();
+        }
+
+        public static void Leave()
+        {
+            StartOfRound.Instance.EndGameServerRpc(0);
+            StartOfRound.Instance.currentLevel = StartOfRound.Instance.levels[0];
+            foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
+                if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
+            RoundManager.Instance.SpawnedEnemies.Clear();
+            Host.Player.isInsideFactory = false;
+            Host.Player.health = 100;
+            Host.Player.isPlayerDead = false;
+            Host.Frames(2);
+        }
+    }
+
+    public class EnemyTests
+    {
+        [Fact]
+        public void ScavGroupComesOnTheClockDressedAndTakesAnOrder()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            int rate = SpawnRates.SpaceScavs.Value, painted = ScavLook.SuitsPainted;
+            SpawnRates.SpaceScavs.Value = 1000;
+            try
+            {
+                Moon.Land();
+                Host.Player.isInsideFactory = true;
+                Host.Player.transform.position = RoundManager.Instance.insideAINodes[0].transform.position;
+                TimeOfDay.Instance.normalizedTimeOfDay = 0.2f;   // 9:36, past the scavs' first hour
+                Host.Frames(120);
+                var looks = SpaceScav.AllLooks;
+                Assert.InRange(looks.Count, SpaceScav.Row.groupMin, SpaceScav.Row.groupMax);
+                Assert.Equal(painted + looks.Count, ScavLook.SuitsPainted);
+                Assert.All(looks, l => Assert.NotEqual(SpaceScav.Idle, l.Mode));
+            }
+            finally { SpawnRates.SpaceScavs.Value = rate; Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void OldBirdGoesDownPastItsHealthOnTheHostAndOnAClient()
+        {
+            Game.Start();
+            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            Moon.Land();
+            var net = NetworkManager.Singleton;
+            net.ConnectClient(1);
+            try
+            {
+                var bird = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                float full = OldBird.HealthOf(bird);
+                int seen = Net.Seen[(int)Net.Kind.OldBirdDown];
+                OldBird.HostDamage(bird, full - 1f, 0);
+                Assert.False(bird.isEnemyDead);
+                Assert.Equal(1f, OldBird.HealthOf(bird));
+                OldBird.HostDamage(bird, 2f, 0);
+                Assert.True(bird.isEnemyDead && OldBird.IsDown(bird) && !bird.enabled);
+                Assert.Equal(seen + 1, Net.Seen[(int)Net.Kind.OldBirdDown]);
+
+                // A client downs the bird the host's word names, though its own hits never reached it.
+                var other = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
+                Net.Send(Net.Kind.OldBirdDown, (int)other.NetworkObjectId, 0, 0f, Vector3.forward);
+                Assert.True(other.isEnemyDead && OldBird.IsDown(other) && !other.enabled);
+            }
+            finally { net.DisconnectClient(1); Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void DevPsychoComesDressedAndPicksWhereToStalk()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            Moon.Dev("psycho");
+            Moon.Land();
+            try
+            {
+                int painted = PsychoLook.SuitsPainted, picks = PsychoLook.Picks, dressed = CyberPsycho.Dressed;
+                Host.Player.isInsideFactory = true;
+                Host.Player.transform.position = RoundManager.Instance.outsideAINodes[0].transform.position + new Vector3(12f, 0f, 0f);
+                Host.Press(DevPsycho.Key);
+                Host.Frames(30);
+                Assert.Equal(dressed + 1, CyberPsycho.Dressed);
+                Assert.Equal(painted + 1, PsychoLook.SuitsPainted);
+                Assert.True(PsychoLook.Picks > picks);
+            }
+            finally { Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void NetrunnerBreachShowsItsPopUpAndEndsIt()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            Moon.Land("220 Assurance");   // a moon that always has one
+            try
+            {
+                int completed = Netrunner.Completed;
+                Host.Player.isInsideFactory = true;
+                Assert.True(Moon.Until(() => BreachHud.Showing, 150f));
+                Assert.True(Moon.Until(() => !BreachHud.Showing, 15f));
+                Assert.Equal(completed + 1, Netrunner.Completed);
+            }
+            finally { Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void ArcadeReelStopsOnThePickAndGivesIt()
+        {
+            Game.Start();
+            var reel = Sheets.Modeui.Reel;
+            int pick = Sheets.Arcade.All.Length - 1, given = 0;
+            string shown = null;
+            ArcadeReel.Play(pick, () =>
+            {
+                given++;
+                shown = GameObject.Find("ChromeCompany_ArcadeReel").GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text;
+            });
+            Host.Frames(2);
+            Assert.NotNull(GameObject.Find("ChromeCompany_ArcadeReel"));
+            Assert.Equal(0, given);
+            Assert.True(Moon.Until(() => given > 0, reel.spinFor * 2f));
+            Assert.Equal(Sheets.Arcade.All[pick].name.ToUpperInvariant(), shown);
+            Assert.True(Moon.Until(() => GameObject.Find("ChromeCompany_ArcadeReel") == null, reel.holdFor + 1f));
+            Assert.Equal(1, given);
+        }
+    
+        [Fact]
+        public void DevCerberusWarnsThenArrivesAndTauntsOnTheHud()
+        {
+            Game.Start();
+            Moon.Dev("cerberus");
+            Moon.Land();
+            try
+            {
+                int warnings = CerberusDirector.Warnings, arrivals = CerberusDirector.Arrivals, taunts = CerberusHud.Taunts;
+                Host.Press(DevCerberus.Key);
+                Assert.Equal(warnings + 1, CerberusDirector.Warnings);
+                Assert.Null(CerberusDirector.Mech);
+                Assert.True(Moon.Until(() => CerberusDirector.Mech != null, Sheets.Cerberus.Mk2.countdown + 2f));
+                Assert.Equal(arrivals + 1, CerberusDirector.Arrivals);
+                Assert.True(Moon.Until(() => CerberusHud.Taunts > taunts, Sheets.Cerberus.Mk2.tauntMax + 1f));
+            }
+            finally { Moon.Leave(); }
+            Assert.Null(CerberusDirector.Mech);
+        }
+    
+        [Fact]
+        public void DevDroneSendsAGriffinInAndOrbitTakesItAway()
+        {
+            Game.Start();
+            Moon.Dev("drone");
+            Moon.Land();
+            int spawned = Drones.Spawned;
+            try
+            {
+                Host.Press(DevDrone.Key);
+                Assert.Equal(spawned + 1, Drones.Spawned);
+                Assert.Equal(1, Drones.Count);
+                Host.Frames(30);
+                Assert.NotNull(Drones.All.Single());
+            }
+            finally { Moon.Leave(); }
+            Assert.Equal(0, Drones.Count);
+        }
+
+        [Fact]
+        public void DevSeekerPutsADressedMineAheadOfThePlayer()
+        {
+            Game.Start();
+            Moon.Enemy<SandSpiderAI>("Bunker Spider");
+            Moon.Dev("seeker");
+            Moon.Land();
+            try
+            {
+                int dressed = Seeker.Dressed;
+                Host.Player.isInsideFactory = true;
+                Host.Press(DevSeeker.Key);
+                Host.Frames(10);
+                var mine = RoundManager.Instance.SpawnedEnemies.OfType<SandSpiderAI>().Single();
+                Assert.True(Seeker.Is(mine));
+                Assert.NotNull(mine.GetComponent<SeekerLook>());
+                Assert.Equal(dressed + 1, Seeker.Dressed);
+                Assert.Equal(6f, Vector3.Distance(Host.Player.transform.position, mine.transform.position), 1);
+            }
+            finally { Moon.Leave(); }
+        }
+    
+        [Fact]
+        public void HordeComesOnItsHourWithTheKindsTheGameHas()
+        {
+            Game.Start();
+            Moon.Enemy<CrawlerAI>("Crawler");
+            Moon.Enemy<SandSpiderAI>("Bunker Spider");
+            Moon.Enemy<HoarderBugAI>("Hoarding bug");
+            int rate = SpawnRates.Horde.Value;
+            SpawnRates.Horde.Value = 1000;
+            Moon.Land("56 Vow");
+            try
+            {
+                Host.Player.transform.position = RoundManager.Instance.insideAINodes[0].transform.position + new Vector3(20f, 0f, 0f);
+                Func<int> crawlers = () => RoundManager.Instance.SpawnedEnemies.OfType<CrawlerAI>().Count();
+                Host.Frames(2);
+                Assert.Equal(0, crawlers());
+                TimeOfDay.Instance.normalizedTimeOfDay = 0.95f;   // 23:06, past the last hour it can come
+                Host.Frames(2);
+                Assert.Equal(6, crawlers());
+                Assert.Equal(5, RoundManager.Instance.SpawnedEnemies.OfType<HoarderBugAI>().Count());
+                Assert.StartsWith("18 spawned", Horde.LastReport);   // 6 + 5 + 5 + 2 Seeker Mines
+                Assert.Contains("not found: BaboonBirdAI", Horde.LastReport);
+                Host.Frames(2);
+                Assert.Equal(6, crawlers());   // one horde a landing
+            }
+            finally { SpawnRates.Horde.Value = rate; Moon.Leave(); }
+        }
+
+        [Fact]
+        public void IrradiatedMoonMarksAndDressesWhatTheGameSpawns()
+        {
+            Game.Start();
+            var type = Moon.Enemy<CrawlerAI>("Crawler");
+            Assert.Contains("now has the Irradiated modifier", Moon.Dev("modifier irradiated"));
+            Moon.Land();
+            try
+            {
+                Assert.True(Reactor.Ambient);
+                int dressed = Irradiated.Dressed;
+                var crawler = Moon.Spawn<CrawlerAI>(type, new Vector3(0f, 0f, 30f));
+                Assert.True(Irradiated.Is(crawler));
+                Assert.True(Moon.Until(() => crawler.GetComponent<IrradiatedLook>() != null, 2f));
+                Assert.Equal(dressed + 1, Irradiated.Dressed);
+                Assert.StartsWith(Sheets.Irradiated.Thumper.name + ": health", Irradiated.LastDress);
+            }
+            finally { Moon.Leave(); Moon.Dev("modifier none"); }
+            Assert.False(Reactor.Ambient);
+        }
+    
+        [Fact]
+        public void DevSmasherBringsAdamSmasherDownWithHisMusicOnce()
+        {
+            Game.Start();
+            var ground = new Bounds(Vector3.zero, new Vector3(400f, 0.2f, 400f));
+            UnityEngine.AI.NavMesh.Baked.Add(ground);
+            Moon.Dev("smasher");
+            Moon.Land();
+            var bosses = Rig.Instance.Bosses;
+            try
+            {
+                Host.Press(DevSmasher.Key);
+                var boss = bosses.Boss;
+                Assert.True(boss != null && boss.Alive);
+                Assert.True(Moon.Until(() => SmasherMusic.Last == "idle" || SmasherMusic.Last == "fight", 2f));
+                Host.Press(DevSmasher.Key);
+                Assert.Same(boss, bosses.Boss);
+            }
+            finally { Moon.Leave(); UnityEngine.AI.NavMesh.Baked.Remove(ground); }
+            Assert.Null(bosses.Boss);
+        }
+    
+        [Fact]
+        public void DevCallersWaitForALanding()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            Moon.Enemy<SandSpiderAI>("Bunker Spider");
+            foreach (var tool in new[] { "smasher", "cerberus", "drone", "seeker", "psycho" }) Moon.Dev(tool);
+            int warnings = CerberusDirector.Warnings, drones = Drones.Spawned;
+            foreach (var key in new[] { DevSmasher.Key, DevCerberus.Key, DevDrone.Key, DevSeeker.Key, DevPsycho.Key })
+            {
+                Moon.Tip = "";
+                Host.Press(key);
+                Assert.Equal("Land on a moon first.", Moon.Tip);
+            }
+            Assert.Null(Rig.Instance.Bosses.Boss);
+            Assert.Equal(warnings, CerberusDirector.Warnings);
+            Assert.Equal(drones, Drones.Spawned);
+            Assert.Empty(RoundManager.Instance.SpawnedEnemies);
+        }
+
+        [Fact]
+        public void MoonsAndSettingsThatSayNoKeepScavsNetrunnersAndPsychosAway()
+        {
+            Game.Start();
+            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            int scavs = SpawnRates.SpaceScavs.Value;
+            SpawnRates.SpaceScavs.Value = 1000;
+            Moon.Land("5 Embrion");
+            try
+            {
+                Assert.Equal("never on 5 Embrion", SpaceScav.Plan);
+                Assert.Equal("never on 5 Embrion", Netrunner.Plan);
+            }
+            finally { Moon.Leave(); }
+
+            SpawnRates.SpaceScavs.Value = 0;
+            int netrunners = SpawnRates.Netrunner.Value;
+            SpawnRates.Netrunner.Value = 0;
+            Moon.Land("220 Assurance");
+            try
+            {
+                Assert.EndsWith("against 0: not this landing", SpaceScav.Plan);
+                Assert.Equal("switched off in the config", Netrunner.Plan);
+                TimeOfDay.Instance.normalizedTimeOfDay = 0.5f;
+                Host.Frames(2);
+                Assert.Empty(SpaceScav.AllLooks);
+            }
+            finally { SpawnRates.SpaceScavs.Value = scavs; SpawnRates.Netrunner.Value = netrunners; Moon.Leave(); }
+
+            Moon.Land("61 Orion");
+            try
+            {
+                int barred = CyberPsycho.Barred, spawned = CyberPsycho.Spawned;
+                Assert.False(CyberPsycho.HostSpawn(Vector3.zero));
+                Assert.Equal(barred + 1, CyberPsycho.Barred);
+                Assert.Equal(spawned, CyberPsycho.Spawned);
+            }
+            finally { Moon.Leave(); }
+        }
+
+        [Fact]
+        public void OldBirdPaysItsBountyOnlyForAPlayersKill()
+        {
+            Game.Start();
+            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            Moon.Land();
+            try
+            {
+                var tod = TimeOfDay.Instance;
+                var bySmasher = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                var byPlayer = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
+                int quota = tod.quotaFulfilled;
+                OldBird.HostDamage(bySmasher, OldBird.HealthOf(bySmasher), 1);
+                Assert.True(OldBird.IsDown(bySmasher));
+                Assert.Equal(quota, tod.quotaFulfilled);
+
+                float full = OldBird.HealthOf(byPlayer);
+                OldBird.HostDamage(byPlayer, 0f, 0);
+                OldBird.HostDamage(byPlayer, -5f, 0);
+                Assert.Equal(full, OldBird.HealthOf(byPlayer));
+                OldBird.HostDamage(byPlayer, full + 10f, 0);
+                Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
+                OldBird.HostDamage(byPlayer, 5f, 0);   // down already: no second bounty
+                Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
+                Assert.Equal(0f, OldBird.HealthOf(byPlayer));
+            }
+            finally { Moon.Leave(); }
+        }
+    }
+}
