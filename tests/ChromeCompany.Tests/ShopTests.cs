@@ -197,27 +197,34 @@ namespace ChromeCompany.Tests
         public void ANewSaveGetsTheStarterCreditsAndItemsOnce()
         {
             Game.Start();
+            // The game's Pro-flashlight, which the host's round does not list.
+            var item = ScriptableObject.CreateInstance<Item>();
+            item.itemName = "Pro-flashlight";
+            item.spawnPrefab = new GameObject("FlashlightItem", typeof(FlashlightItem), typeof(Unity.Netcode.NetworkObject));
+            item.spawnPrefab.SetActive(false);
             var items = StartOfRound.Instance.allItemsList.itemsList;
-            if (!items.Any(i => i.itemName == "Pro-flashlight"))
+            items.Insert(0, item);
+            int before = Aboard();
+            try
             {
-                var item = ScriptableObject.CreateInstance<Item>();
-                item.itemName = "Pro-flashlight";
-                item.spawnPrefab = new GameObject("FlashlightItem", typeof(FlashlightItem), typeof(Unity.Netcode.NetworkObject));
-                item.spawnPrefab.SetActive(false);
-                items.Add(item);
+                InSave("shop-starter", () =>
+                {
+                    Terminal.groupCredits = 0;
+                    Host.Frames(250);
+                    Assert.Equal(Sheets.Economy.StarterCredits.amount, Terminal.groupCredits);
+                    Assert.Equal(before + 1, Aboard());
+                    Host.Player.ConnectClientToPlayerObject();
+                    Host.Frames(250);
+                    Assert.Equal(Sheets.Economy.StarterCredits.amount, Terminal.groupCredits);
+                    Assert.Equal(before + 1, Aboard());
+                });
             }
-            InSave("shop-starter", () =>
+            finally
             {
-                Terminal.groupCredits = 0;
-                int lights = Aboard();
-                Host.Frames(250);
-                Assert.Equal(Sheets.Economy.StarterCredits.amount, Terminal.groupCredits);
-                Assert.Equal(lights + 1, Aboard());
-                Host.Player.ConnectClientToPlayerObject();
-                Host.Frames(250);
-                Assert.Equal(Sheets.Economy.StarterCredits.amount, Terminal.groupCredits);
-                Assert.Equal(lights + 1, Aboard());
-            });
+                items.Remove(item);
+                foreach (var light in UnityEngine.Object.FindObjectsOfType<FlashlightItem>(true).Where(f => !f.gameObject.activeSelf))
+                    UnityEngine.Object.DestroyImmediate(light.gameObject);
+            }
         }
 
         /// <summary>The host panel as the game shows it: Host clicked, a file picked, Confirm.</summary>
