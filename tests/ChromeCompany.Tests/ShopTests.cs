@@ -191,7 +191,7 @@ namespace ChromeCompany.Tests
             });
         }
 
-        static int Aboard() => UnityEngine.Object.FindObjectsOfType<FlashlightItem>(true).Count(f => f.isInShipRoom);
+        static int Aboard() => UnityEngine.Object.FindObjectsOfType<FlashlightItem>(true).Count(f => f.isInShipRoom && f.GetComponent<Unity.Netcode.NetworkObject>().IsSpawned);
 
         [Fact]
         public void ANewSaveGetsTheStarterCreditsAndItemsOnce()
