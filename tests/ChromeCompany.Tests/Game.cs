@@ -24,6 +24,8 @@ namespace ChromeCompany.Tests
             File.WriteAllText(Path.Combine(Folder, "config", Plugin.ConfigName),
                 "[Paths]\nContentDir = " + Path.Combine(Folder, "content") + "\n");
             Host.Start(Folder);
+            // The starter credits of a new save land a few seconds after joining.
+            Host.Frames(300);
         }
     }
 }
