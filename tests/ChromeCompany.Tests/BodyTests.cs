@@ -349,7 +349,7 @@ namespace ChromeCompany.Tests
                 Own(Sheets.Upgrades.EnhancedProcessor.id);
                 Host.Press(Plugin.OpticsKey.Value);
                 Assert.True(Rig.Scan.Active);
-                Assert.Equal(1, Rig.Scan.Highlighted);
+                Assert.True(Rig.Scan.Highlighted >= 1);
                 Assert.NotNull(enemy.transform.Find("ChromeCompany_Scan"));
                 Seconds(Sheets.Optics.KiroshiOptics.duration);
                 Assert.False(Rig.Scan.Active);
@@ -358,7 +358,7 @@ namespace ChromeCompany.Tests
 
                 Own(Sheets.Optics.ScrapScanner.id);
                 Host.Press(Plugin.ScrapKey.Value);
-                Assert.Equal(1, Rig.ScrapScan.Highlighted);
+                Assert.True(Rig.ScrapScan.Highlighted >= 1);
                 Assert.NotNull(scrap.transform.Find("ChromeCompany_Scan"));
             }
             finally

@@ -143,6 +143,7 @@ namespace ChromeCompany.Tests
             Game.Start();
             var player = Host.Player;
             int health = player.health;
+            Host.Terminal.QuitTerminal();
             Host.Terminal.groupCredits += 137;
             TimeOfDay.Instance.quotaFulfilled += 40;
             player.DamagePlayer(30);
