@@ -1,36 +1,56 @@
 // The host's part, and no more: what the mod loader and the game do around the plug-in.
 // The loader points its config folder at a folder of this machine, creates its root object and adds
-// the plug-in (Awake runs). The game sets up a round with the local player and the ship's terminal,
-// connects the local player and runs frames; typed terminal lines and key presses are passed on.
+// the plug-in (Awake runs). The game shows its main menu, hosts a session (loading the round's scene:
+// the round with the local player and the ship's terminal), connects the local player and runs
+// frames; typed terminal lines and key presses are passed on.
 using System.IO;
 using GameNetcodeStuff;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
+using UnityEngine.SceneManagement;
 
 public static class Host
 {
     public static PlayerControllerB Player;
     public static Terminal Terminal;
 
-    public static void Start(string folder)
+    /// <summary>Loads the plug-in and shows the main menu; then the player hosts a game, unless
+    /// `host` is false (the self-test hosts by itself).</summary>
+    public static void Start(string folder, bool host = true)
     {
         BepInEx.Paths.ConfigPath = Path.Combine(folder, "config");
         ES3.Folder = Path.Combine(folder, "saves");
         Directory.CreateDirectory(BepInEx.Paths.ConfigPath);
 
         // The mod loader: its root object, with the plug-in.
-        new GameObject("BepInEx_Manager").AddComponent<ChromeCompany.Plugin>();
+        var loader = new GameObject("BepInEx_Manager");
+        Object.DontDestroyOnLoad(loader);
+        loader.AddComponent<ChromeCompany.Plugin>();
 
-        // The game: a session hosted on this machine, and a round. The objects are filled in while
-        // inactive, as a scene's are before their Awake.
+        // The game: its managers outlive the scenes; the main menu comes first.
         NetworkManager.Singleton = new GameObject("NetworkManager").AddComponent<NetworkManager>();
-        NetworkManager.Singleton.StartHost();
+        GameNetworkManager.Instance = NetworkManager.Singleton.gameObject.AddComponent<GameNetworkManager>();
+        GameNetworkManager.Instance.currentSaveFileName = "LCSaveFile1";
+        Object.DontDestroyOnLoad(NetworkManager.Singleton.gameObject);
+        SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "SampleSceneRelay") Round(); };
+        EngineHost.LoadScene("MainMenu");
+        var menu = new GameObject("MenuManager").AddComponent<MenuManager>();
+        menu.MenuAudio = menu.gameObject.AddComponent<AudioSource>();
+        Frames(60);
+        if (!host) return;
+        GameNetworkManager.Instance.StartHost();
+        Frames(60);
+    }
+
+    /// <summary>The round's scene, which the game loads when a session is hosted: the round with the
+    /// local player and the ship's terminal. The objects are filled in while inactive, as a scene's are
+    /// before their Awake. Then the local player is connected.</summary>
+    static void Round()
+    {
         var world = new GameObject("Environment");
         world.SetActive(false);
-        GameNetworkManager.Instance = world.AddComponent<GameNetworkManager>();
-        GameNetworkManager.Instance.currentSaveFileName = "LCSaveFile1";
         HUDManager.Instance = world.AddComponent<HUDManager>();
         TimeOfDay.Instance = world.AddComponent<TimeOfDay>();
         RoundManager.Instance = world.AddComponent<RoundManager>();
@@ -63,9 +83,7 @@ public static class Host
             Keyword("moons", "Welcome to the exomoons catalogue.\n\n* The Company Building\n* Experimentation\n") } };
         Terminal.groupCredits = 60;
         world.SetActive(true);
-        EngineHost.RunFrame();
         Player.ConnectClientToPlayerObject();
-        Frames(60);
     }
 
     /// <summary>Types a line into the terminal as the player does, and gives what it then shows.</summary>
@@ -91,7 +109,7 @@ public static class Host
 
     public static void Frames(int count)
     {
-        for (int i = 0; i < count; i++) EngineHost.RunFrame();
+        for (int i = 0; i < count && !EngineHost.QuitRequested; i++) EngineHost.RunFrame();
     }
 
     static TerminalKeyword Keyword(string word, string text)

@@ -7,7 +7,10 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
-Host.Start(Path.GetFullPath(args.Length > 0 ? args[0] : "run"));
+// With the self-test on, the game is left to it: it hosts, plays and quits by itself.
+bool selfTest = Environment.GetEnvironmentVariable("CHROMECOMPANY_AUTOTEST") == "1";
+Host.Start(Path.GetFullPath(args.Length > 0 ? args[0] : "run"), !selfTest);
+if (selfTest) Host.Frames(int.MaxValue);
 string line;
 while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 {

@@ -421,7 +421,12 @@ public class GameNetworkManager : MonoBehaviour
     public string currentSaveFileName;
     public HostSettings lobbyHostSettings;
 
-    public void StartHost() { }
+    /// <summary>Hosts a session and loads the round's scene, as the game's Host button does.</summary>
+    public void StartHost()
+    {
+        NetworkManager.Singleton.StartHost();
+        EngineHost.LoadScene("SampleSceneRelay");
+    }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SaveItemsInShip() { }
     [MethodImpl(MethodImplOptions.NoInlining)]
