@@ -268,6 +268,7 @@ public class StartOfRound : NetworkBehaviour
     {
         foreach (PlayerControllerB player in allPlayerScripts)
         {
+            if (player.isPlayerDead) player.isPlayerControlled = true;
             player.isPlayerDead = false;
             player.health = 100;
         }
@@ -420,7 +421,12 @@ public class GameNetworkManager : MonoBehaviour
     public string currentSaveFileName;
     public HostSettings lobbyHostSettings;
 
-    public void StartHost() { }
+    /// <summary>Hosts a session and loads the round's scene, as the game's Host button does.</summary>
+    public void StartHost()
+    {
+        NetworkManager.Singleton.StartHost();
+        EngineHost.LoadScene("SampleSceneRelay");
+    }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SaveItemsInShip() { }
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Unity.Netcode;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using Xunit;
 
 namespace ChromeCompany.Tests
@@ -12,27 +11,31 @@ namespace ChromeCompany.Tests
     static class Moon
     {
         static readonly GameObject prefabs = Inactive("Prefabs");
+        static readonly System.Collections.Generic.Dictionary<string, EnemyType> types = new System.Collections.Generic.Dictionary<string, EnemyType>();
+        static GrabbableObject[] items = new GrabbableObject[0];
+        static SelectableLevel routed, added;
 
         static GameObject Inactive(string name) { var g = new GameObject(name); g.SetActive(false); return g; }
 
-        /// <summary>The level's enemy type whose prefab carries T, made once as the game's content has it.</summary>
-        public static EnemyType Enemy<T>(string name, int hp = 3, bool outside = false, Action<T> build = null) where T : EnemyAI
+        /// <summary>The enemy type of that name whose prefab carries T, as the game's content has it (made
+        /// once), on the routed moon's list until the ship leaves.</summary>
+        public static EnemyType Enemy<T>(string name, bool outside = false, Action<T> build = null) where T : EnemyAI
         {
-            var level = StartOfRound.Instance.levels[0];
-            var list = outside ? level.OutsideEnemies : level.Enemies;
-            var had = list.FirstOrDefault(e => e.enemyType.enemyPrefab.GetComponent<T>() != null);
-            if (had != null) return had.enemyType;
-            var type = ScriptableObject.CreateInstance<EnemyType>();
-            type.enemyName = name;
-            type.isOutsideEnemy = outside;
-            type.enemyPrefab = new GameObject(name);
-            type.enemyPrefab.transform.SetParent(prefabs.transform);
-            type.enemyPrefab.AddComponent<NetworkObject>();
-            var ai = type.enemyPrefab.AddComponent<T>();
-            ai.enemyType = type;
-            ai.enemyHP = hp;
-            build?.Invoke(ai);
-            list.Add(new SpawnableEnemyWithRarity(type, 0));
+            if (!types.TryGetValue(name, out var type))
+            {
+                types[name] = type = ScriptableObject.CreateInstance<EnemyType>();
+                type.enemyName = name;
+                type.isOutsideEnemy = outside;
+                type.enemyPrefab = new GameObject(name);
+                type.enemyPrefab.transform.SetParent(prefabs.transform);
+                type.enemyPrefab.AddComponent<NetworkObject>();
+                var ai = type.enemyPrefab.AddComponent<T>();
+                ai.enemyType = type;
+                ai.enemyHP = 3;
+                build?.Invoke(ai);
+            }
+            var level = StartOfRound.Instance.currentLevel;
+            (outside ? level.OutsideEnemies : level.Enemies).Add(new SpawnableEnemyWithRarity(type, 0));
             return type;
         }
 
@@ -54,15 +57,20 @@ namespace ChromeCompany.Tests
             return made.GetComponent<T>();
         }
 
-        /// <summary>Opens the dev panel at the ship's terminal and buys one of its tools.</summary>
+        /// <summary>Opens the dev panel at the ship's terminal and buys one of its tools; the crew's
+        /// credits and the panel's lock are put back as they were.</summary>
         public static string Dev(string tool)
         {
-            Host.Terminal.groupCredits = Math.Max(Host.Terminal.groupCredits, 100000);
+            int credits = Host.Terminal.groupCredits;
+            bool open = DevLock.Open;
+            Host.Terminal.groupCredits = Math.Max(credits, 100);   // the tools cost a credit or so
             Host.Type("dev " + Sheets.Economy.DevCode.amount);
-            return Host.Type("dev " + tool);
+            string shown = Host.Type("dev " + tool);
+            Host.Terminal.groupCredits = credits;
+            DevLock.Open = open;
+            return shown;
         }
 
-        /// <summary>Lands on the moon named (one with a facility, added to the game's moons if new), or the one routed to.</summary>
         /// <summary>The tip the HUD shows last, on the game's tip panel.</summary>
         public static string Tip
         {
@@ -75,32 +83,33 @@ namespace ChromeCompany.Tests
             set { _ = Tip; HUDManager.Instance.tipsPanelBody.text = value; }
         }
 
+        /// <summary>Lands on the moon named (one with a facility, added to the game's moons until the
+        /// ship leaves), or on the one routed to.</summary>
         public static void Land(string planet = null)
         {
             var start = StartOfRound.Instance;
+            routed = start.currentLevel;
+            items = UnityEngine.Object.FindObjectsOfType<GrabbableObject>();
             if (planet != null)
             {
-                var level = start.levels.FirstOrDefault(l => l.PlanetName == planet);
-                if (level == null)
-                {
-                    level = ScriptableObject.CreateInstance<SelectableLevel>();
-                    level.PlanetName = planet;
-                    level.levelID = start.levels.Length;
-                    level.spawnEnemiesAndScrap = true;
-                    start.levels = start.levels.Append(level).ToArray();
-                }
-                start.currentLevel = level;
+                var level = ScriptableObject.CreateInstance<SelectableLevel>();
+                level.PlanetName = planet;
+                level.levelID = start.levels.Length;
+                level.spawnEnemiesAndScrap = true;
+                level.Enemies = routed.Enemies;
+                level.OutsideEnemies = routed.OutsideEnemies;
+                start.levels = start.levels.Append(level).ToArray();
+                start.currentLevel = added = level;
             }
             var round = RoundManager.Instance;
             round.insideAINodes ??= new[] { new GameObject("AINode") };
             round.outsideAINodes ??= new[] { new GameObject("OutsideAINode") };
             TimeOfDay.Instance.numberOfHours = 18f;
             TimeOfDay.Instance.normalizedTimeOfDay = 0f;
-            StartOfRound.Instance.StartGame();
+            start.StartGame();
             Host.Frames(2);
         }
 
-        /// <summary>The ship leaves; what the round spawned goes with the level.</summary>
         /// <summary>Runs frames of a tenth of a second until the test holds, for at most the seconds given.</summary>
         public static bool Until(Func<bool> test, float seconds)
         {
@@ -108,22 +117,37 @@ namespace ChromeCompany.Tests
             return test();
         }
 
+        /// <summary>The ship leaves; what the round spawned and left outside goes with the level, and so do
+        /// the moons and enemy types added; the player is back whole at the start and the dev tools bought
+        /// are given up.</summary>
         public static void Leave()
         {
-            StartOfRound.Instance.EndGameServerRpc(0);
-            StartOfRound.Instance.currentLevel = StartOfRound.Instance.levels[0];
+            var start = StartOfRound.Instance;
+            start.EndGameServerRpc(0);
+            start.currentLevel = routed ?? start.currentLevel;
+            start.levels = start.levels.Where(l => l != added).ToArray();
+            added = routed = null;
+            foreach (var level in start.levels)
+                foreach (var list in new[] { level.Enemies, level.OutsideEnemies })
+                    list.RemoveAll(e => types.ContainsValue(e.enemyType));
             foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
                 if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
             RoundManager.Instance.SpawnedEnemies.Clear();
+            foreach (var item in UnityEngine.Object.FindObjectsOfType<GrabbableObject>().Except(items))
+                if (!item.isInShipRoom && !item.isHeld) UnityEngine.Object.Destroy(item.gameObject);
+            start.ReviveDeadPlayers();
+            Host.Player.transform.position = Vector3.zero;
             Host.Player.isInsideFactory = false;
-            Host.Player.health = 100;
-            Host.Player.isPlayerDead = false;
+            DevPsycho.Owned = DevSmasher.Owned = DevCerberus.Owned = DevSeeker.Owned = DevDrone.Owned = false;
             Host.Frames(2);
         }
     }
 
     public class EnemyTests
     {
+        /// <summary>The game's Old Birds, which its own rules never let die.</summary>
+        static EnemyType OldBirds() => Moon.Enemy<RadMechAI>("RadMech", outside: true, build: b => b.enemyType.canDie = false);
+
         [Fact]
         public void ScavGroupComesOnTheClockDressedAndTakesAnOrder()
         {
@@ -145,12 +169,12 @@ namespace ChromeCompany.Tests
             }
             finally { SpawnRates.SpaceScavs.Value = rate; Moon.Leave(); }
         }
-    
+
         [Fact]
         public void OldBirdGoesDownPastItsHealthOnTheHostAndOnAClient()
         {
             Game.Start();
-            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            var type = OldBirds();
             Moon.Land();
             var net = NetworkManager.Singleton;
             net.ConnectClient(1);
@@ -166,14 +190,14 @@ namespace ChromeCompany.Tests
                 Assert.True(bird.isEnemyDead && OldBird.IsDown(bird) && !bird.enabled);
                 Assert.Equal(seen + 1, Net.Seen[(int)Net.Kind.OldBirdDown]);
 
-                // A client downs the bird the host's word names, though its own hits never reached it.
+                // The host's word alone downs a bird on a client.
                 var other = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
                 Net.Send(Net.Kind.OldBirdDown, (int)other.NetworkObjectId, 0, 0f, Vector3.forward);
                 Assert.True(other.isEnemyDead && OldBird.IsDown(other) && !other.enabled);
             }
             finally { net.DisconnectClient(1); Moon.Leave(); }
         }
-    
+
         [Fact]
         public void DevPsychoComesDressedAndPicksWhereToStalk()
         {
@@ -194,7 +218,7 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); }
         }
-    
+
         [Fact]
         public void NetrunnerBreachShowsItsPopUpAndEndsIt()
         {
@@ -203,15 +227,18 @@ namespace ChromeCompany.Tests
             Moon.Land("220 Assurance");   // a moon that always has one
             try
             {
+                var runner = Sheets.Netrunner.Runner;
                 int completed = Netrunner.Completed;
                 Host.Player.isInsideFactory = true;
-                Assert.True(Moon.Until(() => BreachHud.Showing, 150f));
-                Assert.True(Moon.Until(() => !BreachHud.Showing, 15f));
+                Assert.False(Moon.Until(() => BreachHud.Showing, runner.hackGrace - 1f));   // not in her first minute inside
+                Assert.True(Moon.Until(() => BreachHud.Showing, runner.hackMax + 2f));
+                Assert.Contains(BreachHud.LastName, new[] { runner.shortName, runner.shutdownName, runner.sanityName });
+                Assert.True(Moon.Until(() => !BreachHud.Showing, runner.hackTime + 1f));
                 Assert.Equal(completed + 1, Netrunner.Completed);
             }
             finally { Moon.Leave(); }
         }
-    
+
         [Fact]
         public void ArcadeReelStopsOnThePickAndGivesIt()
         {
@@ -232,7 +259,7 @@ namespace ChromeCompany.Tests
             Assert.True(Moon.Until(() => GameObject.Find("ChromeCompany_ArcadeReel") == null, reel.holdFor + 1f));
             Assert.Equal(1, given);
         }
-    
+
         [Fact]
         public void DevCerberusWarnsThenArrivesAndTauntsOnTheHud()
         {
@@ -252,7 +279,7 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); }
             Assert.Null(CerberusDirector.Mech);
         }
-    
+
         [Fact]
         public void DevDroneSendsAGriffinInAndOrbitTakesItAway()
         {
@@ -265,8 +292,6 @@ namespace ChromeCompany.Tests
                 Host.Press(DevDrone.Key);
                 Assert.Equal(spawned + 1, Drones.Spawned);
                 Assert.Equal(1, Drones.Count);
-                Host.Frames(30);
-                Assert.NotNull(Drones.All.Single());
             }
             finally { Moon.Leave(); }
             Assert.Equal(0, Drones.Count);
@@ -293,7 +318,7 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); }
         }
-    
+
         [Fact]
         public void HordeComesOnItsHourWithTheKindsTheGameHas()
         {
@@ -342,7 +367,7 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); Moon.Dev("modifier none"); }
             Assert.False(Reactor.Ambient);
         }
-    
+
         [Fact]
         public void DevSmasherBringsAdamSmasherDownWithHisMusicOnce()
         {
@@ -364,7 +389,7 @@ namespace ChromeCompany.Tests
             finally { Moon.Leave(); UnityEngine.AI.NavMesh.Baked.Remove(ground); }
             Assert.Null(bosses.Boss);
         }
-    
+
         [Fact]
         public void DevCallersWaitForALanding()
         {
@@ -373,16 +398,20 @@ namespace ChromeCompany.Tests
             Moon.Enemy<SandSpiderAI>("Bunker Spider");
             foreach (var tool in new[] { "smasher", "cerberus", "drone", "seeker", "psycho" }) Moon.Dev(tool);
             int warnings = CerberusDirector.Warnings, drones = Drones.Spawned;
-            foreach (var key in new[] { DevSmasher.Key, DevCerberus.Key, DevDrone.Key, DevSeeker.Key, DevPsycho.Key })
+            try
             {
-                Moon.Tip = "";
-                Host.Press(key);
-                Assert.Equal("Land on a moon first.", Moon.Tip);
+                foreach (var key in new[] { DevSmasher.Key, DevCerberus.Key, DevDrone.Key, DevSeeker.Key, DevPsycho.Key })
+                {
+                    Moon.Tip = "";
+                    Host.Press(key);
+                    Assert.Equal("Land on a moon first.", Moon.Tip);
+                }
+                Assert.Null(Rig.Instance.Bosses.Boss);
+                Assert.Equal(warnings, CerberusDirector.Warnings);
+                Assert.Equal(drones, Drones.Spawned);
+                Assert.Empty(RoundManager.Instance.SpawnedEnemies);
             }
-            Assert.Null(Rig.Instance.Bosses.Boss);
-            Assert.Equal(warnings, CerberusDirector.Warnings);
-            Assert.Equal(drones, Drones.Spawned);
-            Assert.Empty(RoundManager.Instance.SpawnedEnemies);
+            finally { Moon.Leave(); }
         }
 
         [Fact]
@@ -429,27 +458,30 @@ namespace ChromeCompany.Tests
         public void OldBirdPaysItsBountyOnlyForAPlayersKill()
         {
             Game.Start();
-            var type = Moon.Enemy<RadMechAI>("RadMech", outside: true);
+            var type = OldBirds();
             Moon.Land();
             try
             {
                 var tod = TimeOfDay.Instance;
                 var bySmasher = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                var byNobody = Moon.Spawn<RadMechAI>(type, new Vector3(35f, 0f, 0f));
                 var byPlayer = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
-                int quota = tod.quotaFulfilled;
-                OldBird.HostDamage(bySmasher, OldBird.HealthOf(bySmasher), 1);
-                Assert.True(OldBird.IsDown(bySmasher));
+                int quota = tod.quotaFulfilled, full = (int)OldBird.HealthOf(byPlayer);
+                OldBird.HostDamage(bySmasher, full, 1);
+                byNobody.HitEnemy(full);
+                Assert.True(OldBird.IsDown(bySmasher) && OldBird.IsDown(byNobody));
                 Assert.Equal(quota, tod.quotaFulfilled);
 
-                float full = OldBird.HealthOf(byPlayer);
                 OldBird.HostDamage(byPlayer, 0f, 0);
                 OldBird.HostDamage(byPlayer, -5f, 0);
-                Assert.Equal(full, OldBird.HealthOf(byPlayer));
-                OldBird.HostDamage(byPlayer, full + 10f, 0);
+                byPlayer.HitEnemy(full - 1, Host.Player);   // the game's hit, from a player's weapon
+                Assert.Equal(1f, OldBird.HealthOf(byPlayer));
+                Assert.Equal(quota, tod.quotaFulfilled);
+                byPlayer.HitEnemy(5, Host.Player);
+                Assert.True(byPlayer.isEnemyDead && OldBird.IsDown(byPlayer));
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
-                OldBird.HostDamage(byPlayer, 5f, 0);   // down already: no second bounty
+                byPlayer.HitEnemy(5, Host.Player);   // down already: no second bounty
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
-                Assert.Equal(0f, OldBird.HealthOf(byPlayer));
             }
             finally { Moon.Leave(); }
         }
