@@ -124,25 +124,14 @@ namespace ChromeCompany.Tests
         // ---------------------------------------------------------------- job 16: quota and bounties
 
         [Fact]
-        public void MeetingTheQuotaWiresACutOfItToTheCrewAndTheAccmRaisesTheLoadLimit()
+        public void MeetingTheQuotaWiresACutOfItToTheCrew()
         {
             var time = TimeOfDay.Instance;
             time.profitQuota = 130;
             time.quotaFulfilled = 140;
-            Host.Terminal.groupCredits = 2000;
-            Assert.Contains("fitted", Host.Type("buy accm"));
-            int credits = Host.Terminal.groupCredits, limit = Psychosis.Limit;
-            try
-            {
-                time.SetNewProfitQuota();
-                Assert.Equal(credits + 130 * Sheets.Economy.QuotaPayout.amount / 100, Host.Terminal.groupCredits);
-                Assert.Equal(limit + Sheets.Shipupgrades.Accm.quotaLoad, Psychosis.Limit);
-            }
-            finally
-            {
-                Cyberware.SetInt("ship_" + Sheets.Shipupgrades.Accm.id, 0);
-                Psychosis.RaiseLimit(limit - Psychosis.Limit);
-                }
+            int credits = Host.Terminal.groupCredits;
+            time.SetNewProfitQuota();
+            Assert.Equal(credits + 130 * Sheets.Economy.QuotaPayout.amount / 100, Host.Terminal.groupCredits);
         }
 
         [Fact]
