@@ -53,11 +53,13 @@ public static class Host
         world.SetActive(false);
         HUDManager.Instance = world.AddComponent<HUDManager>();
         TimeOfDay.Instance = world.AddComponent<TimeOfDay>();
+        TimeOfDay.Instance.numberOfHours = 18;
         RoundManager.Instance = world.AddComponent<RoundManager>();
         StartOfRound.Instance = world.AddComponent<StartOfRound>();
         var level = ScriptableObject.CreateInstance<SelectableLevel>();
         level.PlanetName = "41 Experimentation";
         level.sceneName = "Level1Experimentation";
+        level.spawnEnemiesAndScrap = true;
         StartOfRound.Instance.levels = new[] { level };
         StartOfRound.Instance.currentLevel = level;
         Player = new GameObject("Player").AddComponent<PlayerControllerB>();
