@@ -22,7 +22,7 @@ namespace ChromeCompany
         private static Sheets.NetrunnerRow Row => Sheets.Netrunner.Runner;
 
         private static GameObject popup;
-        private static TextMeshProUGUI title, label;
+        private static TextMeshProUGUI label;
         private static Image icon, fill;
         private static AudioSource loop;
         private static float from, to;
@@ -92,8 +92,7 @@ namespace ChromeCompany
                     float left = Mathf.Max(0f, to - Time.time);
                     fill.fillAmount = Mathf.InverseLerp(from, to, Time.time);
                     label.text = LastName + "  <size=70%>" + left.ToString("0.0") + "s</size>";
-                    // The title flickers, and each part is torn aside on about a third of the frames.
-                    title.alpha = Random.value < 0.15f ? 0.35f : 1f;
+                    // Each part is torn aside on about a third of the frames.
                     foreach (KeyValuePair<RectTransform, Vector2> part in torn)
                         if (part.Key != null)
                             part.Key.anchoredPosition = part.Value + (Random.value < 0.3f ? new Vector2(Random.Range(-40f, 40f), Random.Range(-4f, 4f)) : Vector2.zero);
@@ -140,7 +139,7 @@ namespace ChromeCompany
             icon.preserveAspect = true;
             Place(icon, new Vector2(-220f, 0f), new Vector2(88f, 88f));
 
-            title = NewText(rect, font, red, 34f);
+            TextMeshProUGUI title = NewText(rect, font, red, 34f);
             title.text = Row.title;
             Place(title, new Vector2(50f, 30f), new Vector2(440f, 40f));
             label = NewText(rect, font, Color.white, 24f);

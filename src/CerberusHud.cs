@@ -65,8 +65,7 @@ namespace ChromeCompany
                 tauntEnds = now + Row.tauntFor;
                 tauntAt = tauntEnds + Random.Range(Row.tauntMin, Row.tauntMax);
             }
-            // The line stutters as it shows, as if the signal came through badly.
-            line.enabled = now < tauntEnds && Random.value > 0.08f;
+            line.enabled = now < tauntEnds;
 
             if (now >= glitchAt)
             {
