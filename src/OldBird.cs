@@ -66,7 +66,7 @@ namespace ChromeCompany
 
         public static void HostSetHealth(ulong id, float hp) { health[id] = hp; }
 
-        /// <summary>Host: takes damage off the bird; by is 0 for a player, 1 for Adam Smasher, 2 for the reactor.</summary>
+        /// <summary>Host: takes damage off the bird; by is 0 for a player, 1 for Adam Smasher, 2 for the reactor, 3 for a hit from nobody.</summary>
         public static void HostDamage(RadMechAI bird, float damage, int by)
         {
             if (!Net.IsHost || IsDown(bird) || damage <= 0f) return;
