@@ -13,12 +13,9 @@ using BepInEx.Logging;
 
 namespace BepInEx
 {
-    /// <summary>Base of a plug-in: Info from its [BepInPlugin], a log named after it, and a settings
-    /// file named after its GUID in Paths.ConfigPath.</summary>
+    /// <summary>Base of a plug-in: Info from its [BepInPlugin] and a log named after it.</summary>
     public class BaseUnityPlugin : UnityEngine.MonoBehaviour
     {
-        ConfigFile config;
-
         protected BaseUnityPlugin()
         {
             var meta = GetType().GetCustomAttribute<BepInPlugin>();
@@ -28,7 +25,6 @@ namespace BepInEx
 
         public PluginInfo Info { get; }
         protected ManualLogSource Logger { get; }
-        public ConfigFile Config => config ??= new ConfigFile(Path.Combine(Paths.ConfigPath, Info.Metadata.GUID + ".cfg"), false, Info.Metadata);
     }
 
     [AttributeUsage(AttributeTargets.Class)]

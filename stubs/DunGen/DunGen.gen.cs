@@ -17,7 +17,6 @@ namespace DunGen
     public class IntRange
     {
         public int Min, Max;
-        public IntRange() { }
         public IntRange(int min, int max) { Min = min; Max = max; }
     }
 

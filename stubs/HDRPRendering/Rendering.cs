@@ -93,7 +93,6 @@ namespace UnityEngine.Rendering
 
     public class VolumeComponent : ScriptableObject
     {
-        public bool active = true;
         ReadOnlyCollection<VolumeParameter> found;
 
         // Its parameters are its VolumeParameter fields, as the engine collects them.
@@ -119,12 +118,6 @@ namespace UnityEngine.Rendering
             component.SetAllOverridesTo(overrides);
             components.Add(component);
             return component;
-        }
-
-        public bool TryGet<T>(out T component) where T : VolumeComponent
-        {
-            component = components.OfType<T>().FirstOrDefault();
-            return component != null;
         }
     }
 

@@ -64,7 +64,6 @@ namespace UnityEngine.InputSystem
                 {
                     bool down = state.Get(k.keyCode);
                     if (down && !k.down) k.downFrame = frame + 1;
-                    if (!down && k.down) k.upFrame = frame + 1;
                     k.down = down;
                 }
             }
@@ -74,11 +73,8 @@ namespace UnityEngine.InputSystem
     public class Mouse
     {
         public static Mouse current { get; } = new Mouse();
-        public Vector2Control position = new Vector2Control();
         public Vector2Control delta = new Vector2Control();
-        public Vector2Control scroll = new Vector2Control();
         public ButtonControl leftButton = new ButtonControl();
-        public ButtonControl rightButton = new ButtonControl();
     }
 
     public class InputAction
@@ -99,10 +95,9 @@ namespace UnityEngine.InputSystem.Controls
     {
         internal Keyboard keyboard;
         internal bool down;
-        internal int downFrame = -1, upFrame = -1;
+        internal int downFrame = -1;
         public bool isPressed { get { keyboard?.Update(); return down; } }
         public bool wasPressedThisFrame { get { keyboard?.Update(); return downFrame == Time.frameCount; } }
-        public bool wasReleasedThisFrame { get { keyboard?.Update(); return upFrame == Time.frameCount; } }
     }
 
     public class KeyControl : ButtonControl

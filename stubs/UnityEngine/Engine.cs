@@ -113,14 +113,12 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waitingOn;
         int frame;
@@ -129,14 +127,12 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { owner = owner, routine = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             running.Add(c);
             c.Step();
             return c;
         }
-
-        internal static void Stop(Predicate<Coroutine> which) { foreach (var c in running) if (which(c)) c.done = true; }
 
         // Runs the routine to its next wait; a yielded IEnumerator runs nested, and the routine
         // goes on in the same step when it ends. An exception is logged and ends the coroutine.

@@ -19,7 +19,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -33,7 +32,6 @@ namespace UnityEngine
         public SceneManagement.Scene scene => new SceneManagement.Scene(transform.root.gameObject.sceneHandle);
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -179,7 +177,6 @@ namespace UnityEngine
         internal override void SetName(string value) => go.name = value;
         public bool CompareTag(string tag) => go.tag == tag;
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() => go.GetComponent<T>();
         public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
         public T[] GetComponents<T>() => go.GetComponents<T>();
@@ -240,8 +237,6 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(c => c.owner == this && c.routine == routine);
-        public void StopAllCoroutines() => Coroutine.Stop(c => c.owner == this);
     }
 
     // Unity's messages: instance methods found by name on the script's class or its bases.

@@ -86,7 +86,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => Live<T>(false).FirstOrDefault();
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => Live<T>(includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Live<T>(false).ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Live<T>(includeInactive).ToArray();
         public static Object[] FindObjectsOfType(Type type) => Live<Object>(false).Where(type.IsInstanceOfType).ToArray();
@@ -96,7 +95,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original) => Clone(original, null, true, null, null);
 
         // A copy of a plain object (material, mesh, asset): every field copied, a new identity.
         internal virtual Object CloneAsset()
@@ -159,11 +157,7 @@ namespace UnityEngine
         }
     }
 
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
+    public class UnityException : Exception { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class DefaultExecutionOrderAttribute : Attribute

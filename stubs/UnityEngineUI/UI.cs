@@ -25,7 +25,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
         public RectTransform rectTransform => transform as RectTransform;
         // The nearest canvas above it, as the engine finds it.
         public Canvas canvas => GetComponentInParent<Canvas>();
