@@ -6,11 +6,7 @@ namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
     public enum NavMeshCollectGeometry { RenderMeshes, PhysicsColliders }
-    public enum ObstacleAvoidanceType
-    {
-        NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance,
-        GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance,
-    }
+    public enum ObstacleAvoidanceType { NoObstacleAvoidance, HighQualityObstacleAvoidance }
 
     public struct NavMeshHit
     {
@@ -107,7 +103,7 @@ namespace Unity.AI.Navigation
     using UnityEngine;
     using UnityEngine.AI;
 
-    public enum CollectObjects { All, Volume, Children, MarkedWithModifier }
+    public enum CollectObjects { All, Volume }
 
     public class NavMeshSurface : MonoBehaviour
     {

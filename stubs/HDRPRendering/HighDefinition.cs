@@ -3,8 +3,8 @@
 // Inert: they keep what is set on them and draw nothing.
 namespace UnityEngine.Rendering.HighDefinition
 {
-    public enum LightUnit { Lumen, Candela, Lux, Nits, Ev100 }
-    public enum DepthOfFieldMode { Off, UsePhysicalCamera, Manual }
+    public enum LightUnit { Lumen, Candela }
+    public enum DepthOfFieldMode { Off, Manual }
     public enum FogColorMode { ConstantColor, SkyColor }
 
     public class DepthOfFieldModeParameter : VolumeParameter<DepthOfFieldMode>

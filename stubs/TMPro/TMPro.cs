@@ -7,7 +7,7 @@ namespace TMPro
 {
     public enum FontStyles { Normal = 0, Bold = 1 }
     public enum TextOverflowModes { Overflow = 0 }
-    public enum TMP_VertexDataUpdateFlags { None = 0, Colors32 = 16 }
+    public enum TMP_VertexDataUpdateFlags { Colors32 = 16 }
     public enum TextAlignmentOptions
     {
         TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516,

@@ -6,9 +6,9 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorCullingMode { AlwaysAnimate }
+    public enum AnimatorUpdateMode { Normal }
+    public enum AnimatorControllerParameterType { Bool = 4 }
 
     public sealed class AnimationClip : Object
     {

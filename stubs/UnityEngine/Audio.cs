@@ -6,11 +6,11 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
-    public enum AudioClipLoadType { DecompressOnLoad, CompressedInMemory, Streaming }
+    public enum AudioClipLoadType { DecompressOnLoad }
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-    public enum AudioSourceCurveType { CustomRolloff, SpatialBlend, ReverbZoneMix, Spread }
-    public enum AudioReverbPreset { Off, User = 27 }
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum AudioSourceCurveType { CustomRolloff }
+    public enum AudioReverbPreset { User = 27 }
+    public enum FFTWindow { Blackman }
 
     public sealed class AudioClip : Object
     {

@@ -23,7 +23,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
+        public enum Result { InProgress, Success, ConnectionError }
 
         public string url { get; set; }
         public DownloadHandler downloadHandler { get; set; }

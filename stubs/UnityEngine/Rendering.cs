@@ -9,19 +9,19 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
     public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { RGBA32 = 4 }
     public enum RenderTextureFormat { ARGB32 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    public enum RenderTextureReadWrite { Linear, sRGB }
     public enum SpriteMeshType { FullRect, Tight }
-    public enum MaterialGlobalIlluminationFlags { None, RealtimeEmissive, BakedEmissive, EmissiveIsBlack = 4 }
+    public enum MaterialGlobalIlluminationFlags { None, RealtimeEmissive, EmissiveIsBlack = 4 }
     public enum LightType { Spot, Directional, Point }
-    public enum LightShadows { None, Hard, Soft }
-    public enum LineAlignment { View, TransformZ }
-    public enum LineTextureMode { Stretch, Tile }
-    public enum SkinQuality { Auto, Bone1, Bone2, Bone4 = 4 }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum LightShadows { None }
+    public enum LineAlignment { View }
+    public enum LineTextureMode { Stretch }
+    public enum SkinQuality { Auto, Bone4 = 4 }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     public class Shader : Object
     {
