@@ -10,10 +10,7 @@ namespace UnityEngine
     public enum AnimatorUpdateMode { Normal }
     public enum AnimatorControllerParameterType { Bool = 4 }
 
-    public sealed class AnimationClip : Object
-    {
-        public float length { get; set; }
-    }
+    public sealed class AnimationClip : Object { }
 
     public struct AnimatorClipInfo
     {

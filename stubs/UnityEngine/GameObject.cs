@@ -252,8 +252,6 @@ namespace UnityEngine
             return found[(type, name)] = m;
         }
 
-        internal static bool Has(Object target, string name) => Find(target.GetType(), name) != null;
-
         // Calls the message; an exception is logged and the frame goes on, as in Unity. A Start that
         // returns IEnumerator runs as a coroutine.
         internal static void Call(Object target, string name)
