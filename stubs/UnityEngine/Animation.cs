@@ -6,14 +6,11 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorCullingMode { AlwaysAnimate }
+    public enum AnimatorUpdateMode { Normal }
+    public enum AnimatorControllerParameterType { Bool = 4 }
 
-    public sealed class AnimationClip : Object
-    {
-        public float length { get; set; }
-    }
+    public sealed class AnimationClip : Object { }
 
     public struct AnimatorClipInfo
     {
