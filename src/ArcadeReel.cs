@@ -90,16 +90,7 @@ namespace ChromeCompany
 
         private static TextMeshProUGUI NewText(RectTransform parent, TMP_FontAsset font, Color color, float size, float y, float height)
         {
-            var go = new GameObject("text", typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            var text = go.AddComponent<TextMeshProUGUI>();
-            if (font != null) text.font = font;
-            text.fontSize = size;
-            text.color = color;
-            text.alignment = TextAlignmentOptions.Center;
-            text.raycastTarget = false;
-            text.enableWordWrapping = false;
-            text.overflowMode = TextOverflowModes.Overflow;
+            var text = BreachHud.NewText(parent, font, color, size, TextAlignmentOptions.Center);
             RectTransform rt = text.rectTransform;
             rt.anchorMin = new Vector2(0f, 1f);
             rt.anchorMax = new Vector2(1f, 1f);

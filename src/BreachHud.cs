@@ -177,7 +177,8 @@ namespace ChromeCompany
             return image;
         }
 
-        private static TextMeshProUGUI NewText(Transform parent, TMP_FontAsset font, Color color, float size)
+        internal static TextMeshProUGUI NewText(Transform parent, TMP_FontAsset font, Color color, float size,
+            TextAlignmentOptions align = TextAlignmentOptions.Left)
         {
             var go = new GameObject("text", typeof(RectTransform));
             go.transform.SetParent(parent, false);
@@ -185,7 +186,7 @@ namespace ChromeCompany
             if (font != null) text.font = font;
             text.fontSize = size;
             text.color = color;
-            text.alignment = TextAlignmentOptions.Left;
+            text.alignment = align;
             text.raycastTarget = false;
             text.enableWordWrapping = false;
             text.overflowMode = TextOverflowModes.Overflow;
