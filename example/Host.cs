@@ -62,6 +62,11 @@ public static class Host
         level.spawnEnemiesAndScrap = true;
         StartOfRound.Instance.levels = new[] { level };
         StartOfRound.Instance.currentLevel = level;
+        // The ship's suit that the plug-in names: its material with a colour map, as on the rack.
+        var orange = new Material(Shader.Find("HDRP/Lit"));
+        orange.SetTexture("_BaseColorMap", new Texture2D(4, 4));
+        orange.SetColor("_BaseColor", Color.white);
+        StartOfRound.Instance.unlockablesList.unlockables.Add(new UnlockableItem { unlockableName = "Orange suit", alreadyUnlocked = true, suitMaterial = orange });
         Player = new GameObject("Player").AddComponent<PlayerControllerB>();
         Player.transform.SetParent(world.transform);
         Player.playerUsername = "Player";

@@ -104,7 +104,7 @@ namespace UnityEngine
         public int anisoLevel { get; set; } = 1;
     }
 
-    // A texture holds its pixels, rows bottom-up as in Unity. Images are not decoded.
+    // A texture holds its pixels, rows bottom-up as in Unity.
     public sealed class Texture2D : Texture
     {
         static Texture2D white;
@@ -138,7 +138,29 @@ namespace UnityEngine
         // Nothing is rendered, so there is nothing to read back.
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-        public bool LoadImage(byte[] data) => ImageConversion.LoadImage(this, data);
+        // A PNG is decoded (BigGustave): the texture takes the picture's size and pixels. What cannot
+        // be read leaves the texture as it was.
+        public bool LoadImage(byte[] data)
+        {
+            BigGustave.Png png;
+            Color32[] read;
+            try
+            {
+                png = BigGustave.Png.Open(data);
+                read = new Color32[png.Width * png.Height];
+                for (int y = 0; y < png.Height; y++)
+                    for (int x = 0; x < png.Width; x++)
+                    {
+                        var p = png.GetPixel(x, png.Height - 1 - y);
+                        read[y * png.Width + x] = new Color32(p.R, p.G, p.B, p.A);
+                    }
+            }
+            catch (Exception) { return false; }
+            width = png.Width;
+            height = png.Height;
+            pixels = read;
+            return true;
+        }
 
         // A real PNG (8-bit RGBA) of the pixels.
         public byte[] EncodeToPNG()
@@ -178,8 +200,7 @@ namespace UnityEngine
 
     public class ImageConversion
     {
-        // Images are not decoded here: the texture is left as it was.
-        public static bool LoadImage(Texture2D tex, byte[] data) => false;
+        public static bool LoadImage(Texture2D tex, byte[] data) => tex.LoadImage(data);
     }
 
     public class Graphics

@@ -140,5 +140,22 @@ namespace ChromeCompany.Tests
             Assert.Empty(Content.Clips("no_such_sound"));
             Assert.Null(Content.GlowTexture("no_such_glow"));
         }
+
+        [Fact]
+        public void ASuitPictureIsReadWithItsSizeAndPixelsAndAFileThatIsNoPictureIsNot()
+        {
+            Game.Start();
+            string folder = Path.Combine(Content.DataDir, "override");
+            Directory.CreateDirectory(folder);
+            var drawn = new Texture2D(6, 3);
+            drawn.SetPixel(5, 2, Color.red);
+            File.WriteAllBytes(Path.Combine(folder, "picture_test.png"), drawn.EncodeToPNG());
+            File.WriteAllText(Path.Combine(folder, "no_picture_test.png"), "not a picture");
+
+            Texture2D read = CustomSuits.Picture("picture_test.png", "test");
+            Assert.Equal((6, 3), (read.width, read.height));
+            Assert.Equal(new Color32(255, 0, 0, 255), read.GetPixels32()[17]);
+            Assert.Null(CustomSuits.Picture("no_picture_test.png", "test"));
+        }
     }
 }
