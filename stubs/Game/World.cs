@@ -1,5 +1,6 @@
 // Stand-in for the game: hazards and props on the map (landmines, turrets, doors, triggers) and the
-// kinds the plug-in only names. Switches and modes are kept; an explosion hurts the local player in its range.
+// kinds the plug-in only names. Switches and modes are kept; an explosion hurts the local player and hits
+// the enemies in its range.
 using System.Runtime.CompilerServices;
 using GameNetcodeStuff;
 using UnityEngine;
@@ -20,10 +21,15 @@ public class Landmine : Unity.Netcode.NetworkBehaviour, IHittable
         return true;
     }
 
-    /// <summary>The local player dies within killRange and takes nonLethalDamage within damageRange.</summary>
+    /// <summary>The local player dies within killRange and takes nonLethalDamage within damageRange; an enemy this
+    /// machine owns, within damageRange and 4.5 m, is hit with a force of 6.</summary>
     public static void SpawnExplosion(Vector3 explosionPosition, bool spawnExplosionEffect, float killRange, float damageRange,
         int nonLethalDamage = 0, float physicsForce = 0f, GameObject overridePrefab = null, bool goThroughCar = false)
     {
+        if (RoundManager.Instance != null)
+            foreach (EnemyAI enemy in RoundManager.Instance.SpawnedEnemies.ToArray())
+                if (enemy != null && enemy.IsOwner && Vector3.Distance(enemy.transform.position, explosionPosition) < Mathf.Min(damageRange, 4.5f))
+                    enemy.HitEnemyOnLocalClient(6);
         PlayerControllerB player = GameNetworkManager.Instance != null ? GameNetworkManager.Instance.localPlayerController : null;
         if (player == null || player.isPlayerDead) return;
         float distance = Vector3.Distance(player.transform.position, explosionPosition);
