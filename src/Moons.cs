@@ -429,16 +429,16 @@ namespace ChromeCompany
         {
             // The row's Seeker Mines, each at a minute between seekerFrom and seekerTo (from now
             // on, if the landing is late).
-            for (int i = 0; i < Row.seekers; i++)
+            for (int i = 0; i < Mathf.RoundToInt(Row.seekers * SpawnRates.Times(SpawnRates.SeekerMines)); i++)
                 seekers.Add(UnityEngine.Random.Range(Mathf.Max(Row.seekerFrom * 60f, now), Mathf.Max(Row.seekerTo * 60f, now + 1f)));
             seekers.Sort();
             SeekerPlan = seekers.Count + " outside at " + string.Join(", ", seekers.Select(Clock).ToArray());
 
-            int roll = UnityEngine.Random.Range(0, 100);
-            string rolled = TestForceBird ? "forced by the test" : "rolled " + roll + " against " + Row.oldBirdChance;
+            int roll = UnityEngine.Random.Range(0, 100), chance = SpawnRates.Chance(Row.oldBirdChance, SpawnRates.OldBirds);
+            string rolled = TestForceBird ? "forced by the test" : "rolled " + roll + " against " + chance;
             EnemyType bird = Live.EnemyTypes.FirstOrDefault(t => t != null && t.enemyPrefab != null && t.enemyPrefab.GetComponent<RadMechAI>() != null);
             if (!Row.oldBirdOpen) BirdPlan = "no Old Birds on " + Row.name;
-            else if (!TestForceBird && roll >= Row.oldBirdChance) BirdPlan = rolled + ": none this landing";
+            else if (!TestForceBird && roll >= chance) BirdPlan = rolled + ": none this landing";
             else if (bird == null || bird.nestSpawnPrefab == null || rounds.outsideAINodes == null) BirdPlan = rolled + ", but there is no Old Bird nest to put down";
             else
             {

@@ -106,7 +106,6 @@ namespace ChromeCompany
             WeaponTakeReq = WeaponTakeAsk,
             Aboard = Delivered,
             Award = Quota,
-            Berserk = BerserkFx,
             Sandevistan = BerserkFx,
             Blow = QuestBlow,
             BossSound = BossVoice,

@@ -141,7 +141,7 @@ namespace ChromeCompany
         {
             private static void Prefix(EnemyAI __instance, int force, PlayerControllerB playerWhoHit)
             {
-                if (__instance is RadMechAI bird && Net.IsHost)
+                if (__instance is RadMechAI bird && Net.IsHost && !Rocket.BossBlasting)
                     HostDamage(bird, force, playerWhoHit != null || Rocket.PlayerBlasting ? 0 : 3);
             }
         }

@@ -60,6 +60,7 @@ namespace ChromeCompany
         {
             Masked = masked;
             masked.enemyHP = Mathf.RoundToInt(masked.enemyHP * Row.healthTimes) + Row.extraHealth;
+            Tough.Absolute(masked);
             hp = masked.enemyHP;
             foreach (var scanner in masked.GetComponentsInChildren<ScanNodeProperties>(true)) scanner.headerText = Row.name;
             if (masked.agent != null) { masked.agent.acceleration = Row.acceleration; masked.agent.angularSpeed = Row.turnSpeed; }

@@ -148,6 +148,7 @@ namespace ChromeCompany
             hp = Mathf.Clamp(hp, Row.healthMin, Row.healthMax);
             if (Boss) hp = Mathf.RoundToInt(hp * BossRow.healthTimes);
             Masked.enemyHP = hp;
+            Tough.Absolute(Masked);
         }
 
         /// <summary>The suit in the sheet's pattern; the boss wears his skin file, greyed, with its circuits lit.</summary>

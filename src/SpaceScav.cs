@@ -53,7 +53,6 @@ namespace ChromeCompany
         public static string OutsidePlan = "not rolled";
         public static string SecondPlan = "none";
         public static float LastDoorDistance;
-        public static float doorClear => Row.doorClear;
         public static int Gunners;
         public static string Last = "none";
         static float nextDueAt;

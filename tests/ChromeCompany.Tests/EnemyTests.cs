@@ -166,6 +166,7 @@ namespace ChromeCompany.Tests
                 Assert.InRange(looks.Count, SpaceScav.Row.groupMin, SpaceScav.Row.groupMax);
                 Assert.Equal(painted + looks.Count, ScavLook.SuitsPainted);
                 Assert.All(looks, l => Assert.NotEqual(SpaceScav.Idle, l.Mode));
+                Assert.All(looks, l => Assert.InRange(l.Masked.enemyHP, SpaceScav.Row.healthMin, SpaceScav.Row.healthMax));   // not scaled again
             }
             finally { SpawnRates.SpaceScavs.Value = rate; Moon.Leave(); }
         }
@@ -202,7 +203,7 @@ namespace ChromeCompany.Tests
         public void DevPsychoComesDressedAndPicksWhereToStalk()
         {
             Game.Start();
-            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            var type = Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
             Moon.Dev("psycho");
             Moon.Land();
             try
@@ -215,6 +216,9 @@ namespace ChromeCompany.Tests
                 Assert.Equal(dressed + 1, CyberPsycho.Dressed);
                 Assert.Equal(painted + 1, PsychoLook.SuitsPainted);
                 Assert.True(PsychoLook.Picks > picks);
+                var row = Sheets.Psycho.CyberPsycho;   // the Masked's health times the row's, not scaled again
+                Assert.Equal(Mathf.RoundToInt(type.enemyPrefab.GetComponent<EnemyAI>().enemyHP * row.healthTimes) + row.extraHealth,
+                    RoundManager.Instance.SpawnedEnemies.OfType<MaskedPlayerEnemy>().Single().enemyHP);
             }
             finally { Moon.Leave(); }
         }
@@ -455,6 +459,24 @@ namespace ChromeCompany.Tests
         }
 
         [Fact]
+        public void OppositionPlansNoSeekerMinesOrOldBirdsWhenTheSettingsSayNone()
+        {
+            Game.Start();
+            var round = StartOfRound.Instance;
+            var home = round.currentLevel;
+            int mines = SpawnRates.SeekerMines.Value, birds = SpawnRates.OldBirds.Value;
+            SpawnRates.SeekerMines.Value = SpawnRates.OldBirds.Value = 0;
+            round.currentLevel = Moons.Level;
+            Moon.Land();
+            try
+            {
+                Assert.StartsWith("0 outside", Moons.SeekerPlan);
+                Assert.EndsWith("against 0: none this landing", Moons.BirdPlan);
+            }
+            finally { SpawnRates.SeekerMines.Value = mines; SpawnRates.OldBirds.Value = birds; Moon.Leave(); round.currentLevel = home; }
+        }
+
+        [Fact]
         public void OldBirdPaysItsBountyOnlyForAPlayersKill()
         {
             Game.Start();
@@ -482,6 +504,28 @@ namespace ChromeCompany.Tests
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
                 byPlayer.HitEnemy(5, Host.Player);   // down already: no second bounty
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
+            }
+            finally { Moon.Leave(); }
+        }
+
+        [Fact]
+        public void BossRocketDownsAnOldBirdAsTheSmashersOnce()
+        {
+            Game.Start();
+            var type = OldBirds();
+            Moon.Land();
+            try
+            {
+                var bird = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
+                float full = OldBird.HealthOf(bird), range = Sheets.Launchers.ProjectileLauncher.range;
+                // Straight down onto the bird, going off at the end of its range.
+                Rocket.BossLaunch(new Vector3(30f, range, 0f), Vector3.down, full / 2f, false);
+                Host.Frames(180);
+                Assert.Equal(full / 2f, OldBird.HealthOf(bird));   // the game's blast on it is not a second hit
+                Rocket.BossLaunch(new Vector3(30f, range, 0f), Vector3.down, full / 2f, false);
+                Host.Frames(180);
+                Assert.True(OldBird.IsDown(bird));
+                Assert.StartsWith("Old Bird " + bird.NetworkObjectId + " downed by Adam Smasher", OldBird.Last);
             }
             finally { Moon.Leave(); }
         }
