@@ -22,14 +22,14 @@ public class Landmine : Unity.Netcode.NetworkBehaviour, IHittable
     }
 
     /// <summary>The local player dies within killRange and takes nonLethalDamage within damageRange; an enemy this
-    /// machine owns, within damageRange and 4.5 m, is hit with a force of 6.</summary>
+    /// machine owns within damageRange is hit once.</summary>
     public static void SpawnExplosion(Vector3 explosionPosition, bool spawnExplosionEffect, float killRange, float damageRange,
         int nonLethalDamage = 0, float physicsForce = 0f, GameObject overridePrefab = null, bool goThroughCar = false)
     {
         if (RoundManager.Instance != null)
             foreach (EnemyAI enemy in RoundManager.Instance.SpawnedEnemies.ToArray())
-                if (enemy != null && enemy.IsOwner && Vector3.Distance(enemy.transform.position, explosionPosition) < Mathf.Min(damageRange, 4.5f))
-                    enemy.HitEnemyOnLocalClient(6);
+                if (enemy != null && enemy.IsOwner && Vector3.Distance(enemy.transform.position, explosionPosition) < damageRange)
+                    enemy.HitEnemyOnLocalClient(1);
         PlayerControllerB player = GameNetworkManager.Instance != null ? GameNetworkManager.Instance.localPlayerController : null;
         if (player == null || player.isPlayerDead) return;
         float distance = Vector3.Distance(player.transform.position, explosionPosition);
