@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's navigation (UnityEngine.AI and Unity.AI.Navigation). The navigation
-// mesh is the walkable ground a level comes with (boxes the host's part bakes; none until then):
-// queries find the nearest point on it, a path runs straight between two points on it. Agents keep
-// what is set on them, and Warp/Move move their transform directly.
+// mesh is the walkable ground baked (NavMesh.Baked): a surface bakes the tops of the solid colliders in
+// its box. Queries find the nearest point on it, a path runs straight between two points on it. Agents
+// keep what is set on them, and Warp/Move move their transform directly.
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
@@ -39,7 +39,7 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        /// <summary>The host's part: the level's walkable ground, baked as it loads.</summary>
+        /// <summary>The walkable ground: the level's, baked by its surfaces.</summary>
         public static readonly System.Collections.Generic.List<Bounds> Baked = new System.Collections.Generic.List<Bounds>();
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
@@ -113,9 +113,31 @@ namespace Unity.AI.Navigation
         public NavMeshCollectGeometry useGeometry;
         public Vector3 size = new Vector3(10f, 10f, 10f);
         public NavMeshData navMeshData;
+        readonly System.Collections.Generic.List<Bounds> ground = new System.Collections.Generic.List<Bounds>();
 
-        // Physics here has no geometry to collect, so the mesh built is empty: it adds no ground.
-        public void BuildNavMesh() => navMeshData = new NavMeshData();
-        public void RemoveData() => navMeshData = null;
+        // The top of each solid collider whose top lies in the box becomes walkable ground.
+        public void BuildNavMesh()
+        {
+            RemoveData();
+            var box = new Bounds(transform.position, size);
+            foreach (Collider c in FindObjectsOfType<Collider>())
+            {
+                Bounds b = c.bounds;
+                var top = new Vector3(b.center.x, b.max.y, b.center.z);
+                if (c.enabled && !c.isTrigger && !(c is CharacterController) && box.ClosestPoint(top) == top)
+                    ground.Add(new Bounds(top, new Vector3(b.size.x, 0f, b.size.z)));
+            }
+            NavMesh.Baked.AddRange(ground);
+            navMeshData = new NavMeshData();
+        }
+
+        public void RemoveData()
+        {
+            foreach (Bounds b in ground) NavMesh.Baked.Remove(b);
+            ground.Clear();
+            navMeshData = null;
+        }
+
+        void OnDestroy() => RemoveData();
     }
 }

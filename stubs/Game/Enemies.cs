@@ -280,3 +280,5 @@ public class ForestGiantAI : EnemyAI
 public class HoarderBugAI : EnemyAI { }
 
 public class MouthDogAI : EnemyAI { }
+
+public class BaboonBirdAI : EnemyAI { }

@@ -1,5 +1,5 @@
-// Stand-in for the game: the heads-up display (HUDManager) and its parts. Tips and chat lines are
-// written to their fields; screen effects, shakes and sounds are inert.
+// Stand-in for the game: the heads-up display (HUDManager) and its parts. Tips and control tips are
+// written to their fields; chat lines (AddChatMessage), screen effects, shakes and sounds are inert.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using TMPro;

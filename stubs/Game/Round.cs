@@ -1,6 +1,9 @@
 // Stand-in for the game: the round and the ship (StartOfRound), the level on the moon (RoundManager),
 // the day and the quota (TimeOfDay), moons (SelectableLevel) and what spawns on them, suits and
-// unlockables. Levels change, enemies spawn from their prefabs, credits, quota and ship states are kept.
+// unlockables. Levels change, the ship lands (its moon's scene loads beside the round's) and leaves (the
+// scene and what the round spawned outside the ship go), the day's clock runs while landed, enemies spawn
+// from their prefabs, credits, quota and ship states are kept.
+using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GameNetcodeStuff;
@@ -144,12 +147,20 @@ public class StartMatchLever : NetworkBehaviour
     public void StartGame()
     {
         leverHasBeenPulled = true;
+        SetStartingShipEffects();
         StartOfRound.Instance.StartGame();
     }
 
     /// <summary>The player pulls (or pushes back) the lever.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void LeverAnimation() { leverHasBeenPulled = !leverHasBeenPulled; }
+
+    /// <summary>The lever has moved: pulled, the ship lands; pushed back, it leaves.</summary>
+    public void PullLever()
+    {
+        if (leverHasBeenPulled) StartGame();
+        else StartOfRound.Instance.EndGameServerRpc((int)GameNetworkManager.Instance.localPlayerController.playerClientId);
+    }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStartingShipEffects() { }
 }
@@ -228,9 +239,24 @@ public class StartOfRound : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnShipLandedMiscEvents() { }
 
-    /// <summary>The ship leaves the moon and is back in orbit.</summary>
+    /// <summary>The ship leaves the moon: it takes off, then it is back in orbit, the moon's scene and what
+    /// the round spawned outside the ship gone.</summary>
     public void EndGameServerRpc(int playerClientId)
     {
+        if (shipHasLanded && !shipIsLeaving) StartCoroutine(ShipLeave());
+    }
+
+    IEnumerator ShipLeave()
+    {
+        shipIsLeaving = true;
+        yield return new WaitForSeconds(3f);   // the take-off
+        RoundManager round = RoundManager.Instance;
+        foreach (EnemyAI enemy in round.SpawnedEnemies.ToArray())
+            if (enemy != null && enemy.NetworkObject.IsSpawned) round.DespawnEnemyOnServer(enemy.NetworkObject);
+        round.SpawnedEnemies.Clear();
+        foreach (GrabbableObject item in FindObjectsOfType<GrabbableObject>())
+            if (!item.isInShipRoom && !item.isHeld) Destroy(item.gameObject);
+        UnityEngine.EngineHost.UnloadScene(currentLevel.sceneName);
         shipHasLanded = false;
         shipIsLeaving = false;
         inShipPhase = true;
@@ -302,13 +328,26 @@ public class RoundManager : NetworkBehaviour
     public Transform spawnedScrapContainer;
     public List<Light> allPoweredLights = new List<Light>();
 
+    /// <summary>Loads the level's scene beside the round's; then the level is ready.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void LoadNewLevel(int randomSeed, SelectableLevel newLevel) { currentLevel = newLevel; }
+    public void LoadNewLevel(int randomSeed, SelectableLevel newLevel)
+    {
+        currentLevel = newLevel;
+        UnityEngine.EngineHost.LoadScene(newLevel.sceneName, UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        GenerateNewLevelClientRpc();
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void GenerateNewLevelClientRpc() { }
+    public void GenerateNewLevelClientRpc() { FinishGeneratingLevel(); }
+
+    /// <summary>The level's AI nodes are gathered by their tags.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void FinishGeneratingLevel() { dungeonCompletedGenerating = true; }
+    public void FinishGeneratingLevel()
+    {
+        insideAINodes = GameObject.FindGameObjectsWithTag("AINode");
+        outsideAINodes = GameObject.FindGameObjectsWithTag("OutsideAINode");
+        dungeonCompletedGenerating = true;
+    }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SpawnMapObjects() { }
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -394,6 +433,15 @@ public class TimeOfDay : NetworkBehaviour
     }
 
     public void UpdateProfitQuotaCurrentTime() { }
+
+    /// <summary>While the ship is landed the day runs: normalizedTimeOfDay from 0 to 1 over totalTime seconds.</summary>
+    private void Update()
+    {
+        if (StartOfRound.Instance == null || !StartOfRound.Instance.shipHasLanded || totalTime <= 0f) return;
+        normalizedTimeOfDay = Mathf.Min(1f, normalizedTimeOfDay + Time.deltaTime / totalTime);
+        currentDayTime = normalizedTimeOfDay * totalTime;
+        globalTime += Time.deltaTime;
+    }
 }
 
 public class SoundManager : NetworkBehaviour

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's Input System (UnityEngine.InputSystem, .Controls, .LowLevel): one
-// keyboard and one mouse. Key state comes in as the engine takes it, through
-// InputSystem.QueueStateEvent(keyboard, new KeyboardState(keys)); a queued state takes effect at the
-// next frame (UnityEngine.Time.frameCount), and a key that goes down then reads wasPressedThisFrame
-// during exactly that frame. Nothing moves the mouse, so it reads zero and no button held.
+// keyboard and one mouse. Key and button state comes in as the engine takes it, through
+// InputSystem.QueueStateEvent(keyboard, new KeyboardState(keys)) or (mouse, new MouseState { buttons });
+// a queued state takes effect at the next frame (UnityEngine.Time.frameCount), and a key or button that
+// goes down then reads wasPressedThisFrame during exactly that frame. Nothing moves the mouse.
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;
 using UnityEngine.InputSystem.LowLevel;
@@ -27,29 +27,14 @@ namespace UnityEngine.InputSystem
 
     public static class InputSystem
     {
-        public static void QueueStateEvent(Keyboard device, KeyboardState state) => device.Queue(state);
+        public static void QueueStateEvent<TState>(InputDevice device, TState state) where TState : struct => device.Queue(state);
     }
 
-    public class Keyboard
+    public abstract class InputDevice
     {
-        public static Keyboard current { get; } = new Keyboard();
-        readonly KeyControl[] keys = new KeyControl[(int)Key.OEM5 + 1];
-        readonly List<(int frame, KeyboardState state)> queued = new List<(int, KeyboardState)>();
+        readonly List<(int frame, object state)> queued = new List<(int, object)>();
 
-        public Keyboard()
-        {
-            for (int i = 0; i < keys.Length; i++) keys[i] = new KeyControl { keyCode = (Key)i, keyboard = this };
-        }
-
-        public KeyControl this[Key key] => keys[(int)key];
-        public KeyControl aKey => this[Key.A];
-        public KeyControl dKey => this[Key.D];
-        public KeyControl sKey => this[Key.S];
-        public KeyControl wKey => this[Key.W];
-        public KeyControl spaceKey => this[Key.Space];
-        public KeyControl leftCtrlKey => this[Key.LeftCtrl];
-
-        internal void Queue(KeyboardState state) => queued.Add((Time.frameCount, state));
+        internal void Queue(object state) => queued.Add((Time.frameCount, state));
 
         // Applies, in order, the states queued before this frame; each took effect the frame after
         // it was queued.
@@ -60,21 +45,52 @@ namespace UnityEngine.InputSystem
             {
                 var (frame, state) = queued[0];
                 queued.RemoveAt(0);
-                foreach (KeyControl k in keys)
-                {
-                    bool down = state.Get(k.keyCode);
-                    if (down && !k.down) k.downFrame = frame + 1;
-                    k.down = down;
-                }
+                Apply(state, frame + 1);
             }
+        }
+
+        protected abstract void Apply(object state, int frame);
+
+        protected static void Set(ButtonControl button, bool down, int frame)
+        {
+            if (down && !button.down) button.downFrame = frame;
+            button.down = down;
         }
     }
 
-    public class Mouse
+    public class Keyboard : InputDevice
+    {
+        public static Keyboard current { get; } = new Keyboard();
+        readonly KeyControl[] keys = new KeyControl[(int)Key.OEM5 + 1];
+
+        public Keyboard()
+        {
+            for (int i = 0; i < keys.Length; i++) keys[i] = new KeyControl { keyCode = (Key)i, device = this };
+        }
+
+        public KeyControl this[Key key] => keys[(int)key];
+        public KeyControl aKey => this[Key.A];
+        public KeyControl dKey => this[Key.D];
+        public KeyControl sKey => this[Key.S];
+        public KeyControl wKey => this[Key.W];
+        public KeyControl spaceKey => this[Key.Space];
+        public KeyControl leftCtrlKey => this[Key.LeftCtrl];
+
+        protected override void Apply(object state, int frame)
+        {
+            foreach (KeyControl k in keys) Set(k, ((KeyboardState)state).Get(k.keyCode), frame);
+        }
+    }
+
+    public class Mouse : InputDevice
     {
         public static Mouse current { get; } = new Mouse();
         public Vector2Control delta = new Vector2Control();
-        public ButtonControl leftButton = new ButtonControl();
+        public ButtonControl leftButton;
+
+        public Mouse() { leftButton = new ButtonControl { device = this }; }
+
+        protected override void Apply(object state, int frame) => Set(leftButton, (((MouseState)state).buttons & 1) != 0, frame);
     }
 
     public class InputAction
@@ -93,11 +109,11 @@ namespace UnityEngine.InputSystem.Controls
 {
     public class ButtonControl
     {
-        internal Keyboard keyboard;
+        internal InputDevice device;
         internal bool down;
         internal int downFrame = -1;
-        public bool isPressed { get { keyboard?.Update(); return down; } }
-        public bool wasPressedThisFrame { get { keyboard?.Update(); return downFrame == Time.frameCount; } }
+        public bool isPressed { get { device?.Update(); return down; } }
+        public bool wasPressedThisFrame { get { device?.Update(); return downFrame == Time.frameCount; } }
     }
 
     public class KeyControl : ButtonControl
@@ -132,5 +148,11 @@ namespace UnityEngine.InputSystem.LowLevel
             if ((int)key < 64) low = down ? low | bit : low & ~bit;
             else high = down ? high | bit : high & ~bit;
         }
+    }
+
+    // Which mouse buttons are down, one bit a button (the left one first).
+    public struct MouseState
+    {
+        public ushort buttons;
     }
 }

@@ -41,14 +41,24 @@ namespace UnityEngine
         static int Order(Type t) => orders.TryGetValue(t, out int o) ? o
             : orders[t] = t.GetCustomAttribute<DefaultExecutionOrderAttribute>()?.order ?? 0;
 
-        // Loads a scene as Unity's single mode does: the objects of the scene that was active go
-        // (not those kept with DontDestroyOnLoad), the named scene becomes active, sceneLoaded is raised.
-        public static void LoadScene(string name)
+        // Loads a scene as Unity does. Single: the objects of the scene that was active go (not those
+        // kept with DontDestroyOnLoad) and the named scene becomes active; Additive: it is loaded beside
+        // the others. Then sceneLoaded is raised.
+        public static void LoadScene(string name, SceneManagement.LoadSceneMode mode = SceneManagement.LoadSceneMode.Single)
         {
-            var old = SceneManagement.SceneManager.GetActiveScene();
-            foreach (var root in old.GetRootGameObjects()) Object.DestroyImmediate(root);
-            var scene = SceneManagement.SceneManager.Load(name);
-            SceneManagement.SceneManager.Loaded(scene, SceneManagement.LoadSceneMode.Single);
+            if (mode == SceneManagement.LoadSceneMode.Single)
+                foreach (var root in SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()) Object.DestroyImmediate(root);
+            var scene = SceneManagement.SceneManager.Load(name, mode);
+            SceneManagement.SceneManager.Loaded(scene, mode);
+        }
+
+        // Unloads the scene of that name loaded last: its objects go.
+        public static void UnloadScene(string name)
+        {
+            var scene = SceneManagement.SceneManager.GetSceneByName(name);
+            if (!scene.isLoaded) return;
+            foreach (var root in scene.GetRootGameObjects()) Object.DestroyImmediate(root);
+            SceneManagement.SceneManager.unloaded.Add(scene.handle);
         }
     }
 

@@ -1,11 +1,11 @@
-// Stand-in for the Unity engine: scenes (the active one, the one kept across loads) and the
-// sceneLoaded event; EngineHost.LoadScene loads one.
+// Stand-in for the Unity engine: scenes (the active one, the one kept across loads, those loaded beside
+// it) and the sceneLoaded event; EngineHost.LoadScene loads one and EngineHost.UnloadScene unloads one.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single }
+    public enum LoadSceneMode { Single, Additive }
 
     public struct Scene
     {
@@ -42,10 +42,11 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) => new Scene(names.LastIndexOf(name) + 1);
         public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (scene.IsValid()) go.sceneHandle = scene.handle; }
 
-        internal static Scene Load(string name)
+        internal static Scene Load(string name, LoadSceneMode mode)
         {
-            unloaded.Add(ActiveHandle);
             names.Add(name);
+            if (mode == LoadSceneMode.Additive) return new Scene(names.Count);
+            unloaded.Add(ActiveHandle);
             ActiveHandle = names.Count;
             return new Scene(ActiveHandle);
         }

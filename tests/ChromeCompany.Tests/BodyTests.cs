@@ -151,7 +151,7 @@ namespace ChromeCompany.Tests
             Assert.True(unity.Deployed, unity.StateName);
             int mag = unity.Magazine, shots = unity.ShotsFired;
             pool = AmmoPool.Get(unity.Row.ammo);
-            Assert.True(unity.TryFire());                  // the left click, as Rig hands it on
+            Host.Click();
             Assert.Equal(mag - 1, unity.Magazine);
             Assert.Equal(shots + 1, unity.ShotsFired);
 
@@ -216,10 +216,7 @@ namespace ChromeCompany.Tests
             Seconds(1);
             unity.TryFire();
             int mag = unity.Magazine;
-            // Looking down at the feet, where the gun lands with no floor below the stand-in.
-            Transform eye = Me.gameplayCamera.transform;
-            eye.localPosition = Vector3.up * 1.6f;
-            eye.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            Host.Look(90f);   // down at the feet, where the gun lands with no floor below the stand-in
             try
             {
                 Host.Press(Plugin.DropKey.Value);
@@ -231,7 +228,7 @@ namespace ChromeCompany.Tests
                 Assert.Equal(mag, unity.Magazine);
                 Assert.StartsWith("0 on the ground", WeaponDrops.Describe);
             }
-            finally { eye.localPosition = Vector3.zero; eye.localRotation = Quaternion.identity; }
+            finally { Host.Look(0f); }
         }
 
         [Fact]

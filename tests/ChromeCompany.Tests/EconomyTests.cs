@@ -99,13 +99,13 @@ namespace ChromeCompany.Tests
 
         static void Land()
         {
-            if (!StartOfRound.Instance.shipHasLanded) StartOfRound.Instance.StartGame();
+            if (!StartOfRound.Instance.shipHasLanded) Host.Pull();
             Host.Frames(2);
         }
 
         static void Orbit()
         {
-            if (!StartOfRound.Instance.inShipPhase) StartOfRound.Instance.EndGameServerRpc(0);
+            if (!StartOfRound.Instance.inShipPhase) Host.Pull();
             Host.Frames(2);
         }
 
@@ -251,7 +251,7 @@ namespace ChromeCompany.Tests
             {
                 Host.Frames(2);
                 Assert.False(Quests.Done);                        // only decided at take-off
-                StartOfRound.Instance.shipIsLeaving = true;
+                StartOfRound.Instance.EndGameServerRpc(0);   // the ship takes off
                 Host.Frames(2);
                 Assert.True(Quests.Done);
                 Assert.True(GameObject.Find("contract_done").GetComponent<TMPro.TextMeshProUGUI>().enabled);
@@ -296,7 +296,7 @@ namespace ChromeCompany.Tests
                 Assert.True(Compressor.HostDrop(Host.Player.transform.position, aboard: true));
                 Assert.True(Compressor.HostDrop(new Vector3(0f, 0f, 60f)));   // left on the moon
                 Host.Frames(2);
-                StartOfRound.Instance.shipIsLeaving = true;      // the day ends as the ship leaves
+                StartOfRound.Instance.EndGameServerRpc(0);       // the day ends as the ship leaves
                 Host.Frames(1);
                 StartOfRound.Instance.PassTimeToNextDay();
                 Orbit();

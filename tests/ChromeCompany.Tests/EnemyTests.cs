@@ -6,49 +6,14 @@ using Xunit;
 
 namespace ChromeCompany.Tests
 {
-    /// <summary>What the game's own content would hold for a moon: enemy types with their prefabs in the
-    /// level's lists, AI nodes, and the ship landing on it and leaving.</summary>
+    /// <summary>The moon the ship lands on through the host's part: the enemy types on its lists, the dev
+    /// tools, the HUD's tip, and the ship landing and leaving by the lever.</summary>
     static class Moon
     {
-        static readonly GameObject prefabs = Inactive("Prefabs");
-        static readonly System.Collections.Generic.Dictionary<string, EnemyType> types = new System.Collections.Generic.Dictionary<string, EnemyType>();
-        static GrabbableObject[] items = new GrabbableObject[0];
         static SelectableLevel routed, added;
 
-        static GameObject Inactive(string name) { var g = new GameObject(name); g.SetActive(false); return g; }
-
-        /// <summary>The enemy type of that name whose prefab carries T, as the game's content has it (made
-        /// once), on the routed moon's list until the ship leaves.</summary>
-        public static EnemyType Enemy<T>(string name, bool outside = false, Action<T> build = null) where T : EnemyAI
-        {
-            if (!types.TryGetValue(name, out var type))
-            {
-                types[name] = type = ScriptableObject.CreateInstance<EnemyType>();
-                type.enemyName = name;
-                type.isOutsideEnemy = outside;
-                type.enemyPrefab = new GameObject(name);
-                type.enemyPrefab.transform.SetParent(prefabs.transform);
-                type.enemyPrefab.AddComponent<NetworkObject>();
-                var ai = type.enemyPrefab.AddComponent<T>();
-                ai.enemyType = type;
-                ai.enemyHP = 3;
-                build?.Invoke(ai);
-            }
-            var level = StartOfRound.Instance.currentLevel;
-            (outside ? level.OutsideEnemies : level.Enemies).Add(new SpawnableEnemyWithRarity(type, 0));
-            return type;
-        }
-
-        /// <summary>A suited body, as the Masked and the players wear: a skinned mesh with a colour map.</summary>
-        public static void Suit(EnemyAI ai)
-        {
-            var body = new GameObject("ScavengerModel");
-            body.transform.SetParent(ai.transform, false);
-            var suit = new Material(Shader.Find("HDRP/Lit"));
-            suit.SetTexture("_BaseColorMap", new Texture2D(4, 4));
-            suit.SetColor("_BaseColor", Color.white);
-            body.AddComponent<SkinnedMeshRenderer>().sharedMaterial = suit;
-        }
+        /// <summary>The enemy type on the moons' lists whose prefab carries T.</summary>
+        public static EnemyType Enemy<T>() where T : EnemyAI => Live.Type(t => t.enemyPrefab.GetComponent<T>() != null);
 
         /// <summary>One of the type made by the game's own spawning, at a place.</summary>
         public static T Spawn<T>(EnemyType type, Vector3 at) where T : EnemyAI
@@ -74,39 +39,26 @@ namespace ChromeCompany.Tests
         /// <summary>The tip the HUD shows last, on the game's tip panel.</summary>
         public static string Tip
         {
-            get
-            {
-                var hud = HUDManager.Instance;
-                hud.tipsPanelBody ??= new GameObject("TipsBody").AddComponent<TMPro.TextMeshProUGUI>();
-                return hud.tipsPanelBody.text;
-            }
-            set { _ = Tip; HUDManager.Instance.tipsPanelBody.text = value; }
+            get => HUDManager.Instance.tipsPanelBody.text;
+            set => HUDManager.Instance.tipsPanelBody.text = value;
         }
 
-        /// <summary>Lands on the moon named (one with a facility, added to the game's moons until the
-        /// ship leaves), or on the one routed to.</summary>
+        /// <summary>Lands, by the ship's lever, on the moon named (one with a facility, added to the game's
+        /// moons until the ship leaves), or on the one routed to.</summary>
         public static void Land(string planet = null)
         {
             var start = StartOfRound.Instance;
             routed = start.currentLevel;
-            items = UnityEngine.Object.FindObjectsOfType<GrabbableObject>();
             if (planet != null)
             {
-                var level = ScriptableObject.CreateInstance<SelectableLevel>();
+                var level = UnityEngine.Object.Instantiate(routed);
                 level.PlanetName = planet;
                 level.levelID = start.levels.Length;
-                level.spawnEnemiesAndScrap = true;
-                level.Enemies = routed.Enemies;
-                level.OutsideEnemies = routed.OutsideEnemies;
                 start.levels = start.levels.Append(level).ToArray();
                 start.currentLevel = added = level;
             }
-            var round = RoundManager.Instance;
-            round.insideAINodes ??= new[] { new GameObject("AINode") };
-            round.outsideAINodes ??= new[] { new GameObject("OutsideAINode") };
-            TimeOfDay.Instance.numberOfHours = 18f;
             TimeOfDay.Instance.normalizedTimeOfDay = 0f;
-            start.StartGame();
+            Host.Pull();
             Host.Frames(2);
         }
 
@@ -117,24 +69,15 @@ namespace ChromeCompany.Tests
             return test();
         }
 
-        /// <summary>The ship leaves; what the round spawned and left outside goes with the level, and so do
-        /// the moons and enemy types added; the player is back whole at the start and the dev tools bought
-        /// are given up.</summary>
+        /// <summary>The ship leaves by the lever, and the moon added goes; the player is back whole at the
+        /// start and the dev tools bought are given up.</summary>
         public static void Leave()
         {
             var start = StartOfRound.Instance;
-            start.EndGameServerRpc(0);
+            if (!start.inShipPhase) Host.Pull();
             start.currentLevel = routed ?? start.currentLevel;
             start.levels = start.levels.Where(l => l != added).ToArray();
             added = routed = null;
-            foreach (var level in start.levels)
-                foreach (var list in new[] { level.Enemies, level.OutsideEnemies })
-                    list.RemoveAll(e => types.ContainsValue(e.enemyType));
-            foreach (var e in RoundManager.Instance.SpawnedEnemies.ToArray())
-                if (e != null && e.NetworkObject.IsSpawned) RoundManager.Instance.DespawnEnemyOnServer(e.NetworkObject);
-            RoundManager.Instance.SpawnedEnemies.Clear();
-            foreach (var item in UnityEngine.Object.FindObjectsOfType<GrabbableObject>().Except(items))
-                if (!item.isInShipRoom && !item.isHeld) UnityEngine.Object.Destroy(item.gameObject);
             start.ReviveDeadPlayers();
             Host.Player.transform.position = Vector3.zero;
             Host.Player.isInsideFactory = false;
@@ -146,29 +89,31 @@ namespace ChromeCompany.Tests
     public class EnemyTests
     {
         /// <summary>The game's Old Birds, which its own rules never let die.</summary>
-        static EnemyType OldBirds() => Moon.Enemy<RadMechAI>("RadMech", outside: true, build: b => b.enemyType.canDie = false);
+        static EnemyType OldBirds() => Moon.Enemy<RadMechAI>();
 
         [Fact]
         public void ScavGroupComesOnTheClockDressedAndTakesAnOrder()
         {
             Game.Start();
-            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
-            int rate = SpawnRates.SpaceScavs.Value, painted = ScavLook.SuitsPainted;
+            int rate = SpawnRates.SpaceScavs.Value, drifters = SpawnRates.ScavDrifters.Value, painted = ScavLook.SuitsPainted;
             SpawnRates.SpaceScavs.Value = 1000;
+            SpawnRates.ScavDrifters.Value = 0;
             try
             {
                 Moon.Land();
-                Host.Player.isInsideFactory = true;
-                Host.Player.transform.position = RoundManager.Instance.insideAINodes[0].transform.position;
-                TimeOfDay.Instance.normalizedTimeOfDay = 0.2f;   // 9:36, past the scavs' first hour
+                Host.Door();
+                Assert.True(Moon.Until(() => SpaceScav.AllLooks.Count > 0, 600f));   // the day's clock reaches their hour
                 Host.Frames(120);
                 var looks = SpaceScav.AllLooks;
                 Assert.InRange(looks.Count, SpaceScav.Row.groupMin, SpaceScav.Row.groupMax);
                 Assert.Equal(painted + looks.Count, ScavLook.SuitsPainted);
+                var first = looks[0].Masked.transform;
+                Host.Player.transform.position = first.position + first.forward * 5f;   // in front of the group
+                Host.Frames(60);
                 Assert.All(looks, l => Assert.NotEqual(SpaceScav.Idle, l.Mode));
                 Assert.All(looks, l => Assert.InRange(l.Masked.enemyHP, SpaceScav.Row.healthMin, SpaceScav.Row.healthMax));   // not scaled again
             }
-            finally { SpawnRates.SpaceScavs.Value = rate; Moon.Leave(); }
+            finally { SpawnRates.SpaceScavs.Value = rate; SpawnRates.ScavDrifters.Value = drifters; Moon.Leave(); }
         }
 
         [Fact]
@@ -203,14 +148,13 @@ namespace ChromeCompany.Tests
         public void DevPsychoComesDressedAndPicksWhereToStalk()
         {
             Game.Start();
-            var type = Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
+            var type = Moon.Enemy<MaskedPlayerEnemy>();
             Moon.Dev("psycho");
             Moon.Land();
             try
             {
                 int painted = PsychoLook.SuitsPainted, picks = PsychoLook.Picks, dressed = CyberPsycho.Dressed;
-                Host.Player.isInsideFactory = true;
-                Host.Player.transform.position = RoundManager.Instance.outsideAINodes[0].transform.position + new Vector3(12f, 0f, 0f);
+                Host.Door();
                 Host.Press(DevPsycho.Key);
                 Host.Frames(30);
                 Assert.Equal(dressed + 1, CyberPsycho.Dressed);
@@ -218,7 +162,7 @@ namespace ChromeCompany.Tests
                 Assert.True(PsychoLook.Picks > picks);
                 var row = Sheets.Psycho.CyberPsycho;   // the Masked's health times the row's, not scaled again
                 Assert.Equal(Mathf.RoundToInt(type.enemyPrefab.GetComponent<EnemyAI>().enemyHP * row.healthTimes) + row.extraHealth,
-                    RoundManager.Instance.SpawnedEnemies.OfType<MaskedPlayerEnemy>().Single().enemyHP);
+                    RoundManager.Instance.SpawnedEnemies.Single(CyberPsycho.Is).enemyHP);
             }
             finally { Moon.Leave(); }
         }
@@ -227,7 +171,6 @@ namespace ChromeCompany.Tests
         public void NetrunnerBreachShowsItsPopUpAndEndsIt()
         {
             Game.Start();
-            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
             Moon.Land("220 Assurance");   // a moon that always has one
             try
             {
@@ -305,7 +248,6 @@ namespace ChromeCompany.Tests
         public void DevSeekerPutsADressedMineAheadOfThePlayer()
         {
             Game.Start();
-            Moon.Enemy<SandSpiderAI>("Bunker Spider");
             Moon.Dev("seeker");
             Moon.Land();
             try
@@ -327,9 +269,6 @@ namespace ChromeCompany.Tests
         public void HordeComesOnItsHourWithTheKindsTheGameHas()
         {
             Game.Start();
-            Moon.Enemy<CrawlerAI>("Crawler");
-            Moon.Enemy<SandSpiderAI>("Bunker Spider");
-            Moon.Enemy<HoarderBugAI>("Hoarding bug");
             int rate = SpawnRates.Horde.Value;
             SpawnRates.Horde.Value = 1000;
             Moon.Land("56 Vow");
@@ -343,8 +282,7 @@ namespace ChromeCompany.Tests
                 Host.Frames(2);
                 Assert.Equal(6, crawlers());
                 Assert.Equal(5, RoundManager.Instance.SpawnedEnemies.OfType<HoarderBugAI>().Count());
-                Assert.StartsWith("18 spawned", Horde.LastReport);   // 6 + 5 + 5 + 2 Seeker Mines
-                Assert.Contains("not found: BaboonBirdAI", Horde.LastReport);
+                Assert.StartsWith("21 spawned", Horde.LastReport);   // 6 + 5 + 5 + 2 Seeker Mines inside, 3 outside
                 Host.Frames(2);
                 Assert.Equal(6, crawlers());   // one horde a landing
             }
@@ -355,7 +293,7 @@ namespace ChromeCompany.Tests
         public void IrradiatedMoonMarksAndDressesWhatTheGameSpawns()
         {
             Game.Start();
-            var type = Moon.Enemy<CrawlerAI>("Crawler");
+            var type = Moon.Enemy<CrawlerAI>();
             Assert.Contains("now has the Irradiated modifier", Moon.Dev("modifier irradiated"));
             Moon.Land();
             try
@@ -376,8 +314,6 @@ namespace ChromeCompany.Tests
         public void DevSmasherBringsAdamSmasherDownWithHisMusicOnce()
         {
             Game.Start();
-            var ground = new Bounds(Vector3.zero, new Vector3(400f, 0.2f, 400f));
-            UnityEngine.AI.NavMesh.Baked.Add(ground);
             Moon.Dev("smasher");
             Moon.Land();
             var bosses = Rig.Instance.Bosses;
@@ -390,7 +326,7 @@ namespace ChromeCompany.Tests
                 Host.Press(DevSmasher.Key);
                 Assert.Same(boss, bosses.Boss);
             }
-            finally { Moon.Leave(); UnityEngine.AI.NavMesh.Baked.Remove(ground); }
+            finally { Moon.Leave(); }
             Assert.Null(bosses.Boss);
         }
 
@@ -398,8 +334,6 @@ namespace ChromeCompany.Tests
         public void DevCallersWaitForALanding()
         {
             Game.Start();
-            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
-            Moon.Enemy<SandSpiderAI>("Bunker Spider");
             foreach (var tool in new[] { "smasher", "cerberus", "drone", "seeker", "psycho" }) Moon.Dev(tool);
             int warnings = CerberusDirector.Warnings, drones = Drones.Spawned;
             try
@@ -422,7 +356,6 @@ namespace ChromeCompany.Tests
         public void MoonsAndSettingsThatSayNoKeepScavsNetrunnersAndPsychosAway()
         {
             Game.Start();
-            Moon.Enemy<MaskedPlayerEnemy>("Masked", build: Moon.Suit);
             int scavs = SpawnRates.SpaceScavs.Value;
             SpawnRates.SpaceScavs.Value = 1000;
             Moon.Land("5 Embrion");
@@ -433,9 +366,8 @@ namespace ChromeCompany.Tests
             }
             finally { Moon.Leave(); }
 
-            SpawnRates.SpaceScavs.Value = 0;
-            int netrunners = SpawnRates.Netrunner.Value;
-            SpawnRates.Netrunner.Value = 0;
+            int netrunners = SpawnRates.Netrunner.Value, drifters = SpawnRates.ScavDrifters.Value;
+            SpawnRates.SpaceScavs.Value = SpawnRates.ScavDrifters.Value = SpawnRates.Netrunner.Value = 0;
             Moon.Land("220 Assurance");
             try
             {
@@ -445,7 +377,7 @@ namespace ChromeCompany.Tests
                 Host.Frames(2);
                 Assert.Empty(SpaceScav.AllLooks);
             }
-            finally { SpawnRates.SpaceScavs.Value = scavs; SpawnRates.Netrunner.Value = netrunners; Moon.Leave(); }
+            finally { SpawnRates.SpaceScavs.Value = scavs; SpawnRates.Netrunner.Value = netrunners; SpawnRates.ScavDrifters.Value = drifters; Moon.Leave(); }
 
             Moon.Land("61 Orion");
             try

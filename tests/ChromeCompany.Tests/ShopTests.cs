@@ -310,6 +310,8 @@ namespace ChromeCompany.Tests
                     Assert.Contains("Nothing available here yet.", Host.Type("black market"));
                     Host.Type("dev unlock");
                     Assert.Contains("Type BERSERK to buy.", Host.Type("black market"));
+                    Assert.Contains("Dummy standing in front of you", Host.Type("dev dummy"));
+                    Assert.Contains("Dummy removed.", Host.Type("dev dummy"));
                 });
             }
             finally { DevLock.Open = was; }
