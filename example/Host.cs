@@ -31,6 +31,15 @@ public static class Host
         ES3.Folder = Path.Combine(folder, "saves");
         Directory.CreateDirectory(BepInEx.Paths.ConfigPath);
 
+        // A scene's objects are there before anyone hears it loaded.
+        MenuManager menu = null;
+        SceneManager.sceneLoaded += (scene, loaded) =>
+        {
+            if (scene.name == "MainMenu") menu = MainMenu();
+            else if (scene.name == "SampleSceneRelay") Round();
+            else if (StartOfRound.Instance != null && scene.name == StartOfRound.Instance.currentLevel.sceneName) Moon(scene);
+        };
+
         // The mod loader: its root object, with the plug-in.
         var loader = new GameObject("BepInEx_Manager");
         Object.DontDestroyOnLoad(loader);
@@ -40,16 +49,7 @@ public static class Host
         NetworkManager.Singleton = new GameObject("NetworkManager").AddComponent<NetworkManager>();
         GameNetworkManager.Instance = NetworkManager.Singleton.gameObject.AddComponent<GameNetworkManager>();
         Object.DontDestroyOnLoad(NetworkManager.Singleton.gameObject);
-        SceneManager.sceneLoaded += (scene, loaded) =>
-        {
-            if (scene.name == "SampleSceneRelay") Round();
-            else if (StartOfRound.Instance != null && scene.name == StartOfRound.Instance.currentLevel.sceneName) Moon(scene);
-        };
         EngineHost.LoadScene("MainMenu");
-        var menu = new GameObject("MenuManager").AddComponent<MenuManager>();
-        menu.MenuAudio = menu.gameObject.AddComponent<AudioSource>();
-        menu.hostSettingsPanel = new GameObject("HostSettingsContainer", typeof(RectTransform));
-        menu.hostSettingsPanel.SetActive(false);
         Frames(60);
         if (!host) return;
         // The Host button, the first save file, the mode's button when one is named, Confirm.
@@ -61,6 +61,20 @@ public static class Host
         menu.ConfirmHostButton();
         GameNetworkManager.Instance.StartHost();
         Frames(60);
+    }
+
+    /// <summary>The main menu's scene: its canvas with the menu's container, and the host panel in it,
+    /// shown by the Host button.</summary>
+    static MenuManager MainMenu()
+    {
+        var menu = new GameObject("Canvas", typeof(Canvas)).AddComponent<MenuManager>();
+        menu.MenuAudio = menu.gameObject.AddComponent<AudioSource>();
+        var container = new GameObject("MenuContainer", typeof(RectTransform));
+        container.transform.SetParent(menu.transform, false);
+        menu.hostSettingsPanel = new GameObject("HostSettingsContainer", typeof(RectTransform));
+        menu.hostSettingsPanel.transform.SetParent(container.transform, false);
+        menu.hostSettingsPanel.SetActive(false);
+        return menu;
     }
 
     /// <summary>The round's scene, which the game loads when a session is hosted: the round with the
