@@ -130,10 +130,7 @@ public static class Host
         StartOfRound.Instance.levels = new[] { level };
         StartOfRound.Instance.currentLevel = level;
         // The ship's suit that the plug-in names: its material with a colour map, as on the rack.
-        var orange = new Material(Shader.Find("HDRP/Lit"));
-        orange.SetTexture("_BaseColorMap", new Texture2D(4, 4));
-        orange.SetColor("_BaseColor", Color.white);
-        StartOfRound.Instance.unlockablesList.unlockables.Add(new UnlockableItem { unlockableName = "Orange suit", alreadyUnlocked = true, suitMaterial = orange });
+        StartOfRound.Instance.unlockablesList.unlockables.Add(new UnlockableItem { unlockableName = "Orange suit", alreadyUnlocked = true, suitMaterial = Suit() });
         var ship = new GameObject("HangarShip");
         ship.transform.SetParent(world.transform);
         StartOfRound.Instance.elevatorTransform = ship.transform;
@@ -187,16 +184,22 @@ public static class Host
             bones[bone].SetParent(bones[parent], false);
             bones[bone].localPosition = new Vector3(x, y, 0f);
         }
-        var suit = new Material(Shader.Find("HDRP/Lit"));
-        suit.SetTexture("_BaseColorMap", new Texture2D(4, 4));
-        suit.SetColor("_BaseColor", Color.white);
         var skin = new GameObject("LOD1").AddComponent<SkinnedMeshRenderer>();
         skin.transform.SetParent(model, false);
         skin.sharedMesh = BodyMesh;
         skin.rootBone = bones["metarig"];
         skin.bones = bones.Values.ToArray();
-        skin.sharedMaterial = suit;
+        skin.sharedMaterial = Suit();
         return skin;
+    }
+
+    /// <summary>A suit's material: a colour map under a white base colour.</summary>
+    static Material Suit()
+    {
+        var suit = new Material(Shader.Find("HDRP/Lit"));
+        suit.SetTexture("_BaseColorMap", new Texture2D(4, 4));
+        suit.SetColor("_BaseColor", Color.white);
+        return suit;
     }
 
     static readonly Mesh BodyMesh = new Mesh { name = "Body", bounds = new Bounds(Vector3.up, new Vector3(0.6f, 2f, 0.4f)) };
