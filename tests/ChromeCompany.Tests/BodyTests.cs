@@ -14,6 +14,17 @@ namespace ChromeCompany.Tests
     {
         static Rig Rig => Rig.Instance;
         static PlayerControllerB Me => Host.Player;
+        readonly int credits;
+        readonly float sanity;
+        readonly int[] pools;
+
+        /// <summary>Each test starts from the crew's credits, the sanity and the save's ammo it finds.</summary>
+        public BodyTests()
+        {
+            Game.Start();
+            (credits, sanity) = (Host.Terminal.groupCredits, Psychosis.Value);
+            pools = Sheets.Ammo.All.Select(a => Cyberware.GetInt("pool_" + a.id, -1)).ToArray();
+        }
 
         /// <summary>A living player with empty hands and plenty of credits.</summary>
         static void Ready()
@@ -25,13 +36,17 @@ namespace ChromeCompany.Tests
             Host.Frames(2);
         }
 
-        /// <summary>After each test: everything sold back, hands empty, health full.</summary>
+        /// <summary>After each test: everything sold back, hands empty, health full, the sound written
+        /// gone, and the credits, sanity and ammo as they were.</summary>
         public void Dispose()
         {
             foreach (var row in Sheets.Shop.All) if (row.gives != "ammo" && Cyberware.Has(row.grants)) Host.Type("sell " + row.word);
             Host.Terminal.QuitTerminal();
             Rig.PutEverythingAway();
             Me.health = 100;
+            File.Delete(Path.Combine(Content.DataDir, Sheets.Abilities.Sandevistan.sndOn + "_1.wav"));
+            for (int i = 0; i < pools.Length; i++) Cyberware.SetInt("pool_" + Sheets.Ammo.All[i].id, pools[i]);
+            (Host.Terminal.groupCredits, Psychosis.Value) = (credits, sanity);
             Host.Frames(2);
         }
 
@@ -389,6 +404,7 @@ namespace ChromeCompany.Tests
             Rig.Canto.TestReady();
             var turret = Thing<Turret>("Turret");
             Rig.Canto.TestTarget = turret;
+            bool orbit = StartOfRound.Instance.inShipPhase;
             StartOfRound.Instance.inShipPhase = false;    // landed
             try
             {
@@ -409,7 +425,7 @@ namespace ChromeCompany.Tests
             {
                 TakeControl.End("test over");
                 Rig.Canto.TestTarget = null;
-                StartOfRound.Instance.inShipPhase = true;
+                StartOfRound.Instance.inShipPhase = orbit;
                 UnityEngine.Object.Destroy(turret.gameObject);
             }
         }
@@ -419,7 +435,8 @@ namespace ChromeCompany.Tests
         {
             Ready();
             // Its view model, with the sheet's clips: plug in, hold, unplug.
-            var w = new BinaryWriter(File.Create(Path.Combine(Content.DataDir, "viewmodel_" + Sheets.Jackin.ShipLever.viewmodel + ".ccvm")));
+            string file = Path.Combine(Content.DataDir, "viewmodel_" + Sheets.Jackin.ShipLever.viewmodel + ".ccvm");
+            var w = new BinaryWriter(File.Create(file));
             w.Write("CCV4".ToCharArray()); w.Write(0); w.Write(0);
             var clips = Sheets.Animations.All.Where(a => a.viewmodel == Sheets.Jackin.ShipLever.viewmodel).ToArray();
             w.Write(clips.Length);
@@ -438,7 +455,12 @@ namespace ChromeCompany.Tests
                 Seconds(2f);
                 Assert.False(Rig.JackIn.Visible);
             }
-            finally { UnityEngine.Object.Destroy(lever.gameObject); }
+            finally
+            {
+                UnityEngine.Object.Destroy(lever.gameObject);
+                File.Delete(file);
+                Me.ConnectClientToPlayerObject();
+            }
         }
 
         [Fact]

@@ -16,20 +16,29 @@ namespace ChromeCompany.Tests
     {
         static Transform prefabs;
         readonly System.Collections.Generic.HashSet<Component> found;
-        readonly int items;
+        readonly int items, credits, quota, fulfilled, quotas;
+        readonly float sanity, clock;
 
-        /// <summary>Each test starts with the enemies, items and item kinds it finds in the game...</summary>
+        /// <summary>Each test starts with the enemies, items and item kinds, the credits, quota, sanity
+        /// and time of day it finds in the game...</summary>
         public EconomyTests()
         {
             Game.Start();
             items = StartOfRound.Instance.allItemsList.itemsList.Count;
+            var time = TimeOfDay.Instance;
+            (credits, quota, fulfilled, quotas) = (Host.Terminal.groupCredits, time.profitQuota, time.quotaFulfilled, time.timesFulfilledQuota);
+            (sanity, clock) = (Psychosis.Value, time.normalizedTimeOfDay);
             found = new System.Collections.Generic.HashSet<Component>(UnityEngine.Object.FindObjectsOfType<EnemyAI>());
             found.UnionWith(UnityEngine.Object.FindObjectsOfType<GrabbableObject>());
         }
 
-        /// <summary>...and leaves no others behind, with the player away from the terminal.</summary>
+        /// <summary>...and leaves no others behind and those values as they were, with the player away
+        /// from the terminal.</summary>
         public void Dispose()
         {
+            var time = TimeOfDay.Instance;
+            (Host.Terminal.groupCredits, time.profitQuota, time.quotaFulfilled, time.timesFulfilledQuota) = (credits, quota, fulfilled, quotas);
+            (Psychosis.Value, time.normalizedTimeOfDay) = (sanity, clock);
             foreach (var enemy in UnityEngine.Object.FindObjectsOfType<EnemyAI>()) if (!found.Contains(enemy)) RoundManager.Instance.SpawnedEnemies.Remove(enemy);
             foreach (var made in UnityEngine.Object.FindObjectsOfType<Component>())
                 if ((made is EnemyAI || made is GrabbableObject) && !found.Contains(made)) UnityEngine.Object.Destroy(made.gameObject);
@@ -165,7 +174,9 @@ namespace ChromeCompany.Tests
         [Fact]
         public void KillingAButlerPutsTheCleaverOnTheBlackMarket()
         {
-            Cyberware.SetInt("unlock_" + Sheets.Shop.ShopCleaver.unlock, 0);
+            string unlock = "unlock_" + Sheets.Shop.ShopCleaver.unlock;
+            int unlocked = Cyberware.GetInt(unlock, 0);
+            Cyberware.SetInt(unlock, 0);
             Host.Terminal.groupCredits = 1000;
             Assert.DoesNotContain("CLEAVER", Host.Type("blackmarket").ToUpperInvariant());
             Host.Type("buy cleaver");
@@ -177,6 +188,7 @@ namespace ChromeCompany.Tests
             }
             finally { Orbit(); }
             Assert.Contains("CLEAVER", Host.Type("blackmarket").ToUpperInvariant());
+            Cyberware.SetInt(unlock, unlocked);
         }
 
         // ---------------------------------------------------------------- job 15: sanity
@@ -311,6 +323,7 @@ namespace ChromeCompany.Tests
         {
             Item("Pill bottle");
             var node = new GameObject("AINode");
+            var nodes = RoundManager.Instance.insideAINodes;
             RoundManager.Instance.insideAINodes = new[] { node };
             try
             {
@@ -321,7 +334,7 @@ namespace ChromeCompany.Tests
                 Assert.All(eddies, e => Assert.InRange(e.scrapValue, Sheets.Scrapitems.Eddies.minValue, Sheets.Scrapitems.Eddies.maxValue));
                 Assert.All(eddies, e => Assert.True(e.isInFactory));
             }
-            finally { RoundManager.Instance.insideAINodes = null; UnityEngine.Object.Destroy(node); }
+            finally { RoundManager.Instance.insideAINodes = nodes; UnityEngine.Object.Destroy(node); }
         }
 
         /// <summary>The round tells the clients the values of the scrap it spawned.</summary>
@@ -338,6 +351,7 @@ namespace ChromeCompany.Tests
             var box = new GameObject("BreakerBox").AddComponent<BreakerBox>();
             var player = Host.Player;
             var row = Sheets.Reactor.Fission;
+            (int hp, bool room, bool closed) = (player.health, player.isInHangarShipRoom, StartOfRound.Instance.hangarDoorsClosed);
             Land();
             try
             {
@@ -369,9 +383,7 @@ namespace ChromeCompany.Tests
             {
                 Orbit();
                 UnityEngine.Object.Destroy(box.gameObject);
-                player.health = 100;
-                player.isInHangarShipRoom = false;
-                StartOfRound.Instance.hangarDoorsClosed = false;
+                (player.health, player.isInHangarShipRoom, StartOfRound.Instance.hangarDoorsClosed) = (hp, room, closed);
             }
             Assert.False(Reactor.Exploded);
         }
@@ -380,13 +392,15 @@ namespace ChromeCompany.Tests
         public void OrdersAreHandedOverAtTheFeetOfThePlayerNearestTheTerminal()
         {
             var shovel = Item("Shovel", scrap: false);
+            var buyable = Host.Terminal.buyableItemsList;
+            bool room = Host.Player.isInHangarShipRoom;
             Host.Terminal.buyableItemsList = new[] { shovel };
             Host.Player.isInHangarShipRoom = true;
             Host.Terminal.orderedItemsFromTerminal.AddRange(new[] { 0, 0, 5 });   // 5: no such item
             Host.Terminal.numberOfItemsInDropship = 3;
             Host.Frames(3);
             var got = UnityEngine.Object.FindObjectsOfType<GrabbableObject>().Where(g => g.itemProperties == shovel).ToArray();
-            Host.Player.isInHangarShipRoom = false;
+            (Host.Terminal.buyableItemsList, Host.Player.isInHangarShipRoom) = (buyable, room);
             Assert.Equal(2, got.Length);
             Assert.All(got, g => Assert.True(g.isInShipRoom));
             Assert.All(got, g => Assert.True(Vector3.Distance(g.transform.position, Host.Player.transform.position) < 1f));
@@ -427,6 +441,7 @@ namespace ChromeCompany.Tests
             var lights = new GameObject("ShipLights").AddComponent<ShipLights>();
             var lamp = new GameObject("Lamp").AddComponent<Light>();
             lamp.transform.SetParent(lights.transform);
+            var shipLights = StartOfRound.Instance.shipRoomLights;
             StartOfRound.Instance.shipRoomLights = lights;
             int price = int.Parse(System.Text.RegularExpressions.Regex.Match(Host.Type("opposition"), @"\$(\d+)").Groups[1].Value);
             try
@@ -449,7 +464,7 @@ namespace ChromeCompany.Tests
             {
                 foreach (var upgrade in Sheets.Shipupgrades.All) Cyberware.SetInt("ship_" + upgrade.id, 0);
                 Host.Frames(1);
-                StartOfRound.Instance.shipRoomLights = null;
+                StartOfRound.Instance.shipRoomLights = shipLights;
                 UnityEngine.Object.Destroy(lights.gameObject);
                 UnityEngine.Object.Destroy(door.gameObject);
             }
@@ -467,6 +482,8 @@ namespace ChromeCompany.Tests
             var bug = new SpawnableEnemyWithRarity(Type<HoarderBugAI>(), 50);
             var own = new System.Collections.Generic.List<SpawnableEnemyWithRarity> { bug, crawler };
             level.Enemies = own;
+            bool spawns = level.spawnEnemiesAndScrap;
+            int seed0 = StartOfRound.Instance.randomMapSeed;
             level.spawnEnemiesAndScrap = true;
             Sheets.ModifiersRow row = default;
             try
@@ -490,7 +507,8 @@ namespace ChromeCompany.Tests
             {
                 Orbit();
                 MoonMods.Set(level.levelID, -1);
-                level.spawnEnemiesAndScrap = false;
+                level.spawnEnemiesAndScrap = spawns;
+                StartOfRound.Instance.randomMapSeed = seed0;
             }
             Assert.Same(own, level.Enemies);
             level.Enemies = before;
@@ -508,7 +526,8 @@ namespace ChromeCompany.Tests
             level.spawnEnemiesAndScrap = true;
             level.maxDaytimeEnemyPowerCount = 5;
             level.enemySpawnChanceThroughoutDay = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 3f));
-            int quotas = time.timesFulfilledQuota;
+            int quotas = time.timesFulfilledQuota, monsters = SpawnRates.GameMonsters.Value;
+            float power = RoundManager.Instance.currentMaxInsidePower;
             time.timesFulfilledQuota = 10;
             SpawnRates.GameMonsters.Value = 200;
             var creep = Sheets.Quotacreep.Quota;
@@ -525,7 +544,8 @@ namespace ChromeCompany.Tests
             finally
             {
                 Orbit();
-                SpawnRates.GameMonsters.Value = 100;
+                SpawnRates.GameMonsters.Value = monsters;
+                RoundManager.Instance.currentMaxInsidePower = power;
                 time.timesFulfilledQuota = quotas;
                 StartOfRound.Instance.currentLevel = own;
             }

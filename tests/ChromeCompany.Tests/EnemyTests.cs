@@ -11,6 +11,7 @@ namespace ChromeCompany.Tests
     static class Moon
     {
         static SelectableLevel routed, added;
+        static float clock;
 
         /// <summary>The enemy type on the moons' lists whose prefab carries T.</summary>
         public static EnemyType Enemy<T>() where T : EnemyAI => Live.Type(t => t.enemyPrefab.GetComponent<T>() != null);
@@ -44,7 +45,7 @@ namespace ChromeCompany.Tests
         }
 
         /// <summary>Lands, by the ship's lever, on the moon named (one with a facility, added to the game's
-        /// moons until the ship leaves), or on the one routed to.</summary>
+        /// moons until the ship leaves), or on the one routed to, at the start of the day.</summary>
         public static void Land(string planet = null)
         {
             var start = StartOfRound.Instance;
@@ -57,6 +58,7 @@ namespace ChromeCompany.Tests
                 start.levels = start.levels.Append(level).ToArray();
                 start.currentLevel = added = level;
             }
+            clock = TimeOfDay.Instance.normalizedTimeOfDay;
             TimeOfDay.Instance.normalizedTimeOfDay = 0f;
             Host.Pull();
             Host.Frames(2);
@@ -70,13 +72,14 @@ namespace ChromeCompany.Tests
         }
 
         /// <summary>The ship leaves by the lever, and the moon added goes; the player is back whole at the
-        /// start and the dev tools bought are given up.</summary>
+        /// start, the clock back where the landing found it, and the dev tools bought are given up.</summary>
         public static void Leave()
         {
             var start = StartOfRound.Instance;
             if (!start.inShipPhase) Host.Pull();
             start.currentLevel = routed ?? start.currentLevel;
             start.levels = start.levels.Where(l => l != added).ToArray();
+            if (routed != null) TimeOfDay.Instance.normalizedTimeOfDay = clock;
             added = routed = null;
             start.ReviveDeadPlayers();
             Host.Player.transform.position = Vector3.zero;
@@ -413,10 +416,11 @@ namespace ChromeCompany.Tests
         {
             Game.Start();
             var type = OldBirds();
+            var tod = TimeOfDay.Instance;
+            int found = tod.quotaFulfilled;
             Moon.Land();
             try
             {
-                var tod = TimeOfDay.Instance;
                 var bySmasher = Moon.Spawn<RadMechAI>(type, new Vector3(30f, 0f, 0f));
                 var byNobody = Moon.Spawn<RadMechAI>(type, new Vector3(35f, 0f, 0f));
                 var byPlayer = Moon.Spawn<RadMechAI>(type, new Vector3(40f, 0f, 0f));
@@ -437,7 +441,7 @@ namespace ChromeCompany.Tests
                 byPlayer.HitEnemy(5, Host.Player);   // down already: no second bounty
                 Assert.Equal(quota + Sheets.Bounties.OldBird.reward, tod.quotaFulfilled);
             }
-            finally { Moon.Leave(); }
+            finally { Moon.Leave(); tod.quotaFulfilled = found; }
         }
 
         [Fact]

@@ -152,10 +152,18 @@ namespace ChromeCompany.Tests
             File.WriteAllBytes(Path.Combine(folder, "picture_test.png"), drawn.EncodeToPNG());
             File.WriteAllText(Path.Combine(folder, "no_picture_test.png"), "not a picture");
 
-            Texture2D read = CustomSuits.Picture("picture_test.png", "test");
-            Assert.Equal((6, 3), (read.width, read.height));
-            Assert.Equal(new Color32(255, 0, 0, 255), read.GetPixels32()[17]);
-            Assert.Null(CustomSuits.Picture("no_picture_test.png", "test"));
+            try
+            {
+                Texture2D read = CustomSuits.Picture("picture_test.png", "test");
+                Assert.Equal((6, 3), (read.width, read.height));
+                Assert.Equal(new Color32(255, 0, 0, 255), read.GetPixels32()[17]);
+                Assert.Null(CustomSuits.Picture("no_picture_test.png", "test"));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(folder, "picture_test.png"));
+                File.Delete(Path.Combine(folder, "no_picture_test.png"));
+            }
         }
     }
 }

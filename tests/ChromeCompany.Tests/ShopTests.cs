@@ -12,16 +12,19 @@ namespace ChromeCompany.Tests
         static Terminal Terminal => Host.Terminal;
 
         /// <summary>Plays on another save file, joined as the game joins one, then goes back to the
-        /// shared game's own save.</summary>
+        /// shared game's own save with its credits and quota.</summary>
         static void InSave(string file, Action play)
         {
             Game.Start();
+            var time = TimeOfDay.Instance;
+            (int credits, int fulfilled, int quotas) = (Terminal.groupCredits, time.quotaFulfilled, time.timesFulfilledQuota);
             GameNetworkManager.Instance.currentSaveFileName = file;
             try { Host.Player.ConnectClientToPlayerObject(); play(); }
             finally
             {
                 GameNetworkManager.Instance.currentSaveFileName = "LCSaveFile1";
                 Host.Player.ConnectClientToPlayerObject();
+                (Terminal.groupCredits, time.quotaFulfilled, time.timesFulfilledQuota) = (credits, fulfilled, quotas);
             }
         }
 
