@@ -135,9 +135,20 @@ namespace UnityEngine
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        // Nothing is rendered, so there is nothing to read back.
-        public void ReadPixels(Rect source, int destX, int destY) { }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+        // The rectangle of the active render texture is copied in at destX, destY.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            RenderTexture from = RenderTexture.active;
+            if (from == null) return;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
+                    if (sx >= 0 && sy >= 0 && sx < from.width && sy < from.height && dx >= 0 && dy >= 0 && dx < width && dy < height)
+                        pixels[dy * width + dx] = from.pixels[sy * from.width + sx];
+                }
+        }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
         // A PNG is decoded (BigGustave): the texture takes the picture's size and pixels. What cannot
         // be read leaves the texture as it was.
         public bool LoadImage(byte[] data)
@@ -189,10 +200,12 @@ namespace UnityEngine
         }
     }
 
+    // A render texture keeps pixels of its size, rows bottom-up; only a blit draws into it.
     public class RenderTexture : Texture
     {
+        internal readonly Color32[] pixels;
         public static RenderTexture active { get; set; }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture(width, height, depthBuffer);
         public static void ReleaseTemporary(RenderTexture temp) { }
         public void Release() { }
@@ -205,7 +218,15 @@ namespace UnityEngine
 
     public class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
+        // With no material the source's pixels are copied, scaled to dest's size by the nearest pixel.
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            Color32[] from = source is Texture2D picture ? picture.GetPixels32() : (source as RenderTexture)?.pixels;
+            if (from == null) return;
+            for (int y = 0; y < dest.height; y++)
+                for (int x = 0; x < dest.width; x++)
+                    dest.pixels[y * dest.width + x] = from[y * source.height / dest.height * source.width + x * source.width / dest.width];
+        }
     }
 
     public class ScreenCapture
