@@ -526,7 +526,7 @@ namespace ChromeCompany.Tests
             level.spawnEnemiesAndScrap = true;
             level.maxDaytimeEnemyPowerCount = 5;
             level.enemySpawnChanceThroughoutDay = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 3f));
-            int quotas = time.timesFulfilledQuota, monsters = SpawnRates.GameMonsters.Value;
+            int monsters = SpawnRates.GameMonsters.Value;
             float power = RoundManager.Instance.currentMaxInsidePower;
             time.timesFulfilledQuota = 10;
             SpawnRates.GameMonsters.Value = 200;
@@ -546,7 +546,6 @@ namespace ChromeCompany.Tests
                 Orbit();
                 SpawnRates.GameMonsters.Value = monsters;
                 RoundManager.Instance.currentMaxInsidePower = power;
-                time.timesFulfilledQuota = quotas;
                 StartOfRound.Instance.currentLevel = own;
             }
         }
