@@ -363,15 +363,25 @@ public class RoundManager : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void waitForScrapToSpawnToSync(NetworkObjectReference[] spawnedScrap, int[] scrapValues) { }
 
-    /// <summary>Makes the enemy from its type's prefab at the place, spawns it and counts it among the spawned enemies.</summary>
+    /// <summary>Makes the enemy from its type's prefab at the place, on the side of the AI node nearest to it,
+    /// spawns it and counts it among the spawned enemies.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public NetworkObjectReference SpawnEnemyGameObject(Vector3 spawnPosition, float yRot, int enemyNumber, EnemyType enemyType = null)
     {
         if (enemyType == null || enemyType.enemyPrefab == null) return default;
         GameObject made = Instantiate(enemyType.enemyPrefab, spawnPosition, Quaternion.Euler(0f, yRot, 0f));
+        float Nearest(GameObject[] nodes)
+        {
+            float best = float.MaxValue;
+            foreach (GameObject node in nodes ?? new GameObject[0])
+                if (node != null) best = Mathf.Min(best, Vector3.Distance(node.transform.position, spawnPosition));
+            return best;
+        }
+        EnemyAI enemy = made.GetComponent<EnemyAI>();
+        if (enemy != null) enemy.SetEnemyOutside(Nearest(outsideAINodes) < Nearest(insideAINodes));
         NetworkObject network = made.GetComponentInChildren<NetworkObject>();
         network.Spawn(true);
-        SpawnedEnemies.Add(made.GetComponent<EnemyAI>());
+        SpawnedEnemies.Add(enemy);
         return network;
     }
 

@@ -72,13 +72,13 @@ namespace ChromeCompany.Tests
             return type;
         }
 
-        /// <summary>An enemy spawned by the round from its type's prefab, as the game spawns one.</summary>
+        /// <summary>An enemy spawned by the round from its type's prefab, as the game spawns one, on the ground
+        /// outside or on the facility's floor below it.</summary>
         static T Enemy<T>(bool outside = false) where T : EnemyAI
         {
-            RoundManager.Instance.SpawnEnemyGameObject(Vector3.zero, 0f, -1, Type<T>()).TryGet(out NetworkObject made);
+            RoundManager.Instance.SpawnEnemyGameObject(outside ? Vector3.zero : Vector3.down * 60f, 0f, -1, Type<T>()).TryGet(out NetworkObject made);
             var enemy = made.GetComponent<T>();
             enemy.enemyHP = 2;
-            enemy.isOutside = outside;
             return enemy;
         }
 

@@ -157,12 +157,11 @@ namespace ChromeCompany.Tests
             try
             {
                 int painted = PsychoLook.SuitsPainted, picks = PsychoLook.Picks, dressed = CyberPsycho.Dressed;
-                Host.Door();
-                Host.Press(DevPsycho.Key);
-                Host.Frames(30);
+                Host.Press(DevPsycho.Key);   // outside, on the player's side, at any outside node
+                Host.Frames(2);
                 Assert.Equal(dressed + 1, CyberPsycho.Dressed);
                 Assert.Equal(painted + 1, PsychoLook.SuitsPainted);
-                Assert.True(PsychoLook.Picks > picks);
+                Assert.True(Moon.Until(() => PsychoLook.Picks > picks, 10f));
                 var row = Sheets.Psycho.CyberPsycho;   // the Masked's health times the row's, not scaled again
                 Assert.Equal(Mathf.RoundToInt(type.enemyPrefab.GetComponent<EnemyAI>().enemyHP * row.healthTimes) + row.extraHealth,
                     RoundManager.Instance.SpawnedEnemies.Single(CyberPsycho.Is).enemyHP);
