@@ -185,6 +185,18 @@ namespace ChromeCompany
             player.isInsideFactory = true;
             RadMechAI second = spawn(45f);
             yield return new WaitForSecondsRealtime(2f);
+            if (second == null || second == first)
+            {
+                second = FindObjectsOfType<RadMechAI>().FirstOrDefault(x => x != null && x != first);
+            }
+
+            if (second == null)
+            {
+                birdType.requireNestObjectsToSpawn = needsNest;
+                player.isInsideFactory = false;
+                Note("FAIL oldbird", "second bird did not spawn");
+                yield break;
+            }
 
             // The boss goes to the outside node nearest 20 m from the second bird.
             Vector3 bossAt = nodes.OrderBy(x => Mathf.Abs(Vector3.Distance(x.transform.position, second.transform.position) - 20f)).First().transform.position;
