@@ -138,7 +138,7 @@ namespace ChromeCompany
                 if (lastday) cerberus = true;
                 // The last-day Mk.II takes the psycho's slot unless the row is marked both;
                 // neither always keeps him away.
-                psychoDue = !row.neither && (row.both || (roll < psychoAt && !lastday));
+                psychoDue = !row.neither && roll < psychoAt && (row.both || !lastday);
                 smasherDue = false;
                 ModifiersRow mod;
                 bool modded = MoonMods.Current(out mod);
