@@ -279,7 +279,8 @@ namespace ChromeCompany
         public static Texture2D Texture(string file, bool linear = false, bool normalMap = false)
         {
             if (string.IsNullOrEmpty(file)) return null;
-            if (textures.TryGetValue(file, out var shown)) return shown;
+            var entry = file + (linear ? "|l" : "") + (normalMap ? "|n" : "");
+            if (textures.TryGetValue(entry, out var shown)) return shown;
             try
             {
                 var path = PathOf(file);
@@ -292,7 +293,7 @@ namespace ChromeCompany
                     // sRGB picture and its linear data twin stay apart.
                     var key = alias + (linear ? "|l" : "") + (normalMap ? "|n" : "");
                     // The alias name is cached too, so later calls skip the file check.
-                    if (sharedTextures.TryGetValue(key, out var pooled)) return textures[file] = pooled;
+                    if (sharedTextures.TryGetValue(key, out var pooled)) return textures[entry] = pooled;
                     path = PathOf(alias);
                     if (File.Exists(path))
                     {
@@ -301,7 +302,7 @@ namespace ChromeCompany
                         // name.
                         var aliased = Texture(alias, linear, normalMap);
                         sharedTextures[key] = aliased;
-                        return textures[file] = aliased;
+                        return textures[entry] = aliased;
                     }
                 }
                 if (File.Exists(path))
@@ -331,7 +332,7 @@ namespace ChromeCompany
             }
             // A missing file or a failed read is cached as null, so the disk is not tried again
             // for that name.
-            return textures[file] = shown;
+            return textures[entry] = shown;
         }
 
         // Sound sets, decoded once per stem (and once per gain/bass-cut mix).

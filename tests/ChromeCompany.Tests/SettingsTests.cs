@@ -165,5 +165,21 @@ namespace ChromeCompany.Tests
                 File.Delete(Path.Combine(folder, "no_picture_test.png"));
             }
         }
+
+        [Fact]
+        public void APictureAndTheSameFileReadAsANormalMapAreKeptApart()
+        {
+            Game.Start();
+            string file = Path.Combine(Content.DataDir, "normal_test.png");
+            var drawn = new Texture2D(2, 2);
+            drawn.SetPixel(0, 0, new Color32(51, 102, 153, 255));
+            File.WriteAllBytes(file, drawn.EncodeToPNG());
+            try
+            {
+                Assert.Equal(new Color32(51, 102, 153, 255), Content.Texture("normal_test.png").GetPixels32()[0]);
+                Assert.Equal(new Color32(255, 153, 255, 51), Content.Texture("normal_test.png", true, true).GetPixels32()[0]);
+            }
+            finally { File.Delete(file); }
+        }
     }
 }
