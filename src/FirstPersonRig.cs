@@ -449,6 +449,8 @@ namespace ChromeCompany
 
         protected void ShowProps(string role, float seconds)
         {
+            if (propRole != null && propRole != role)
+                SetProps(propRole, false);
             propRole = role;
             // Unscaled time, so the prop's lifetime does not stretch or stop with the game's time
             // scale.
