@@ -77,8 +77,9 @@ namespace ChromeCompany
             if (sheet != null) { material.mainTexture = sheet; material.mainTextureScale = new Vector2(0.5f, 0.5f); }
             material.color = new Color(1f, 0.82f, 0.55f, 1f);
             renderer.sharedMaterial = material;
-            // The quad and its collider are gone after 0.07 s, about four frames at 60 fps.
+            // The quad and its material are gone after 0.07 s, about four frames at 60 fps.
             UnityEngine.Object.Destroy(quad, 0.07f);
+            UnityEngine.Object.Destroy(material, 0.07f);
         }
 
         public static void Tracer(Vector3 from, Vector3 to, float width, float life)
