@@ -304,7 +304,7 @@ namespace ChromeCompany
                     pane.transform.SetParent(screens.transform, false);
                     pane.transform.localPosition = eyes + way * away + sideways * (ring == 0 ? 0f : -0.02f);
                     pane.transform.localRotation = Quaternion.LookRotation(way, sideways);
-                    pane.transform.localScale = new Vector3(paneWidth, paneRun, 1f);
+                    pane.transform.localScale = new Vector3(paneWidth, paneRun, 0.01f);
                     var r = pane.GetComponent<Renderer>();
                     r.sharedMaterial = screenPaint;
                     r.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
