@@ -309,7 +309,8 @@ namespace ChromeCompany
                         }
                         else if (e.enemyType != null && e.enemyType.canDie)
                         {
-                            e.KillEnemyOnOwnerClient();
+                            if (e.IsOwner) e.KillEnemyOnOwnerClient();
+                            else e.KillEnemyServerRpc(false);
                             Killed++;
                         }
                         else if (e.thisNetworkObject != null && e.thisNetworkObject.IsSpawned)
