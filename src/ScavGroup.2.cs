@@ -314,7 +314,7 @@ namespace ChromeCompany
             if (round == null || Peaceful) return null;
             foreach (var foe in round.SpawnedEnemies)
             {
-                if (foe == null || foe.isEnemyDead || !foe.enabled || foe.isOutside) continue;
+                if (foe == null || foe.isEnemyDead || !foe.enabled || foe.isOutside != Outside) continue;
                 if (SpaceScav.Is(foe) || foe.enemyType == null) continue;
                 // Row.ignores is a list of type names separated by '|'. Wrapping both sides in '|'
                 // makes the match whole-name only, so "Crawler" would not match "CrawlerAI". The
