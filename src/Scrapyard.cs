@@ -401,15 +401,18 @@ namespace ChromeCompany
             resendAt = Time.unscaledTime + 6f;
             NetworkManager mgr = NetworkManager.Singleton;
             if (mgr == null || mgr.SpawnManager == null || !mgr.IsListening) return;
+            List<ulong> gone = null;
             foreach (KeyValuePair<ulong, int> e in eddies)
             {
-                // Eddies that no longer exist on the network are skipped but stay in the
-                // dictionaries.
-                if (!mgr.SpawnManager.SpawnedObjects.ContainsKey(e.Key)) continue;
+                // Eddies that no longer exist on the network are skipped and dropped from the
+                // dictionaries, so their ids are not sent again once reused.
+                if (!mgr.SpawnManager.SpawnedObjects.ContainsKey(e.Key)) { (gone ??= new List<ulong>()).Add(e.Key); continue; }
                 if (!eddyRows.TryGetValue(e.Key, out int row)) continue;
                 Net.Send(Net.Kind.Eddy, (int)e.Key, e.Value, row);
                 Resent++;
             }
+            if (gone != null)
+                foreach (ulong id in gone) { eddies.Remove(id); ownNames.Remove(id); eddyRows.Remove(id); }
         }
 
         // On the host when the moon begins: the spreadsheet's own scrap rows are spread through the
