@@ -367,6 +367,8 @@ namespace ChromeCompany
                         if (k.Light == null) continue;
                         k.Light.color = k.Colour;
                         k.Light.useColorTemperature = k.Temperature;
+                        if (k.Hd != null) { k.Hd.intensity = k.Intensity; }
+                        else { k.Light.intensity = k.Intensity; }
                     }
                     rgbOn = false;
                 }

@@ -440,6 +440,7 @@ namespace ChromeCompany.Tests
             door.doorPowerDuration = 30f;
             var lights = new GameObject("ShipLights").AddComponent<ShipLights>();
             var lamp = new GameObject("Lamp").AddComponent<Light>();
+            lamp.intensity = 300f;
             lamp.transform.SetParent(lights.transform);
             var shipLights = StartOfRound.Instance.shipRoomLights;
             StartOfRound.Instance.shipRoomLights = lights;
@@ -459,6 +460,7 @@ namespace ChromeCompany.Tests
                 lights.SetShipLightsBoolean(true);
                 Host.Frames(1);
                 Assert.Equal(Color.white, lamp.color);
+                Assert.Equal(300f, lamp.intensity);               // the cycle's level is not kept
             }
             finally
             {
