@@ -107,8 +107,8 @@ namespace ChromeCompany
                     // sharedMaterials hands back a copy of the array, so it has to be assigned
                     // back. The prefab's own materials are never edited.
                     Material[] mats = rend.sharedMaterials;
-                    // Lit caches by the original material only, so a material without a texture
-                    // keeps the tint it was first built with.
+                    // Lit caches by the original material, and rebuilds a material without a
+                    // texture when the tint differs.
                     for (int i = 0; i < mats.Length; i++) mats[i] = Lit(mats[i], tint);
                     rend.sharedMaterials = mats;
                 }
@@ -131,7 +131,7 @@ namespace ChromeCompany
             Material mat;
             // A cached material that Unity has since destroyed compares equal to null and is
             // rebuilt.
-            if (lit.TryGetValue(old, out mat) && mat != null) return mat;
+            if (lit.TryGetValue(old, out mat) && mat != null && (mat.GetTexture("_BaseColorMap") != null || mat.GetColor("_BaseColor") == tint)) return mat;
             mat = new Material(Shader.Find("HDRP/Lit")) { name = "ChromeCompany_Worn_" + old.name };
             Texture tex = old.HasProperty("_MainTex") ? old.GetTexture("_MainTex") : null;
             Color col = old.HasProperty("_Color") ? old.GetColor("_Color") : Color.white;
