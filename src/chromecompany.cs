@@ -445,7 +445,7 @@ namespace ChromeCompany
             // to twice each, so at most four times more. For example, 250 gives adjustment 100 and
             // m = 3.5/2 = 1.75, so hue 1.75, sat 1, factor 2*1.75 = 3.5. 900 gives m = 5, hue 2,
             // sat 2, factor 8 rather than 10.
-            float m = (1f + saturation / 100f) / (1f + adjustSaturation / 100f);
+            float m = adjustSaturation > -100f ? (1f + saturation / 100f) / (1f + adjustSaturation / 100f) : 1f;
             float hue = Mathf.Clamp(m, 1f, 2f);
             float sat = Mathf.Clamp(m / hue, 1f, 2f);
             curves.satVsSat.Override(Flat(0.5f * hue));
