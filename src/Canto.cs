@@ -976,7 +976,8 @@ namespace ChromeCompany
             // the kill counts as the player's
             look.PlayerHitAt = Time.time;
             Bounty.NotePlayerHit(enemy);
-            enemy.KillEnemyOnOwnerClient();
+            if (enemy.IsOwner) enemy.KillEnemyOnOwnerClient();
+            else enemy.KillEnemyServerRpc(false);
             Quests.HostHackKill();
         }
 
