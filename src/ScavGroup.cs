@@ -318,7 +318,7 @@ namespace ChromeCompany
             return found;
         }
 
-        // The nearest enemy worth shooting at - alive, inside, hurtable and not on the ignore list.
+        // The nearest enemy worth shooting at - alive, on the group's side, hurtable and not on the ignore list.
         EnemyAI NearestEnemy(ScavLook m, float within, bool needSight)
         {
             RoundManager round = RoundManager.Instance;
@@ -328,7 +328,7 @@ namespace ChromeCompany
             if (Peaceful) return null; // drifters never engage enemies
             foreach (var e in round.SpawnedEnemies)
             {
-                if (e == null || e.isEnemyDead || !e.enabled || e.isOutside || e.enemyType == null || SpaceScav.Is(e)) continue;
+                if (e == null || e.isEnemyDead || !e.enabled || e.isOutside != Outside || e.enemyType == null || SpaceScav.Is(e)) continue;
                 var bait = e as SpringManAI;
                 // A Coil Head is never passed to CanBeHurt. It is kept while off cooldown because
                 // the fight answers it with a cooldown instead of damage.
