@@ -84,7 +84,7 @@ namespace ChromeCompany
             // This is the saturation multiplier the clamp leaves out. Saturation 200 clamps to
             // 100, so wanted is 3/2 = 1.5, sh is 1.5 and ll is 1. Past 300 the two curves run out
             // at 2×2.
-            float wanted = (1f + saturation / 100f) / (1f + ca / 100f);
+            float wanted = ca > -100f ? (1f + saturation / 100f) / (1f + ca / 100f) : 1f;
             // A flat curve at 0.5 is neutral, so 0.5 × sh scales saturation by sh.
             float sh = Mathf.Clamp(wanted, 1f, 2f), ll = Mathf.Clamp(wanted / sh, 1f, 2f);
             curves.satVsSat.Override(Flat(0.5f * sh));
