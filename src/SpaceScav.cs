@@ -141,8 +141,8 @@ namespace ChromeCompany
                 ScavLook look = LookOf(__instance);
                 if (look == null) return;
                 ScavGroup g = GroupOf(look);
-                // Only hostile grouped scavs are one-shot by the blast. A scav without a group
-                // counts only while it is outside.
+                // A hostile group is spared by the blast, so only peaceful grouped scavs are
+                // one-shot. A scav without a group counts only while it is outside.
                 if (g != null ? !g.Peaceful : !__instance.isOutside) return;
                 // Raises the damage to at least HP + 1, so the hit always kills.
                 force = Mathf.Max(force, __instance.enemyHP + 1);
