@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ChromeCompany.Tests
 {
-    /// <summary>The body: weapons, the switch between them, and the implants (jobs 7 to 14).</summary>
+    /// <summary>The body: weapons, the switch between them, and the implants.</summary>
     public class BodyTests : IDisposable
     {
         static Rig Rig => Rig.Instance;

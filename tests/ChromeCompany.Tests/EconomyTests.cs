@@ -11,7 +11,7 @@ namespace ChromeCompany.Tests
     /// <summary>The game's butler, by its class name (the black market's cleaver opens on its kill).</summary>
     public class ButlerEnemyAI : EnemyAI { }
 
-    /// <summary>Sanity and cyberpsychosis (job 15), the economy (job 16), moon modifiers and spawn rates (job 18).</summary>
+    /// <summary>Sanity and cyberpsychosis, the economy, moon modifiers and spawn rates.</summary>
     public class EconomyTests : IDisposable
     {
         static Transform prefabs;
@@ -130,7 +130,7 @@ namespace ChromeCompany.Tests
             for (float t = 0; t < seconds; t += 0.25f) EngineHost.RunFrame(0.25f);
         }
 
-        // ---------------------------------------------------------------- job 16: quota and bounties
+        // ---------------------------------------------------------------- quota and bounties
 
         [Fact]
         public void MeetingTheQuotaWiresACutOfItToTheCrew()
@@ -191,7 +191,7 @@ namespace ChromeCompany.Tests
             Cyberware.SetInt(unlock, unlocked);
         }
 
-        // ---------------------------------------------------------------- job 15: sanity
+        // ---------------------------------------------------------------- sanity
 
         [Fact]
         public void ChromeOverTheLimitDrainsSanityOnAMoonAndAKillRefillsIt()
@@ -245,7 +245,7 @@ namespace ChromeCompany.Tests
             Assert.Equal(0f, SanityGlitch.RedNow);
         }
 
-        // ---------------------------------------------------------------- job 16: contracts, scrap, compressor
+        // ---------------------------------------------------------------- contracts, scrap, compressor
 
         [Fact]
         public void AContractDoneOnTheMoonPaysInOrbitAndTheHudPanelMovesOn()
@@ -408,7 +408,7 @@ namespace ChromeCompany.Tests
             Assert.Equal(0, Host.Terminal.numberOfItemsInDropship);
         }
 
-        // ---------------------------------------------------------------- job 16: ship upgrades
+        // ---------------------------------------------------------------- ship upgrades
 
         [Fact]
         public void TheEntityTrackerListsWhatIsInsideOnceFittedAndLanded()
@@ -473,7 +473,7 @@ namespace ChromeCompany.Tests
             Assert.Contains("$" + price + ".", Host.Type("opposition"));
         }
 
-        // ---------------------------------------------------------------- job 18: moons
+        // ---------------------------------------------------------------- moons
 
         [Fact]
         public void ARolledModifierNamesTheMoonAndSwapsItsSpawnsAndScrapValues()

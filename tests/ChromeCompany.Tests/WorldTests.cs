@@ -23,7 +23,7 @@ namespace ChromeCompany.Tests
 
         static float Hue(Color c) { Color.RGBToHSV(c, out float h, out _, out _); return h; }
 
-        // ---- patches (job 1, issue 4) ----------------------------------------------------------
+        // ---- patches ----------------------------------------------------------
 
         [Fact]
         public void EveryPatchClassIsOnItsGameMethod()
@@ -46,7 +46,7 @@ namespace ChromeCompany.Tests
             Assert.Contains(hit.Postfixes, p => p.owner == Plugin.Id && p.PatchMethod.Name == "PlayerHitPostfix");
         }
 
-        // ---- network messages (job 23, issues 5 and 7) -----------------------------------------
+        // ---- network messages -----------------------------------------
 
         [Fact]
         public void AMessageTheHostSendsIsHandledByEachClient()
@@ -99,7 +99,7 @@ namespace ChromeCompany.Tests
             }
         }
 
-        // ---- others see your gear (job 22) -----------------------------------------------------
+        // ---- others see your gear -----------------------------------------------------
 
         [Fact]
         public void AnotherPlayersHeldWeaponShowsOnTheirBody()
@@ -135,7 +135,7 @@ namespace ChromeCompany.Tests
             }
         }
 
-        // ---- HUD (job 20) ----------------------------------------------------------------------
+        // ---- HUD ----------------------------------------------------------------------
 
         [Fact]
         public void TheHudFollowsCreditsHealthAndQuota()
@@ -218,7 +218,7 @@ namespace ChromeCompany.Tests
             }
         }
 
-        // ---- main menu and terminal theme (job 21) ---------------------------------------------
+        // ---- main menu and terminal theme ---------------------------------------------
 
         [Fact]
         public void TheMainMenuWearsTheTheme()
