@@ -6,7 +6,7 @@ using UnityEngine.AI;
 
 namespace ChromeCompany
 {
-    // §code.boss.lifecycle: rolled at landing, spawned at its time of day, re-roll guard,
+    // Rolled at landing, spawned at its time of day, re-roll guard,
     // announcement, and the TransmitEvent relay's Boss tick. Evaluated on the host.
     internal class BossDirector
     {
@@ -35,7 +35,7 @@ namespace ChromeCompany
             host.StartCoroutine(Content.LoadVoice(AssetOut(Row.voice), voice));
         }
 
-        // §code.boss.lifecycle: moon names come from the Spawns sheet's search terms.
+        // Moon names come from the Spawns sheet's search terms.
         // First matching row; the "*" row, or else the last row, is the default.
         public static SpawnsRow RowFor(string moon)
         {
@@ -91,7 +91,7 @@ namespace ChromeCompany
                 return;
             }
 
-            // Hunters roll once at landing (§code.boss.lifecycle); arrivals happen when their time comes.
+            // Hunters roll once at landing; arrivals happen when their time comes.
             if (Net.IsHost && TimeOfDay.Instance != null) Hunters();
 
             // A Smasher who fled keeps coming back: once the timer is up the host walks him in on someone.
@@ -110,14 +110,14 @@ namespace ChromeCompany
                 // when the game's time scale changes.
                 if (Boss.Authority && Time.unscaledTime >= nextSend)
                 {
-                    nextSend = Time.unscaledTime + 0.1f; // §spec.relay.2: Boss state at 10Hz
+                    nextSend = Time.unscaledTime + 0.1f; // Boss state at 10Hz
                     Net.Send(Net.Kind.BossState, Boss.Packed, Boss.TargetId, Boss.Health, Boss.Position, new Vector3(Boss.Yaw, Boss.MaxHealth, 0f));
                 }
                 return;
             }
         }
 
-        // §spec.hunters: the special hunters roll once per landing -- Cyber Psycho first, then the Cerberus.
+        // The special hunters roll once per landing -- Cyber Psycho first, then the Cerberus.
         private void Hunters()
         {
             StartOfRound round = StartOfRound.Instance;
@@ -133,7 +133,7 @@ namespace ChromeCompany
                 // he shares the single roll with the psycho: psycho below psychoAt, Cerberus in
                 // [psychoAt, psychoAt+cerbAt). With 30 and 20, rolls 30-49 bring the Cerberus.
                 bool cerberus = (row.both || row.neither) ? Random.Range(0, 100) < cerbAt : roll >= psychoAt && roll < psychoAt + cerbAt;
-                // §spec.cerberus.lastday: the Mk.II drops on the last day of the quota
+                // The Mk.II drops on the last day of the quota
                 bool lastday = Cerberus.Mk2.lastDay && CerberusDirector.Available && TimeOfDay.Instance.daysUntilDeadline <= 0 && round.currentLevel != null && round.currentLevel.spawnEnemiesAndScrap;
                 if (lastday) cerberus = true;
                 // The last-day Mk.II takes the psycho's slot unless the row is marked both;
@@ -181,7 +181,7 @@ namespace ChromeCompany
                 psychoDue = false;
                 CyberPsycho.HostSpawn(PsychoArrival(near));
             }
-            // He arrives at his own hour (§spec.boss.adamsmasher.arrival).
+            // He arrives at his own hour.
             if (smasherDue && TimeOfDay.Instance.normalizedTimeOfDay * 60f * TimeOfDay.Instance.numberOfHours + 360f >= smasherMinute
                 && Boss == null && !spawnedThisLanding)
             {
@@ -215,7 +215,7 @@ namespace ChromeCompany
 
         private Vector3 PsychoArrival(PlayerControllerB fallback)
         {
-            // §spec.psycho.arrival: a random living player; inside, the node with the greatest
+            // A random living player; inside, the node with the greatest
             // value towards the player (<spawnDistance favours near, >= favours far).
             List<PlayerControllerB> alive = new List<PlayerControllerB>();
             foreach (PlayerControllerB p in StartOfRound.Instance.allPlayerScripts)
@@ -273,7 +273,7 @@ namespace ChromeCompany
             return near != null && Spawn(ArrivalPoint(near.transform.position), true);
         }
 
-        // §spec.boss.spawn: walkable ground within 12 m of the arrival point; the tip shows
+        // Walkable ground within 12 m of the arrival point; the tip shows
         // only when the arrival is announced.
         public bool Spawn(Vector3 near, bool announce)
         {
@@ -292,13 +292,13 @@ namespace ChromeCompany
             spawnedThisLanding = true;
             // Zero makes the first state packet go out on the next tick.
             nextSend = 0f;
-            // §spec.boss.announce: the tip fires on spawn.
+            // The tip fires on spawn.
             if (announce) HUDManager.Instance.DisplayTip(Row.tipTitle, Row.tipBody, true, false, "LC_Tip1");
             Plugin.Log.LogInfo("Boss spawned " + Vector3.Distance(hit.position, player.transform.position).ToString("0") + " m from the local player.");
             return true;
         }
 
-        // §spec.relay.1: host TransmitEvent {0x04 = BossState}. §spec.boss.state_e: clients mirror.
+        // Host TransmitEvent {0x04 = BossState}: clients mirror.
         public void FromHost(int packed, int targetId, float health, Vector3 position, float yaw, float maxHealth)
         {
             // The host owns its Boss; only clients mirror, and only while landed.
@@ -318,7 +318,7 @@ namespace ChromeCompany
             if (Boss != null) { Boss.Destroy(); Boss = null; }
         }
 
-        // §spec.boss.flee: the host sends his own Boss away; the return timer lives on the host.
+        // The host sends his own Boss away; the return timer lives on the host.
         public bool HostFlee(float returnAfter)
         {
             if (!Net.IsHost || Boss == null || !Boss.Alive) return false;
