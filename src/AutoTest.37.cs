@@ -1,7 +1,0 @@
-using UnityEngine;
-
-namespace ChromeCompany;
-
-internal partial class AutoTest : MonoBehaviour
-{
-}
