@@ -191,12 +191,12 @@ namespace ChromeCompany
 
             // Watching it hunt: the speed actually reached, the fear once the chase is on,
             // and pictures of the chase and of the kill.
-            var pov = CerberusMech.Taken;            // count the whole run, not just this bit
+            var takenBefore = CerberusMech.Taken;            // count the whole run, not just this bit
             var t0 = Time.time;
             var fastest = 0f;
             var chaseBegan = -1f;
             var killBegan = -1f;
-            var fearShout = -1f; var fearShoutpic = false;
+            var fearShout = -1f; var chasePictured = false;
             var shotsSoFar = 0;
             while (Time.time - t0 < 45f)
             {
@@ -215,9 +215,9 @@ namespace ChromeCompany
                 if (chaseBegan >= 0f && fearShout < 0f && Time.time - t0 > chaseBegan + 0.2f)
                 { fearShout = StartOfRound.Instance.fearLevel; }
                 // Picture the chase once it is close enough to show.
-                if (mech.Now == CerberusMech.State.Chase && !fearShoutpic && (face.magnitude) < 14f)
+                if (mech.Now == CerberusMech.State.Chase && !chasePictured && (face.magnitude) < 14f)
                 {
-                    fearShoutpic = true;
+                    chasePictured = true;
                     yield return Shot("cerberus_chase");
                 }
                 if (mech.Now == CerberusMech.State.Kill && killBegan < 0f)
@@ -236,7 +236,7 @@ namespace ChromeCompany
             Note("cerberus.pov", CerberusMech.PovInfo + "; moving allowed again " + (!player.disableMoveInput) + ", view back in place " + player.gameplayCamera.transform.localPosition.ToString("0.00"));
             Note("cerberus.summary", "fastest " + fastest.ToString("0.0") + " m/s (sheet chase " + ChromeCompany.Sheets.Cerberus.Mk2.chaseSpeed
                 + "); fear " + fearBefore.ToString("0.00") + " -> " + fearShout.ToString("0.00") + " on being chased; taken "
-                + (CerberusMech.Taken - pov) + " time(s) (the test keeps the player alive); spotted "
+                + (CerberusMech.Taken - takenBefore) + " time(s) (the test keeps the player alive); spotted "
                 + CerberusMech.Spotted + ", passed over while hidden " + CerberusMech.HiddenPassed + "; now " + mech.Info);
             CerberusMech.TestHold = true;
             yield break;

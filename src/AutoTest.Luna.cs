@@ -278,7 +278,7 @@ namespace ChromeCompany
                 // The clock is set for daylight before the piece pictures. Night is set further
                 // down.
                 SetClock(720f);
-                int age = 0;
+                int propShot = 0;
                 // This takes up to two box-collider pieces lying within 3 m above the pad, then up
                 // to two capsule pieces. A piece carrying both colliders can be shot twice.
                 foreach (GameObject g in props.Where(x => x.GetComponent<BoxCollider>() != null && x.transform.position.y < Moons.PadGround.y + 3f).Take(2)
@@ -305,7 +305,7 @@ namespace ChromeCompany
                     lamp.range = 14f;
                     lampHolder.AddComponent<UnityEngine.Rendering.HighDefinition.HDAdditionalLightData>()
                         .SetIntensity(8f, UnityEngine.Rendering.HighDefinition.LightUnit.Candela);
-                    yield return LookShot(player, g.transform.position, "luna_prop_" + age++);
+                    yield return LookShot(player, g.transform.position, "luna_prop_" + propShot++);
                     UnityEngine.Object.Destroy(lampHolder);
                 }
             }

@@ -152,13 +152,13 @@ namespace ChromeCompany
 
             // The ramp: each stage, what the view shows, and a shot of it. Long
             // enough for the blur to reach its new level.
-            foreach (var load in new float[] { 82f, 72f, 68f, 60f, 45f, 20f })
+            foreach (var sanity in new float[] { 82f, 72f, 68f, 60f, 45f, 20f })
             {
-                Psychosis.Value = load;
+                Psychosis.Value = sanity;
                 yield return new WaitForSecondsRealtime(1.2f);
-                Note("psychosis.effects_at_" + load.ToString(),
+                Note("psychosis.effects_at_" + sanity.ToString(),
                     $"blur {Psychosis.BlurNow:0.00}, muffle {Psychosis.Cutoff:0} Hz, effect strength " + Psychosis.Lost.ToString("0.00"));
-                yield return Shot("psychosis_" + load.ToString());
+                yield return Shot("psychosis_" + sanity.ToString());
             }
 
             // Low sanity: the sound is muffled and the view trembles.

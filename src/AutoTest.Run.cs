@@ -731,10 +731,10 @@ namespace ChromeCompany {
                         Cyberware.Revoke(ChromeCompany.Sheets.Upgrades.LegTendons.id);
                         player.sprintMeter = 0.3f;
                         yield return new WaitForSeconds(2f);
-                        float r = player.sprintMeter - 0.3f;
+                        float withoutUpgrade = player.sprintMeter - 0.3f;
                         Cyberware.Grant(ChromeCompany.Sheets.Upgrades.LegTendons.id);
                         Note("upgrades.leg_tendons", "owned " + Cyberware.Has(ChromeCompany.Sheets.Upgrades.LegTendons.id) + ", stamina back in 2 s: " + withUpgrade.ToString("0.000")
-                                + " with, " + r.ToString("0.000") + " without (ratio " + (r > 0 ? (withUpgrade / r).ToString("0.00") : "?") + ", sheet " + ChromeCompany.Sheets.Upgrades.LegTendons.staminaRegen + ")");
+                                + " with, " + withoutUpgrade.ToString("0.000") + " without (ratio " + (withoutUpgrade > 0 ? (withUpgrade / withoutUpgrade).ToString("0.00") : "?") + ", sheet " + ChromeCompany.Sheets.Upgrades.LegTendons.staminaRegen + ")");
 
                         // movement, with the feel off, on, and with the tendons
                         Rig.IgnoreInput = true;

@@ -135,7 +135,7 @@ namespace ChromeCompany
             // 3. 30 s of the group left to itself
             float roundStart = Time.time;
             float walked = 0f, top = 0f;
-            bool hunted = false;
+            bool scrapPictured = false;
             while (Time.time - roundStart < 30f)
             {
                 yield return null;
@@ -143,9 +143,9 @@ namespace ChromeCompany
                 foreach (var s in looks) if (s.Masked != null && s.Masked.agent != null) top = Mathf.Max(top, s.Masked.agent.velocity.magnitude);
                 // The scrap shot is taken at most once, only after a pickup and not in the first 4
                 // s.
-                if (!hunted && SpaceScav.Picked > 0 && Time.time - roundStart > 4f)
+                if (!scrapPictured && SpaceScav.Picked > 0 && Time.time - roundStart > 4f)
                 {
-                    hunted = true;
+                    scrapPictured = true;
                     // The scav holding scrap is photographed; if none holds any, the leader is
                     // used instead.
                     var grabber = looks.FirstOrDefault(s => s.Held != null) ?? looks[0];
@@ -188,16 +188,16 @@ namespace ChromeCompany
             var hitsBefore = SpaceScav.Hits;
             int droppedBefore = SpaceScav.Dropped;
             int healthBefore = player.health;
-            bool shifted = false;
+            bool fightPictured = false;
             since = Time.time;
             while (Time.time - since < 14f)
             {
                 walk(looks[0].Masked.transform.position);
                 yield return null;
                 // The fight shot is taken once, when the shot count has gone up by at least two.
-                if (!shifted && SpaceScav.Shots > shotsBefore + 1)
+                if (!fightPictured && SpaceScav.Shots > shotsBefore + 1)
                 {
-                    shifted = true;
+                    fightPictured = true;
                     yield return Shot("scav_fight");
                 }
                 // Health is topped up to 100 whenever it falls below 30, so the player lives

@@ -209,7 +209,7 @@ internal class Blades : FirstPersonRig
     {
         Transform cam = player.gameplayCamera.transform;
         RaycastHit[] all = Physics.SphereCastAll(cam.position, Row.radius, cam.forward, Row.range, HitMask, QueryTriggerInteraction.Collide);
-        bool body = false, any = false;
+        bool surface = false, any = false;
         HashSet<EnemyAI> struck = new HashSet<EnemyAI>();
         // Sorted nearest first, so hits are tried front to back.
         foreach (RaycastHit h in System.Linq.Enumerable.OrderBy(all, h => h.distance))
@@ -217,7 +217,7 @@ internal class Blades : FirstPersonRig
             int layer = h.transform.gameObject.layer;
             // Layers 8 and 11 are never struck; a solid (not trigger) collider on them just marks
             // a surface hit for the sound.
-            if (layer == 8 || layer == 11) { if (!h.collider.isTrigger) body = true; continue; }
+            if (layer == 8 || layer == 11) { if (!h.collider.isTrigger) surface = true; continue; }
             if (!h.transform.TryGetComponent(out IHittable target)) continue;
             if (h.transform == player.transform) continue;
             PlayerControllerB struckPlayer = h.transform.GetComponent<PlayerControllerB>();
@@ -235,9 +235,9 @@ internal class Blades : FirstPersonRig
                         if (part != null) { struck.Add(part.mainScript); Quests.NoteBlow(part.mainScript, Row); } } }
             catch (System.Exception e) { Plugin.Log.LogWarning($"Blade hit failed: {e.Message}"); }
         }
-        if (any) { PlaySound(Row.sndHitFlesh, Row.hitVolume); Tell(1); } else if (body) { PlaySound(Row.sndHitSurface, 0.7f * Row.hitVolume); Tell(2); }
+        if (any) { PlaySound(Row.sndHitFlesh, Row.hitVolume); Tell(1); } else if (surface) { PlaySound(Row.sndHitSurface, 0.7f * Row.hitVolume); Tell(2); }
         // Any landed blow or surface hit makes noise that enemies can hear, with range set by the
         // row.
-        if (any || body) RoundManager.Instance.PlayAudibleNoise(player.transform.position, Row.noiseRange, 0.8f, 0, false, 0);
+        if (any || surface) RoundManager.Instance.PlayAudibleNoise(player.transform.position, Row.noiseRange, 0.8f, 0, false, 0);
     }
 }

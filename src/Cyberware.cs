@@ -98,7 +98,7 @@ internal static class Cyberware
     public static int SellAllOnDeath()
     {
         int credits = 0;
-        int kept = 0;
+        int sold = 0;
         foreach (Sheets.ShopRow row in Sheets.Shop.All)
         {
             // Only owned shop rows that give an item are sold or left with the body.
@@ -117,7 +117,7 @@ internal static class Cyberware
                 continue;
             }
             credits += Modes.Refund(row);
-            kept++;
+            sold++;
             owned.Remove(row.grants);
         }
         foreach (Sheets.GunsRow gun in Sheets.Guns.All)
@@ -130,7 +130,7 @@ internal static class Cyberware
         WeaponSlots.Dirty();
         // The magazine and ammo changes above happen even when nothing was sold and nothing was
         // left with the body.
-        if (kept == 0 && withBody.Count == 0)
+        if (sold == 0 && withBody.Count == 0)
         {
             return 0;
         }
@@ -142,7 +142,7 @@ internal static class Cyberware
             {
                 Net.AddCredits(credits);
             }
-            if (HUDManager.Instance != null && kept > 0 && credits > 0)
+            if (HUDManager.Instance != null && sold > 0 && credits > 0)
             {
                 HUDManager.Instance.DisplayTip("FLATLINED", "Your weapons were sold for E$ " + credits + ".", false, false, "LC_Tip1");
             }
@@ -151,7 +151,7 @@ internal static class Cyberware
         {
             Plugin.Log.LogWarning("Could not pay out the death sale: " + ex.Message);
         }
-        Plugin.Log.LogInfo("Died: " + kept + " item(s) sold for " + credits + ".");
+        Plugin.Log.LogInfo("Died: " + sold + " item(s) sold for " + credits + ".");
         return credits;
     }
 

@@ -147,7 +147,7 @@ static class Drones
 
         // Minutes of the day counted from 6:00. Halfway through an 18-hour day this is 0.5 * 60 *
         // 18 + 360 = 900, meaning 15:00.
-        float hour = clock.normalizedTimeOfDay * 60f * clock.numberOfHours + 360f;
+        float minuteOfDay = clock.normalizedTimeOfDay * 60f * clock.numberOfHours + 360f;
 
         // Rolled once after landing: the moon's row, whether any come, how many and at which minutes.
         if (!rolled)
@@ -173,7 +173,7 @@ static class Drones
                 int count = UnityEngine.Random.Range(1, Mathf.Max(1, row.max) + 1);
                 for (int i = 0; i < count; i++)
                     due.Add(new KeyValuePair<float, string>(
-                        UnityEngine.Random.Range(Mathf.Max(row.fromHour * 60f, hour), Mathf.Max(row.toHour * 60f, hour + 1f)),
+                        UnityEngine.Random.Range(Mathf.Max(row.fromHour * 60f, minuteOfDay), Mathf.Max(row.toHour * 60f, minuteOfDay + 1f)),
                         row.drone));
                 // Sorted, so the loop below only has to look at the head of the list.
                 due.Sort((a, b) => a.Key.CompareTo(b.Key));
@@ -185,7 +185,7 @@ static class Drones
         }
 
         // Every drone whose minute has come is launched over an outside spot away from the players.
-        while (due.Count > 0 && hour >= due[0].Key)
+        while (due.Count > 0 && minuteOfDay >= due[0].Key)
         {
             string kind = due[0].Value;
             due.RemoveAt(0);

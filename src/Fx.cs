@@ -172,9 +172,9 @@ namespace ChromeCompany
 
             if (grow > 0f)
             {
-                var shrink = system.sizeOverLifetime; shrink.enabled = true;
+                var growth = system.sizeOverLifetime; growth.enabled = true;
                 // Size grows linearly from 1 to 1 + grow over each particle's life.
-                shrink.size = new ParticleSystem.MinMaxCurve(1f, AnimationCurve.Linear(0f, 1f, 1f, 1f + grow));
+                growth.size = new ParticleSystem.MinMaxCurve(1f, AnimationCurve.Linear(0f, 1f, 1f, 1f + grow));
             }
 
             var renderer = go.GetComponent<ParticleSystemRenderer>();

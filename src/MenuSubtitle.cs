@@ -87,7 +87,7 @@ namespace ChromeCompany
             under.GetWorldCorners(corners2);
             // Midpoint of the bottom-left and bottom-right corners: the image's bottom centre,
             // where the line's top-centre pivot is placed.
-            Vector3 topLeft = (corners2[0] + corners2[3]) * 0.5f;
+            Vector3 bottomCentre = (corners2[0] + corners2[3]) * 0.5f;
 
             var row = new GameObject("ChromeCompany_Subtitle", typeof(RectTransform));
             RectTransform rect = (RectTransform)row.transform;
@@ -99,7 +99,7 @@ namespace ChromeCompany
             rect.sizeDelta = new Vector2(900f, sub.size * 1.6f);
             rect.localScale = UnityEngine.Vector3.one;
             rect.localRotation = UnityEngine.Quaternion.identity;
-            rect.position = topLeft;
+            rect.position = bottomCentre;
             row.AddComponent<MenuSubtitleFollow>().Begin(under, rect, sub.y);
 
             var title = row.AddComponent<TextMeshProUGUI>();

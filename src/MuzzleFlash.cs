@@ -118,10 +118,10 @@ namespace ChromeCompany
 
         public void LateTick(Transform camera, bool gunVisible)
         {
-            bool idle = renderer.enabled;
+            bool shown = renderer.enabled;
             bool on = gunVisible && Time.unscaledTime < until;
             // The renderer and light are written only when their state changes.
-            if (idle != on)
+            if (shown != on)
             {
                 renderer.enabled = on;
             }

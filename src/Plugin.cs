@@ -20,7 +20,7 @@ namespace ChromeCompany
     /// <summary>
     /// Chrome Company: Cyberpunk 2077 weapons, abilities, heals and cyberware in Lethal Company.
     /// </summary>
-    [BepInPlugin("kestrel.chromecompany", "Chrome Company", "0.9.91")]
+    [BepInPlugin(Id, "Chrome Company", Version)]
     public class Plugin : BaseUnityPlugin
     {
         public const string Id = "kestrel.chromecompany";

@@ -453,11 +453,11 @@ namespace ChromeCompany
                     Vector3 at = round.GetRandomNavMeshPositionInRadius(node.transform.position, 4f);
                     // Each one starts 0.4 m above a navmesh point within 4 m of a random node,
                     // under the level's scrap container.
-                    GameObject proto = Object.Instantiate(item.spawnPrefab, at + Vector3.up * 0.4f, Quaternion.identity, round.spawnedScrapContainer);
-                    GrabbableObject scrap = proto.GetComponent<GrabbableObject>();
+                    GameObject spawned = Object.Instantiate(item.spawnPrefab, at + Vector3.up * 0.4f, Quaternion.identity, round.spawnedScrapContainer);
+                    GrabbableObject scrap = spawned.GetComponent<GrabbableObject>();
                     scrap.fallTime = 0f;
                     scrap.isInFactory = true;
-                    NetworkObject netObj = proto.GetComponent<NetworkObject>();
+                    NetworkObject netObj = spawned.GetComponent<NetworkObject>();
                     // It is spawned before the message goes out, so its network id exists when
                     // clients look it up.
                     netObj.Spawn(false);

@@ -238,8 +238,7 @@ namespace ChromeCompany
             // tick.
             trackUntil = Time.unscaledTime + Sheets.Shipupgrades.EntityTracker.trackSeconds;
             nextTrack = 0f;
-            string list = Inside();
-            return "ENTITY TRACKER // inside the facility\n\n" + list + "\n\n" +
+            return "ENTITY TRACKER // inside the facility\n\n" + Inside() + "\n\n" +
                 "Shown on your HUD for " + Sheets.Shipupgrades.EntityTracker.trackSeconds.ToString("0") +
                 " seconds.";
         }

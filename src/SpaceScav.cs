@@ -372,7 +372,7 @@ namespace ChromeCompany
             if (Net.IsHost && round != null && !maskedBarred && round.levels != null)
             {
                 maskedBarred = true;
-                int moons = 0;
+                int entriesSet = 0;
                 foreach (SelectableLevel level in round.levels)
                 {
                     if (level == null) continue;
@@ -384,11 +384,11 @@ namespace ChromeCompany
                             if (e == null || e.enemyType == null || e.enemyType.enemyPrefab == null) continue;
                             if (e.enemyType.enemyPrefab.GetComponent<MaskedPlayerEnemy>() == null) continue;
                             if (e.rarity == Row.gameMaskedRarity) continue;
-                            e.rarity = Row.gameMaskedRarity; moons++;
+                            e.rarity = Row.gameMaskedRarity; entriesSet++;
                         }
                     }
                 }
-                MaskedReport = moons + " moon list(s) set to " + Row.gameMaskedRarity;
+                MaskedReport = entriesSet + " moon list(s) set to " + Row.gameMaskedRarity;
                 Plugin.Log.LogInfo("Masked: " + MaskedReport + ".");
             }
 
@@ -462,14 +462,14 @@ namespace ChromeCompany
                 TimeOfDay tod = TimeOfDay.Instance;
                 // With no TimeOfDay the hour counts as past any cutoff, so no second group is
                 // planned.
-                float hour = tod != null ? tod.normalizedTimeOfDay * 60f * tod.numberOfHours + 360f : 9999f;
+                float minuteOfDay = tod != null ? tod.normalizedTimeOfDay * 60f * tod.numberOfHours + 360f : 9999f;
                 if (deadAt < 0f)
                 {
                     // A second group follows only if the first is wiped out before
                     // respawnBeforeHour. Surviving past it closes the chance for the landing.
-                    if (hour >= Row.respawnBeforeHour * 60f) { secondSent = true; SecondPlan = "first group outlived " + Row.respawnBeforeHour + ":00, none"; }
+                    if (minuteOfDay >= Row.respawnBeforeHour * 60f) { secondSent = true; SecondPlan = "first group outlived " + Row.respawnBeforeHour + ":00, none"; }
                     else if (insideGroup.AllDead)
-                    { deadAt = now; SecondPlan = "first group dead at " + ((int)hour / 60) + ":" + ((int)hour % 60).ToString("00") + ", another on its way"; Plugin.Log.LogInfo("Space Scav: " + SecondPlan); }
+                    { deadAt = now; SecondPlan = "first group dead at " + ((int)minuteOfDay / 60) + ":" + ((int)minuteOfDay % 60).ToString("00") + ", another on its way"; Plugin.Log.LogInfo("Space Scav: " + SecondPlan); }
                 }
                 else if (now - deadAt >= Row.respawnAfter)
                 {
@@ -508,14 +508,14 @@ namespace ChromeCompany
 
         public static Vector3 FarInside(RoundManager round)
         {
-            StartOfRound round2 = StartOfRound.Instance;
+            StartOfRound start = StartOfRound.Instance;
             Vector3 best = DeepInside(round);
             float bestNear = -1f;
             for (int i = 0; i < 8; i++)
             {
                 Vector3 spot = DeepInside(round);
                 float near = float.MaxValue;
-                foreach (PlayerControllerB p in round2.allPlayerScripts)
+                foreach (PlayerControllerB p in start.allPlayerScripts)
                     if (p != null && p.isPlayerControlled && !p.isPlayerDead) near = Mathf.Min(near, Vector3.Distance(p.transform.position, spot));
                 foreach (ScavLook m in looks.Values)
                 {

@@ -38,7 +38,7 @@ internal class Stim
         Charges = Row.charges;
         // A 2D source on the camera, so stim sounds play at the same level whatever the position,
         // on the player's movement mixer group when there is one.
-        audio = ((Component)player.gameplayCamera).gameObject.AddComponent<AudioSource>();
+        audio = player.gameplayCamera.gameObject.AddComponent<AudioSource>();
         audio.spatialBlend = 0f;
         audio.playOnAwake = false;
         if (player.movementAudio != null) audio.outputAudioMixerGroup = player.movementAudio.outputAudioMixerGroup;

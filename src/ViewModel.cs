@@ -257,13 +257,13 @@ namespace ChromeCompany
 				int a = 0;
 				for (int s = 0; s < subCount; s++)
 				{
-					bool pool = triEnd[s] > 0;
+					bool drawn = triEnd[s] > 0;
 					// A skip surface still takes up its run of the shared index list, so the
 					// offset advances by the absolute count even though nothing is copied.
 					int end = Mathf.Abs(triEnd[s]);
 					// For a skip surface the slice is empty, so it still gets an empty submesh and
 					// keeps its material slot in order.
-					var slice = new int[pool ? end : 0];
+					var slice = new int[drawn ? end : 0];
 					System.Array.Copy(tris, a, slice, 0, slice.Length);
 					a += end;
 
