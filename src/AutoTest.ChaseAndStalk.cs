@@ -98,13 +98,13 @@ namespace ChromeCompany
 				for (int i = 0; i < 20; i++)
 				{
 					psycho.agent.velocity = Vector3.zero;
-					Vector3 look2 = psycho.transform.position - player.transform.position;
-					look2.y = 0f;
+					Vector3 toward = psycho.transform.position - player.transform.position;
+					toward.y = 0f;
 					// Skip the turn when the flat direction is almost zero, since a zero look
 					// vector gives no usable rotation.
-					if (look2.sqrMagnitude > 0.01f)
+					if (toward.sqrMagnitude > 0.01f)
 					{
-						player.transform.rotation = Quaternion.LookRotation(look2);
+						player.transform.rotation = Quaternion.LookRotation(toward);
 					}
 					yield return null;
 				}
@@ -136,7 +136,7 @@ namespace ChromeCompany
 			float filterPeak = 0f;
 			float dAtHit = 0f;
 			float dAfter = 0f;
-			bool was = false;
+			bool wasSprinting = false;
 			bool hit = false;
 			bool shotRun = false;
 			bool runAnimSeen = false;
@@ -215,7 +215,7 @@ namespace ChromeCompany
 				{
 					player.transform.rotation = Quaternion.LookRotation(watching ? toward : (-toward));
 				}
-				if (look.Sprinting && !was)
+				if (look.Sprinting && !wasSprinting)
 				{
 					sprintAt = t;
 					fearAtStart = fear;
@@ -245,12 +245,12 @@ namespace ChromeCompany
 					psycho.HitEnemy(1);
 					Note("chase.hit", "hit it at " + t.ToString("0.0") + " s, " + d.ToString("0") + " m away, health now " + psycho.enemyHP);
 				}
-				if (!look.Sprinting && was)
+				if (!look.Sprinting && wasSprinting)
 				{
 					endedAt = t;
 					Note("chase.sprint_ends", "at " + t.ToString("0.0") + " s (" + (t - sprintAt).ToString("0.00") + " s after it began, " + ((hitAt >= 0f) ? ((t - hitAt).ToString("0.00") + " s after the hit") : "never hit") + "); " + look.CreepInfo + ", " + look.StalkInfo + "; runs broken off by damage " + PsychoLook.HurtRetreats);
 				}
-				was = look.Sprinting;
+				wasSprinting = look.Sprinting;
 				if (endedAt >= 0f)
 				{
 					dAfter = Mathf.Max(dAfter, d);
@@ -280,7 +280,7 @@ namespace ChromeCompany
 			Note("chase.fear", "at the start of the run " + fearAtStart.ToString("0.00") + " (wanted " + sheet.chaseFearStart + "), peak " + fearPeak.ToString("0.00") + ", screen filter peak " + filterPeak.ToString("0.00") + "; now fear " + StartOfRound.Instance.fearLevel.ToString("0.00") + ", filter " + ((HUDManager.Instance.insanityScreenFilter != null) ? HUDManager.Instance.insanityScreenFilter.weight.ToString("0.00") : "?"));
 			// The wanted sprint speed is the player's speed, but at least 4, times the sheet
 			// multiplier. For example, max(4, 4.6) × 2 gives 9.2 m/s.
-			Note("chase.summary", "fastest walking " + peakWalk.ToString("0.0") + " m/s (sheet " + sheet.stalkWalk + "), running to cover " + peakRun.ToString("0.0") + " (sheet " + sheet.stalkRun + "), sprinting " + peakSprint.ToString("0.0") + " (wanted " + (Mathf.Max(4f, player.movementSpeed) * (float)sheet.sprintTimes).ToString("0.0") + "); biggest change of speed in one frame " + biggestJump.ToString("0.0") + " m/s; running animation during the sprint " + runAnimSeen + ", while walking " + runAnimWhileWalking + "; " + dAtHit.ToString("0") + " m away when hit, got to " + dAfter.ToString("0") + " m afterwards; runs " + PsychoLook.Sprints + ", broken off by damage " + PsychoLook.HurtRetreats);
+			Note("chase.summary", "fastest walking " + peakWalk.ToString("0.0") + " m/s (sheet " + sheet.stalkWalk + "), running to cover " + peakRun.ToString("0.0") + " (sheet " + sheet.stalkRun + "), sprinting " + peakSprint.ToString("0.0") + " (wanted " + (Mathf.Max(4f, player.movementSpeed) * sheet.sprintTimes).ToString("0.0") + "); biggest change of speed in one frame " + biggestJump.ToString("0.0") + " m/s; running animation during the sprint " + runAnimSeen + ", while walking " + runAnimWhileWalking + "; " + dAtHit.ToString("0") + " m away when hit, got to " + dAfter.ToString("0") + " m afterwards; runs " + PsychoLook.Sprints + ", broken off by damage " + PsychoLook.HurtRetreats);
 		}
 
 		private IEnumerator StalkOnly(Rig rig, PlayerControllerB player)

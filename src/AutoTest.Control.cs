@@ -33,7 +33,7 @@ namespace ChromeCompany
             if (p.inTerminalMenu && term != null) term.QuitTerminal(true);
             yield return new WaitForSecondsRealtime(2f);
             // The weather is set before the lever is pulled, so it applies to this landing.
-            sor.currentLevel.currentWeather = (LevelWeatherType)(-1);
+            sor.currentLevel.currentWeather = LevelWeatherType.None;
             Object.FindObjectOfType<StartMatchLever>().StartGame();
             float waited = 0f;
             // The landing is polled once a second. After 120 s the test logs a failure and stops,
@@ -117,11 +117,11 @@ namespace ChromeCompany
                 // After the move the Seeker may already be destroyed, so each distance falls back
                 // to "(gone)".
                 Note("control.seeker", $"body walked {(seek == null ? "(gone)" : Vector3.Distance(mesh0, ((SandSpiderAI)seek).meshContainer.position).ToString("0.0"))} m, agent {(seek == null ? "(gone)" : Vector3.Distance(p0, seek.transform.position).ToString("0.0"))} m in 2.5 s, held {TakeControl.HostControlled(seek)}, steps {TakeControl.HostSteps}");
-                int b0 = Seeker.Blasts;
+                int blasts0 = Seeker.Blasts;
                 TakeControl.TestFire = true;
                 yield return new WaitForSecondsRealtime(1.5f);
                 TakeControl.TestFire = false;
-                Note("control.seeker_bomb", $"blasts {Seeker.Blasts - b0} (1 wanted), still in control {TakeControl.Active} ({false} wanted): {TakeControl.Last}, camera back {p.gameplayCamera.transform.parent == camHome}");
+                Note("control.seeker_bomb", $"blasts {Seeker.Blasts - blasts0} (1 wanted), still in control {TakeControl.Active} ({false} wanted): {TakeControl.Last}, camera back {p.gameplayCamera.transform.parent == camHome}");
                 // Detonating is expected to end control by itself. End is called only if it did
                 // not, so no control is left running into the next test.
                 if (TakeControl.Active) TakeControl.End("test");
@@ -162,12 +162,12 @@ namespace ChromeCompany
             // (b3) a Seeker detonated straight through the host path.
             ulong seek2 = Seeker.HostSpawn(round, outAt(20f), 0f, true);
             yield return new WaitForSecondsRealtime(2f);
-            int b0b = Seeker.Blasts;
+            int blastsBefore = Seeker.Blasts;
             // The detonation goes straight through the host entry point with no control session.
             // Blasts are counted by difference, and one is expected.
             Canto.HostDo(6, seek2, (int)p.playerClientId);
             yield return new WaitForSecondsRealtime(1f);
-            Note("control.seeker_short", $"blasts {Seeker.Blasts - b0b} (1 wanted); sound {Seeker.BoomInfo}");
+            Note("control.seeker_short", $"blasts {Seeker.Blasts - blastsBefore} (1 wanted); sound {Seeker.BoomInfo}");
 
             // (c) the Old Bird: walked forward, then fires its rockets.
             EnemyType birdType = Resources.FindObjectsOfTypeAll<EnemyType>().FirstOrDefault(
@@ -176,17 +176,17 @@ namespace ChromeCompany
             {
                 bool nest = birdType.requireNestObjectsToSpawn;
                 // The nest requirement is lowered only for this one spawn. The flag lives on the
-                // shared EnemyType, so line 158 puts it back to keep later natural spawns
+                // shared EnemyType, so it is put back right after the spawn to keep later natural spawns
                 // unchanged.
                 birdType.requireNestObjectsToSpawn = false;
                 round.SpawnEnemyGameObject(outAt(28f), 0f, -1, birdType);
                 yield return new WaitForSecondsRealtime(1f);
                 birdType.requireNestObjectsToSpawn = nest;
                 var bird = Object.FindObjectsOfType<RadMechAI>().FirstOrDefault(x => !x.isEnemyDead);
-                float w2 = 0f;
+                float birdWaited = 0f;
                 // The bird is not controlled while it is still in its special animation. This
                 // waits for it in 0.5 s steps, up to 12 s, and the total is logged as "waited".
-                while (bird != null && bird.inSpecialAnimation && w2 < 12f) { yield return new WaitForSecondsRealtime(.5f); w2 += .5f; }
+                while (bird != null && bird.inSpecialAnimation && birdWaited < 12f) { yield return new WaitForSecondsRealtime(.5f); birdWaited += .5f; }
                 if (bird != null)
                 {
                     rig.Canto.TestReady();
@@ -203,7 +203,7 @@ namespace ChromeCompany
                     yield return new WaitForSecondsRealtime(1.5f);
                     TakeControl.TestFire = false;
                     yield return Shot("control_oldbird_fire");
-                    Note("control.oldbird", $"walked {Vector3.Distance(mesh0, bird.transform.position):0.0} m in 5 s, state {bird.currentBehaviourStateIndex}, rockets {TakeControl.HostShots - shots0}, held {TakeControl.HostControlled(bird)}, waited {w2} s for it to land");
+                    Note("control.oldbird", $"walked {Vector3.Distance(mesh0, bird.transform.position):0.0} m in 5 s, state {bird.currentBehaviourStateIndex}, rockets {TakeControl.HostShots - shots0}, held {TakeControl.HostControlled(bird)}, waited {birdWaited} s for it to land");
                     TakeControl.End("test");
                     yield return new WaitForSecondsRealtime(0.5f);
                     Note("control.oldbird_end", $"held {TakeControl.HostControlled(bird)} ({false} wanted), camera back {p.gameplayCamera.transform.parent == camHome}");
@@ -213,23 +213,23 @@ namespace ChromeCompany
             }
 
             // (d) a turret inside, with a clear 7-12 m line to a Thumper.
-            var i = round.insideAINodes.Where(x => x != null).ToArray();
+            var insideNodes = round.insideAINodes.Where(x => x != null).ToArray();
             // This throws if the level has no inside AI nodes. tB starts equal to tA, so a failed
             // search leaves a zero-length line.
-            Vector3 tA = i[0].transform.position, tB = tA;
+            Vector3 tA = insideNodes[0].transform.position, tB = tA;
             float fitT = float.MaxValue;
-            foreach (var a in i) foreach (var b in i)
+            foreach (var a in insideNodes) foreach (var b in insideNodes)
             {
-                float q = Vector3.Distance(a.transform.position, b.transform.position);
+                float gap = Vector3.Distance(a.transform.position, b.transform.position);
                 // Only pairs 7 to 12 m apart are kept. The height difference must be at most 0.8
                 // m, and the ray from 1.2 m above a to 0.8 m above b must be clear.
-                if (q < 7f || q > 12f) continue;
+                if (gap < 7f || gap > 12f) continue;
                 if (Mathf.Abs(a.transform.position.y - b.transform.position.y) > 0.8f) continue;
                 if (!ScavGroup.Clear(a.transform.position + Vector3.up * 1.2f, b.transform.position + Vector3.up * 0.8f)) continue;
                 // Of the pairs that pass every filter, this keeps the one whose gap is closest to
                 // 9 m. If none passes, fitT stays float.MaxValue and tA and tB both stay on the
-                // first node, so line 248 reports "clear line False" with a 0 m gap.
-                if (Mathf.Abs(q - 9f) < fitT) { fitT = Mathf.Abs(q - 9f); tA = a.transform.position; tB = b.transform.position; }
+                // first node, so the control.turret note reports "clear line False" with a 0 m gap.
+                if (Mathf.Abs(gap - 9f) < fitT) { fitT = Mathf.Abs(gap - 9f); tA = a.transform.position; tB = b.transform.position; }
             }
             // The turret prefab is taken from the levels' spawnable map objects.
             Turret turret = null;
@@ -287,14 +287,14 @@ namespace ChromeCompany
                 yield return new WaitForSecondsRealtime(0.8f);
                 // -1 marks "no Thumper" in the log, so it cannot be mistaken for a real health
                 // value.
-                int hp0 = thumper != null ? (int)thumper.enemyHP : -1;
+                int hp0 = thumper != null ? thumper.enemyHP : -1;
                 int s0 = TakeControl.Shots;
                 TakeControl.TestFire = true;
                 yield return new WaitForSecondsRealtime(0.4f);
                 yield return Shot("control_turret");
                 yield return new WaitForSecondsRealtime(2.6f);
                 TakeControl.TestFire = false;
-                Note("control.turret", $"clear line {fitT < 100f}, {Vector3.Distance(tA, tB):0} m; shots {TakeControl.Shots - s0} in 3 s, thumper {hp0} -> {(thumper != null ? (int)thumper.enemyHP + (thumper.isEnemyDead ? " (dead)" : "") : "none")}, turret script off {!turret.enabled}");
+                Note("control.turret", $"clear line {fitT < 100f}, {Vector3.Distance(tA, tB):0} m; shots {TakeControl.Shots - s0} in 3 s, thumper {hp0} -> {(thumper != null ? thumper.enemyHP + (thumper.isEnemyDead ? " (dead)" : "") : "none")}, turret script off {!turret.enabled}");
                 TakeControl.End("test");
                 yield return new WaitForSecondsRealtime(0.5f);
                 Note("control.turret_end", $"turret script back on {turret.enabled}, camera back {p.gameplayCamera.transform.parent == camHome}, started {TakeControl.Started}, ended {TakeControl.Ended}");
@@ -329,7 +329,7 @@ namespace ChromeCompany
             var round = RoundManager.Instance;
             if (p.inTerminalMenu && term != null) term.QuitTerminal(true);
             yield return new WaitForSecondsRealtime(2f);
-            sor.currentLevel.currentWeather = (LevelWeatherType)(-1);
+            sor.currentLevel.currentWeather = LevelWeatherType.None;
             Object.FindObjectOfType<StartMatchLever>().StartGame();
             float waited = 0f;
             while (!sor.shipHasLanded)

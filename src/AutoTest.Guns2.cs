@@ -70,7 +70,7 @@ namespace ChromeCompany
             Note("shop.listing", Said(TerminalShop.Handle(terminal, "gunshop")));
 
             // The match, in clear weather (-1).
-            StartOfRound.Instance.currentLevel.currentWeather = (LevelWeatherType)(-1);
+            StartOfRound.Instance.currentLevel.currentWeather = LevelWeatherType.None;
             FindObjectOfType<StartMatchLever>().StartGame();
             float waited = 0f;
             while (!StartOfRound.Instance.shipHasLanded)
@@ -143,8 +143,8 @@ namespace ChromeCompany
             if (dog.agent != null) dog.agent.enabled = false;
             // Set after the toughness note, so the health check above is unaffected.
             dog.enemyHP = 500; // full health for the shot comparison, so no shot can be a finishing blow
-            EnemyAICollisionDetect hitTable = dog.GetComponentInChildren<EnemyAICollisionDetect>();
-            Collider hitShape = hitTable != null ? hitTable.GetComponent<Collider>() : null;
+            EnemyAICollisionDetect detect = dog.GetComponentInChildren<EnemyAICollisionDetect>();
+            Collider hitShape = detect != null ? detect.GetComponent<Collider>() : null;
 
             foreach (Gun gun in new[] { rig.Lex, rig.Testera })
             {
@@ -209,8 +209,8 @@ namespace ChromeCompany
                     int shotsAtHold = gun.ShotsFired;
                     // Held for one second of real time, not a fixed number of
                     // frames.
-                    float until2 = Time.unscaledTime + 1f;
-                    while (Time.unscaledTime < until2)
+                    float until = Time.unscaledTime + 1f;
+                    while (Time.unscaledTime < until)
                     {
                         // Ticked by hand each frame because input is ignored; the one true flag in
                         // second place is taken as the trigger held down.

@@ -28,9 +28,9 @@ namespace ChromeCompany
             yield return new WaitForSecondsRealtime(2f);
 
             // Start clean: no shop kit except the pistol, and clear weather.
-            foreach (var pass in Shop.All)
+            foreach (var row in Shop.All)
             {
-                Cyberware.Revoke(pass.grants);
+                Cyberware.Revoke(row.grants);
             }
             Cyberware.Grant(Guns.Crusher.id);
             StartOfRound.Instance.currentLevel.currentWeather = LevelWeatherType.None;

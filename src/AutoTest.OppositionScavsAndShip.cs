@@ -185,7 +185,7 @@ namespace ChromeCompany
             yield return new WaitForSecondsRealtime(2f);
 
             // No weather: this is a timing check
-            game.currentLevel.currentWeather = unchecked((LevelWeatherType)(-1));
+            game.currentLevel.currentWeather = LevelWeatherType.None;
             FindObjectOfType<StartMatchLever>().StartGame();
             float waited = 0f;
             while (!game.shipHasLanded)
@@ -232,7 +232,7 @@ namespace ChromeCompany
                 terminal.QuitTerminal(true);
             yield return new WaitForSecondsRealtime(2f);
 
-            game.currentLevel.currentWeather = unchecked((LevelWeatherType)(-1));
+            game.currentLevel.currentWeather = LevelWeatherType.None;
             FindObjectOfType<StartMatchLever>().StartGame();
             float waited = 0f;
             while (!game.shipHasLanded) { yield return new WaitForSecondsRealtime(1f); if ((waited += 1f) > 120f) { Note("FAIL landing", "never landed"); yield break; } }
@@ -303,15 +303,15 @@ namespace ChromeCompany
             if (Plugin.TestOnly == "shiplook")
             {
                 // Screenshots of the terminal and the posters
-                var cam = GameNetworkManager.Instance.localPlayerController;
+                var player = GameNetworkManager.Instance.localPlayerController;
                 var term = FindObjectOfType<Terminal>();
                 Note("shiplook", ShipTextures.Report);
                 // In front of the terminal, facing it
-                cam.TeleportPlayer(term.transform.position - term.transform.forward * -2.2f + Vector3.up * 0.1f, false, 0f, false, true);
+                player.TeleportPlayer(term.transform.position - term.transform.forward * -2.2f + Vector3.up * 0.1f, false, 0f, false, true);
                 yield return new WaitForSecondsRealtime(1f);
-                cam.transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(
-                    term.transform.position - cam.transform.position, Vector3.up));
-                cam.gameplayCamera.transform.localEulerAngles = Vector3.zero;
+                player.transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(
+                    term.transform.position - player.transform.position, Vector3.up));
+                player.gameplayCamera.transform.localEulerAngles = Vector3.zero;
                 yield return new WaitForSecondsRealtime(1f);
                 yield return Shot("ship_terminal");
 
@@ -323,10 +323,10 @@ namespace ChromeCompany
                     var b = mark.bounds; var p = b.center;
                     Vector3 from = Vector3.ProjectOnPlane(p - GameObject.Find("Environment/HangarShip").transform.position, Vector3.up);
                     Vector3 n = from.normalized;
-                    cam.TeleportPlayer(new Vector3(p.x, cam.transform.position.y, p.z) - n * 3.0f, false, 0f, false, true);
+                    player.TeleportPlayer(new Vector3(p.x, player.transform.position.y, p.z) - n * 3.0f, false, 0f, false, true);
                     yield return new WaitForSecondsRealtime(1f);
-                    cam.transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(p - cam.transform.position, Vector3.up));
-                    cam.gameplayCamera.transform.localEulerAngles = Vector3.zero;
+                    player.transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(p - player.transform.position, Vector3.up));
+                    player.gameplayCamera.transform.localEulerAngles = Vector3.zero;
                     yield return new WaitForSecondsRealtime(1f);
                     yield return Shot("ship_posters");
                 }

@@ -96,12 +96,12 @@ namespace ChromeCompany
                 // The pieces sit 2.2 ahead, spaced 1.1 apart and centred on the player. With n
                 // from 0 to 3, the side offsets come to -1.65, -0.55, 0.55 and 1.65.
                 var spot = stand + forward * 2.2f + right * (n - 1.5f) * 1.1f + Vector3.up * 0.9f;
-                var shown0 = Instantiate(item.spawnPrefab, spot, Quaternion.identity, round.spawnedScrapContainer);
+                var piece = Instantiate(item.spawnPrefab, spot, Quaternion.identity, round.spawnedScrapContainer);
                 // With fall time at zero, the spawned piece starts as already fallen instead of
                 // gliding down from its spawn point.
-                shown0.GetComponent<GrabbableObject>().fallTime = 0f;
-                shown0.GetComponent<NetworkObject>().Spawn();
-                shown.Add(shown0.GetComponent<GrabbableObject>());
+                piece.GetComponent<GrabbableObject>().fallTime = 0f;
+                piece.GetComponent<NetworkObject>().Spawn();
+                shown.Add(piece.GetComponent<GrabbableObject>());
             }
             if (eddy != null)
             {

@@ -85,20 +85,20 @@ namespace ChromeCompany
                 // in place for the ray.
                 yield return new WaitForEndOfFrame();
                 int before = enemy.enemyHP;
-                if (shots == 0) Note(String.Concat("unity.bullet_path"), rig.Unity.DescribeRay());
+                if (shots == 0) Note("unity.bullet_path", rig.Unity.DescribeRay());
                 bool fired = rig.Unity.TryFire(); shots++;
                 yield return new WaitForEndOfFrame();
                 if (shots == 1)
                 {
-                    yield return Shot(String.Concat("unity_shot_at_monster"));
-                    Note(String.Concat("unity.first_shot"), "fired " + fired + ", monster health " + before + " -> " + enemy.enemyHP
+                    yield return Shot("unity_shot_at_monster");
+                    Note("unity.first_shot", "fired " + fired + ", monster health " + before + " -> " + enemy.enemyHP
                         + " (damage " + Guns.Unity.damage + "), " + Vector3.Distance(cam.position, enemy.transform.position).ToString("0.0") + " m away");
                 }
                 // Waits a little longer than the fire interval, so the next TryFire is not refused
                 // for firing too soon.
                 yield return new WaitForSecondsRealtime(Guns.Unity.fireInterval + 0.1f);
             }
-            Note(String.Concat("unity.kill"), "monster health " + hp0 + ", dead " + enemy.isEnemyDead + " after " + shots
+            Note("unity.kill", "monster health " + hp0 + ", dead " + enemy.isEnemyDead + " after " + shots
                 + " shots; hits landed " + rig.Unity.HitsLanded + ", tracers " + rig.Unity.Tracers + ", " + rig.Unity.FlashInfo
                 + "; bounty toward quota +" + (TimeOfDay.Instance.quotaFulfilled - quota0));
 
@@ -107,20 +107,20 @@ namespace ChromeCompany
             // The guard caps this at twenty tries if the magazine never reaches zero.
             for (int guard = 0; rig.Unity.Magazine > 0 && guard < 20; guard++) { rig.Unity.TryFire(); yield return new WaitForSecondsRealtime(Guns.Unity.fireInterval + 0.05f); }
             // The extra TryFire on an empty magazine is expected to return false.
-            Note(String.Concat("unity.empty"), "magazine " + rig.Unity.Magazine + ", pulling the trigger again fires: " + rig.Unity.TryFire());
+            Note("unity.empty", "magazine " + rig.Unity.Magazine + ", pulling the trigger again fires: " + rig.Unity.TryFire());
 
             // Reload, and take a picture while it is going.
             yield return new WaitForSecondsRealtime(0.4f);
-            Note(String.Concat("unity.reload_started"), rig.Unity.TryReload() + " (" + rig.Unity.StateName + ")");
+            Note("unity.reload_started", rig.Unity.TryReload() + " (" + rig.Unity.StateName + ")");
             yield return new WaitForSecondsRealtime(1.2f);
-            yield return Shot(String.Concat("unity_reloading"));
+            yield return Shot("unity_reloading");
             yield return new WaitForSecondsRealtime(2.5f);
-            Note(String.Concat("unity.after_reload"), "magazine " + rig.Unity.Magazine + " (sheet " + Guns.Unity.magSize + "), reserve " + rig.Unity.Reserve + " (" + rig.Unity.StateName + ")");
+            Note("unity.after_reload", "magazine " + rig.Unity.Magazine + " (sheet " + Guns.Unity.magSize + "), reserve " + rig.Unity.Reserve + " (" + rig.Unity.StateName + ")");
 
             // Swapping sidearms: the Saratoga key puts Unity away.
             rig.Smg.Toggle();
             yield return new WaitForSecondsRealtime(0.3f);
-            Note(String.Concat("unity.swap"), "Unity away " + !rig.Unity.Deployed + " when the Saratoga key is pressed (Saratoga owned " + Cyberware.Has(Guns.Saratoga.id) + ")");
+            Note("unity.swap", "Unity away " + !rig.Unity.Deployed + " when the Saratoga key is pressed (Saratoga owned " + Cyberware.Has(Guns.Saratoga.id) + ")");
 
             // Drawn, then put away, with time for each animation, so the note checks the holstered
             // state.
@@ -128,7 +128,7 @@ namespace ChromeCompany
             yield return new WaitForSecondsRealtime(1.2f);
             rig.Unity.Toggle();
             yield return new WaitForSecondsRealtime(1.2f);
-            Note(String.Concat("unity.holstered"), "away " + !rig.Unity.Visible);
+            Note("unity.holstered", "away " + !rig.Unity.Visible);
             // Removed only if it was not owned before the test.
             if (!had) Cyberware.Revoke(Guns.Unity.id);
             terminal.groupCredits = credits;
@@ -179,14 +179,14 @@ namespace ChromeCompany
             // under the ability starts from the same health and can be compared with it.
             int normalHits = hp - player.health;
             player.health = hp;
-            Note(String.Concat("berserk.start"), rig.Sandevistan.TryStart() + ", time scale " + Time.timeScale);
+            Note("berserk.start", rig.Sandevistan.TryStart() + ", time scale " + Time.timeScale);
             player.DamagePlayer(40, false);
             // Both differences are taken from hp, which was reset just before the ability started.
-            Note(String.Concat("berserk.hit_40"), "took " + (hp - player.health) + " while active (0 expected), " + normalHits + " without; hits turned away " + PlayerDamagePatch.Blocked);
+            Note("berserk.hit_40", "took " + (hp - player.health) + " while active (0 expected), " + normalHits + " without; hits turned away " + PlayerDamagePatch.Blocked);
             yield return new WaitForSecondsRealtime(1f);
-            yield return Shot(String.Concat("berserk_active"));
+            yield return Shot("berserk_active");
             yield return new WaitForSecondsRealtime(Abilities.Sandevistan.duration);
-            Note(String.Concat("berserk.after"), "active " + rig.Sandevistan.Active + " after " + Abilities.Sandevistan.duration + " s, recharge " + rig.Sandevistan.CooldownLeft.ToString("0") + " s (sheet " + Abilities.Sandevistan.cooldown + "), second use at once: " + rig.Sandevistan.TryStart());
+            Note("berserk.after", "active " + rig.Sandevistan.Active + " after " + Abilities.Sandevistan.duration + " s, recharge " + rig.Sandevistan.CooldownLeft.ToString("0") + " s (sheet " + Abilities.Sandevistan.cooldown + "), second use at once: " + rig.Sandevistan.TryStart());
             player.health = hp;
 
             // Sanity.
@@ -194,13 +194,13 @@ namespace ChromeCompany
             Psychosis.Value = 30f; yield return null;
             // Index 1 is the second player slot; it exists even when nobody else is connected.
             PlayerControllerB other = StartOfRound.Instance.allPlayerScripts[1];
-            Note(String.Concat("pvp.psychotic"), Psychosis.Psychotic + " (load " + Psychosis.Load + " / " + Psychosis.Limit + ")");
+            Note("pvp.psychotic", Psychosis.Psychotic + " (load " + Psychosis.Load + " / " + Psychosis.Limit + ")");
             Psychosis.NoteAttack(other);
             // The other player is marked dead for two frames so the kill can be counted, then
             // revived.
             other.isPlayerDead = true;
             yield return null; yield return null;
-            Note(String.Concat("pvp.kill"), "sanity 30 -> " + Psychosis.Value.ToString("0") + " (+" + Sanity.Meter.killPlayerGain + "% expected, less a moment of drain), kills counted " + Psychosis.PlayerKills);
+            Note("pvp.kill", "sanity 30 -> " + Psychosis.Value.ToString("0") + " (+" + Sanity.Meter.killPlayerGain + "% expected, less a moment of drain), kills counted " + Psychosis.PlayerKills);
             other.isPlayerDead = false;
             foreach (ImplantsRow i in Implants.All) Cyberware.Revoke(i.ware);
 
@@ -224,32 +224,32 @@ namespace ChromeCompany
                     yield return new WaitForSecondsRealtime(0.5f);
                     rig.Bosses.Destroy();
                 }
-                Note(String.Concat("boss.grows"), lives + "kills saved " + Boss.Kills + "; sheet base health " + Enemies.AdamSmasher.health + ", melee " + Enemies.AdamSmasher.meleeDamage);
+                Note("boss.grows", lives + "kills saved " + Boss.Kills + "; sheet base health " + Enemies.AdamSmasher.health + ", melee " + Enemies.AdamSmasher.meleeDamage);
             }
 
             // Reset again so the boss used for the checks below has base health and damage.
             Cyberware.SetInt("smasher_kills", 0);
             Vector3 forward = player.transform.forward; forward.y = 0f;
-            Note(String.Concat("boss.spawned"), rig.Bosses.Spawn(player.transform.position + forward.normalized * 14f, false));
+            Note("boss.spawned", rig.Bosses.Spawn(player.transform.position + forward.normalized * 14f, false));
             Boss boss = rig.Bosses.Boss;
             if (boss != null)
             {
                 yield return new WaitForSecondsRealtime(2.5f);
-                Note(String.Concat("boss.host"), "decides " + boss.Authority + ", target player " + boss.TargetId + " (local is " + player.playerClientId + "), " + boss.StateName + ", " + Vector3.Distance(boss.Position, player.transform.position).ToString("0.0") + " m away");
+                Note("boss.host", "decides " + boss.Authority + ", target player " + boss.TargetId + " (local is " + player.playerClientId + "), " + boss.StateName + ", " + Vector3.Distance(boss.Position, player.transform.position).ToString("0.0") + " m away");
                 // Marks the player as inside to see whether the boss drops its target.
                 player.isInsideFactory = true;
                 yield return new WaitForSecondsRealtime(1.5f);
-                Note(String.Concat("boss.player_inside"), "target player " + boss.TargetId + " (-1 = nobody), " + boss.StateName);
+                Note("boss.player_inside", "target player " + boss.TargetId + " (-1 = nobody), " + boss.StateName);
                 player.isInsideFactory = false;
                 float healthBefore = boss.Health;
                 // One local hit and one hit passed on from another player, each 5, so the drop
                 // noted next should be 10 if both count.
                 boss.TakeHit(5, false);
                 boss.TakeHit(5, true);
-                Note(String.Concat("boss.hits"), "health " + healthBefore + " -> " + boss.Health + " after one local hit and one passed on from another player (5 each)");
+                Note("boss.hits", "health " + healthBefore + " -> " + boss.Health + " after one local hit and one passed on from another player (5 each)");
                 int sent = Net.Sent;
                 yield return new WaitForSecondsRealtime(1f);
-                Note(String.Concat("boss.updates_sent"), (Net.Sent - sent) + " in a second (0 expected with nobody else connected)");
+                Note("boss.updates_sent", (Net.Sent - sent) + " in a second (0 expected with nobody else connected)");
                 rig.Bosses.Destroy();
             }
 
@@ -263,26 +263,26 @@ namespace ChromeCompany
             // next shows whether the copy has settled on the told spot rather than taken a single
             // step toward it.
             for (int i = 0; i < 40; i++) { guest.FromHost(0x1_0001, (int)player.playerClientId, 70f, told, 90f, 0f); guest.Tick(); yield return null; }
-            Note(String.Concat("boss.guest_follow"), "decides " + guest.Authority + ", " + guest.StateName + ", " + Vector3.Distance(guest.Position, told).ToString("0.00") + " m from where the host said, health shown " + guest.Health);
+            Note("boss.guest_follow", "decides " + guest.Authority + ", " + guest.StateName + ", " + Vector3.Distance(guest.Position, told).ToString("0.00") + " m from where the host said, health shown " + guest.Health);
             for (int i = 0; i < 30; i++) { guest.FromHost(0x2_0102, (int)player.playerClientId, 70f, told, 90f, 0f); guest.Tick(); yield return null; }
-            Note(String.Concat("boss.guest_melee"), guest.StateName);
-            yield return Shot(String.Concat("boss_guest_copy"));
+            Note("boss.guest_melee", guest.StateName);
+            yield return Shot("boss_guest_copy");
             int relayed = Net.Sent;
             // The hit goes to the host instead of changing the copy, so the health noted next
             // should match what was shown before the hit. The message count is the change in
             // Net.Sent since the snapshot just above.
             guest.TakeHit(3, false);
-            Note(String.Concat("boss.guest_hit"), "health shown stays " + guest.Health + " until the host answers; hit sent to the host: " + (Net.Sent - relayed) + " message(s) (0 here: alone, this machine is the host)");
+            Note("boss.guest_hit", "health shown stays " + guest.Health + " until the host answers; hit sent to the host: " + (Net.Sent - relayed) + " message(s) (0 here: alone, this machine is the host)");
             // The copy is fed a host state with no target player (-1) and zero health, and ticked,
             // to see whether it ends up dead from the host's word alone.
             for (int i = 0; i < 20; i++) { guest.FromHost(0x3_0006, -1, 0f, told, 90f, 0f); guest.Tick(); yield return null; }
-            Note(String.Concat("boss.guest_dead"), guest.StateName + ", alive " + guest.Alive);
+            Note("boss.guest_dead", guest.StateName + ", alive " + guest.Alive);
             guest.Destroy();
 
             // The horde: the host asks for it and says how many came out.
-            Note(String.Concat("horde.spawn"), Horde.Spawn(player.transform.position, false) + " spawned; " + Horde.LastReport);
+            Note("horde.spawn", Horde.Spawn(player.transform.position, false) + " spawned; " + Horde.LastReport);
             yield return new WaitForSecondsRealtime(1f);
-            Note(String.Concat("horde.music"), HordeMusic.State);
+            Note("horde.music", HordeMusic.State);
 
             foreach (ShopRow r in Shop.All)
                 if (r.gives == "item") { if (had.Contains(r.grants)) Cyberware.Grant(r.grants); else Cyberware.Revoke(r.grants); }

@@ -162,11 +162,11 @@ namespace ChromeCompany
                 // The psycho minute is drawn between the later of his from-hour and now, and his
                 // to-hour; when that window is empty or already past, he is due at once.
                 psychoMinute = end > window ? Random.Range(window, end) : now;
-                string show = ((int)(psychoMinute / 60f)) + ":" + ((int)(psychoMinute % 60f)).ToString("00");
+                string psychoClock = ((int)(psychoMinute / 60f)) + ":" + ((int)(psychoMinute % 60f)).ToString("00");
                 // The big nights roll their own hour.
                 smasherMinute = Mathf.Max(modded ? mod.smasherHour * 60f : 0f, now);
-                string word = ((int)(smasherMinute / 60f)) + ":" + ((int)(smasherMinute % 60f)).ToString("00");
-                Plan = moon + (modded ? " [" + mod.name + "]" : "") + " (" + row.id + "): rolled " + roll + ", " + (psychoDue ? "Cyber Psycho at " + show : "") + (psychoDue && smasherDue ? " and " : "") + (smasherDue ? "Adam Smasher at " + word : "") + (cerberus ? (psychoDue || smasherDue ? " and " : "") + "the Cerberus" + (lastday ? " (last day of the quota)" : "") : "") + ((!psychoDue && !smasherDue && !cerberus) ? "no hunter" : "");
+                string smasherClock = ((int)(smasherMinute / 60f)) + ":" + ((int)(smasherMinute % 60f)).ToString("00");
+                Plan = moon + (modded ? " [" + mod.name + "]" : "") + " (" + row.id + "): rolled " + roll + ", " + (psychoDue ? "Cyber Psycho at " + psychoClock : "") + (psychoDue && smasherDue ? " and " : "") + (smasherDue ? "Adam Smasher at " + smasherClock : "") + (cerberus ? (psychoDue || smasherDue ? " and " : "") + "the Cerberus" + (lastday ? " (last day of the quota)" : "") : "") + ((!psychoDue && !smasherDue && !cerberus) ? "no hunter" : "");
                 Plugin.Log.LogInfo("Hunters: " + Plan);
             }
 

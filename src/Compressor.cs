@@ -66,19 +66,19 @@ namespace ChromeCompany
                 }
 
                 // A bit above the point hit, so it settles for a moment where everything else does.
-                var id = Object.Instantiate(like.spawnPrefab, at + Vector3.up * 0.6f, Quaternion.identity,
+                var machine = Object.Instantiate(like.spawnPrefab, at + Vector3.up * 0.6f, Quaternion.identity,
                     rm.spawnedScrapContainer);
-                var grab = id.GetComponent<GrabbableObject>();
+                var grab = machine.GetComponent<GrabbableObject>();
                 // A fall time of zero means it falls from the 0.6 offset rather than starting
                 // settled.
                 grab.fallTime = 0f;
-                var net = id.GetComponent<NetworkObject>();
+                var net = machine.GetComponent<NetworkObject>();
                 net.Spawn();
                 if (aboard)
                 {
                     // Parenting keeps the world position, so a machine dropped aboard stays where
                     // it landed and moves with the ship.
-                    id.transform.SetParent(so.elevatorTransform, true);
+                    machine.transform.SetParent(so.elevatorTransform, true);
                     grab.isInShipRoom = true;
                     grab.isInElevator = true;
                 }

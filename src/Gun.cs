@@ -599,14 +599,14 @@ namespace ChromeCompany
                     PlayerControllerB other = h.transform.GetComponent<PlayerControllerB>();
                     if (other != null && (!Psychosis.Psychotic || other.isPlayerDead)) continue;
 
-                    EnemyAICollisionDetect growTarget = h.transform.GetComponent<EnemyAICollisionDetect>();
-                    if (growTarget != null && (growTarget.mainScript == null || growTarget.mainScript.isEnemyDead)) continue;
+                    EnemyAICollisionDetect detect = h.transform.GetComponent<EnemyAICollisionDetect>();
+                    if (detect != null && (detect.mainScript == null || detect.mainScript.isEnemyDead)) continue;
                     // An enemy is keyed by its script, anything else by the hittable.
-                    object strikeKey = growTarget != null ? (object)growTarget.mainScript : (object)target;
+                    object strikeKey = detect != null ? (object)detect.mainScript : (object)target;
 
                     Struck entry;
                     if (!struck.TryGetValue(strikeKey, out entry))
-                        struck[strikeKey] = entry = new Struck { Hittable = target, Detect = growTarget, Way = direction };
+                        struck[strikeKey] = entry = new Struck { Hittable = target, Detect = detect, Way = direction };
                     entry.Pellets++;
 
                     end = h.point;
@@ -657,9 +657,9 @@ namespace ChromeCompany
                 // still damaged.
                 try
                 {
-                    PlayerControllerB coated = (entry.Hittable as UnityEngine.Component) != null
+                    PlayerControllerB hitPlayer = (entry.Hittable as UnityEngine.Component) != null
                         ? (entry.Hittable as UnityEngine.Component).GetComponent<PlayerControllerB>() : null;
-                    if (coated != null) Psychosis.NoteAttack(coated);
+                    if (hitPlayer != null) Psychosis.NoteAttack(hitPlayer);
 
                     bool ok = entry.Hittable.Hit(whole, entry.Way, player, true, 5);
 

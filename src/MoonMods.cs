@@ -323,12 +323,12 @@ internal static class MoonMods
         {
             planned = true;
             if (row.scavTimes != "-")
-                foreach (string cap in row.scavTimes.Split('|'))
+                foreach (string hour in row.scavTimes.Split('|'))
                 {
                     float at;
                     // Invariant culture, so "13.5" parses the same everywhere and becomes 810
                     // minutes.
-                    if (float.TryParse(cap.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out at))
+                    if (float.TryParse(hour.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out at))
                         scavDue.Add(at * 60f);
                 }
             // Sorted, so only the head of each list has to be checked each tick.
@@ -345,15 +345,15 @@ internal static class MoonMods
             {
                 foreach (string pick in row.alsoKinds.Split('|'))
                 {
-                    string[] kind = pick.Split(':');
+                    string[] parts = pick.Split(':');
                     int most;
-                    if (kind.Length != 2 || !int.TryParse(kind[1], out most) || most <= 0) continue;
+                    if (parts.Length != 2 || !int.TryParse(parts[1], out most) || most <= 0) continue;
                     // 0 to most inclusive, so a kind may not come at all this landing.
                     int count = UnityEngine.Random.Range(0, most + 1);
                     for (int i = 0; i < count; i++)
                         alsoDue.Add(new KeyValuePair<float, string>(
                             UnityEngine.Random.Range(Mathf.Min(row.alsoFrom, row.alsoTo) * 60f, row.alsoTo * 60f),
-                            kind[0].Trim()));
+                            parts[0].Trim()));
                 }
                 // Sorted by time, so only the head has to be checked.
                 alsoDue.Sort(delegate(KeyValuePair<float, string> a, KeyValuePair<float, string> b)

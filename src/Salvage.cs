@@ -42,20 +42,20 @@ namespace ChromeCompany
                         // moon multiplier applied.
                         if (Scrapyard.Value(gob, out var value)) { scrapValues[i] = value; Kept++; continue; }
                         // The moon's own multiplier; the apparatus is left out of it.
-                        var bag = gob is LungProp ? 1f : MoonMods.ScrapTimes;
+                        var moonTimes = gob is LungProp ? 1f : MoonMods.ScrapTimes;
 
                         // Excluded items keep their value, bar the moon's multiplier.
                         if (Excluded(name))
                         {
                             // With a moon multiplier of 1.5, a value of 40 becomes 60.
-                            if (bag != 1f) scrapValues[i] = Mathf.RoundToInt(scrapValues[i] * bag);
+                            if (moonTimes != 1f) scrapValues[i] = Mathf.RoundToInt(scrapValues[i] * moonTimes);
                             Kept++;
                             continue;
                         }
 
                         // For example, 40 with a sheet multiplier of 1.25 and a moon multiplier of
                         // 1.5 gives 75.
-                        scrapValues[i] = Mathf.RoundToInt(scrapValues[i] * Row.valueMultiplier * bag);
+                        scrapValues[i] = Mathf.RoundToInt(scrapValues[i] * Row.valueMultiplier * moonTimes);
                         Raised++;
                     }
                     // Once every value is settled.

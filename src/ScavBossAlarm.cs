@@ -88,8 +88,8 @@ namespace ChromeCompany
             alarmedThisLanding = true;
             if (playing) return;
             // Not for a dead player; the recordings are read first if they are not yet.
-            var me0 = GameNetworkManager.Instance ? GameNetworkManager.Instance.localPlayerController : null;
-            if (me0 == null || me0.isPlayerDead) return;
+            var me = GameNetworkManager.Instance ? GameNetworkManager.Instance.localPlayerController : null;
+            if (me == null || me.isPlayerDead) return;
             // The first call with nothing loaded only starts the load; Begin runs again once it is
             // done.
             if (clips.Count == 0) { if (!loaded && Rig.Instance) Rig.Instance.StartCoroutine(LoadThenBegin()); return; }

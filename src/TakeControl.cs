@@ -55,7 +55,7 @@ namespace ChromeCompany
         public static Vector3 TestMove;
         public static bool TestFire;
         public static bool TestDriven;
-        public static void TestAim(Vector3 dir) { Quaternion rot = Quaternion.LookRotation(Flat(dir)); yaw = rot.eulerAngles.y; pitch = -Mathf.Asin(Mathf.Clamp(dir.normalized.y, -1f, 1f)) * Mathf.Rad2Deg; }
+        public static void TestAim(Vector3 dir) { yaw = Quaternion.LookRotation(Flat(dir)).eulerAngles.y; pitch = -Mathf.Asin(Mathf.Clamp(dir.normalized.y, -1f, 1f)) * Mathf.Rad2Deg; }
         public static Vector3 ViewAt => pivot != null ? pivot.position : Vector3.zero;   // where the control view is standing
 
         // What is held down meanwhile, reported to the host.
@@ -292,7 +292,7 @@ namespace ChromeCompany
             noise.uvRect = new Rect(Random.value, Random.value, 1f, 1f);   // the grain moves every frame
 
             // Several torn strips at once, each with its own height, sideways shift and colour.
-            Color band = Canto.Red;
+            Color colour = Canto.Red;
             for (int i = 0; i < bands.Length; i++)
             {
                 bool lit = Random.value < 0.25f + 0.65f * life;
@@ -305,9 +305,9 @@ namespace ChromeCompany
                 bands[i].rectTransform.anchoredPosition = new Vector2(shift, y);
                 bands[i].rectTransform.sizeDelta = new Vector2(1920f + Mathf.Abs(shift) * 2f, h);
                 int pick = Random.Range(0, 4);
-                band = pick == 2 ? Color.black : (pick == 1 ? new Color(0.1f, 0.95f, 1f) : (pick == 0 ? Canto.Red : Color.white));
-                band.a = (pick == 2 ? 0.85f : 0.5f) * life;
-                bands[i].color = band;
+                colour = pick == 2 ? Color.black : (pick == 1 ? new Color(0.1f, 0.95f, 1f) : (pick == 0 ? Canto.Red : Color.white));
+                colour.a = (pick == 2 ? 0.85f : 0.5f) * life;
+                bands[i].color = colour;
             }
         }
 
@@ -528,7 +528,7 @@ namespace ChromeCompany
 
                 Vector3 want = Quaternion.Euler(0f, s.Yaw, 0f) * new Vector3(s.Move.x, 0f, s.Move.z);   // the flat move turned by the controller's yaw, clamped so no diagonal is faster
                 if (want.sqrMagnitude > 1f) want.Normalize();
-                var t = StartOfRound.Instance != null && s.Player >= 0 && s.Player < StartOfRound.Instance.allPlayerScripts.Length ? StartOfRound.Instance.allPlayerScripts[s.Player] : null;
+                var by = StartOfRound.Instance != null && s.Player >= 0 && s.Player < StartOfRound.Instance.allPlayerScripts.Length ? StartOfRound.Instance.allPlayerScripts[s.Player] : null;
                 try
                 {
                     switch (s.What)
@@ -541,7 +541,7 @@ namespace ChromeCompany
                             {
                                 s.NextFire = Time.time + sr.fireEvery;
                       
-                                Vector3 muzzle = drone.MuzzlePoint, end = Bullet(muzzle, s.Aim, sr.range, sr.damage, t, drone.transform.root);
+                                Vector3 muzzle = drone.MuzzlePoint, end = Bullet(muzzle, s.Aim, sr.range, sr.damage, by, drone.transform.root);
                                 Net.Send(Net.Kind.DroneShot, drone.Id, -1, 0f, muzzle, end);      // every client plays the shot
                                 Drones.Shot(drone.Id, -1, muzzle, end);                  // and the host too
                                 HostShots++;

@@ -359,7 +359,7 @@ namespace ChromeCompany
 
             Transform cam = me.gameplayCamera.transform;
             Lying best = null;
-            float bestAngle = Aim;
+            float bestOff = Aim;
 
             foreach (Lying l in lying.Values)
             {
@@ -373,7 +373,7 @@ namespace ChromeCompany
                 // This is the distance from the line of sight. At 2 m ahead and 0.3 m aside it is
                 // 0.3, under Aim, so it counts. The nearest to the line wins.
                 float off = (to - cam.forward * d).magnitude;
-                if (off < bestAngle) { bestAngle = off; best = l; }
+                if (off < bestOff) { bestOff = off; best = l; }
             }
             return best;
         }
