@@ -348,11 +348,11 @@ namespace ChromeCompany
         private static void End()
         {
             // The name is read before current is cleared, since Row indexes by current.
-            string made = Row.name;
+            string pickName = Row.name;
             current = -1;
             landed = given = planned = false;
             due.Clear();
-            StripAll("back in orbit after " + made);
+            StripAll("back in orbit after " + pickName);
             if (Net.IsHost) next = -1;
             MoonMods.ModeWeather();
         }
@@ -428,16 +428,16 @@ namespace ChromeCompany
             }
             foreach (AmmoRow ammo in Sheets.Ammo.All)
             {
-                int given = 0;
+                int pool = 0;
                 // A pick's spare count replaces the pool outright. Otherwise two given guns on the
                 // same ammo, with starting ammo 30 and 60, give a pool of 90. Ammo that is neither
                 // named nor used by a given gun is set to 0.
-                if (spares.ContainsKey(ammo.id)) given = spares[ammo.id];
+                if (spares.ContainsKey(ammo.id)) pool = spares[ammo.id];
                 else foreach (GunsRow gun in bonus)
                 {
-                    if (gun.ammo == ammo.id) given += gun.startAmmo;
+                    if (gun.ammo == ammo.id) pool += gun.startAmmo;
                 }
-                Cyberware.SetInt("pool_" + ammo.id, given);
+                Cyberware.SetInt("pool_" + ammo.id, pool);
             }
             foreach (GunsRow gun in bonus)
                 Cyberware.SetInt("mag_" + gun.id, gun.magSize);
@@ -575,11 +575,11 @@ namespace ChromeCompany
                     break;
                 case "Horde":
                 {
-                    Vector3 where2 = StartOfRound.Instance.middleOfShipNode != (UnityEngine.Object)null
+                    Vector3 shipMiddle = StartOfRound.Instance.middleOfShipNode != (UnityEngine.Object)null
                         ? StartOfRound.Instance.middleOfShipNode.position : point;
                     // The horde goes where the player Boss.Nearest returns for the ship's middle
                     // is standing, and is refused when there is none.
-                    PlayerControllerB bait = Boss.Nearest(where2, false);
+                    PlayerControllerB bait = Boss.Nearest(shipMiddle, false);
                     placed = bait != (UnityEngine.Object)null && Horde.Spawn(bait.transform.position, true, true) > 0;
                     break;
                 }
@@ -615,16 +615,16 @@ namespace ChromeCompany
                     if (nested) asleep--;
                     bool waiving = type.requireNestObjectsToSpawn;
                     if (!nested && waiving) type.requireNestObjectsToSpawn = false;
-                    NetworkObjectReference made = round.SpawnEnemyGameObject(point, facing, -1, type);
+                    NetworkObjectReference spawned = round.SpawnEnemyGameObject(point, facing, -1, type);
                     // The waiver is put back 1.5 s of real time later by Rig's coroutine, or at
                     // once when there is no Rig. When nothing was waived, the else branch writes
                     // back the value already there.
                     if (!nested && waiving && Rig.Instance != (UnityEngine.Object)null)
                         Rig.Instance.StartCoroutine(Later(1.5f, () => type.requireNestObjectsToSpawn = waiving));
                     else type.requireNestObjectsToSpawn = waiving;
-                    if (irradiated) Irradiated.HostMark(made);
+                    if (irradiated) Irradiated.HostMark(spawned);
                     NetworkObject got;
-                    placed = made.TryGet(out got) && got != (UnityEngine.Object)null;
+                    placed = spawned.TryGet(out got) && got != (UnityEngine.Object)null;
                     // An enemy put on the other side from its type's own
                     // is told so here and on every peer.
                     if (placed && type.isOutsideEnemy != outside)
@@ -689,14 +689,14 @@ namespace ChromeCompany
                     {
                         if (placed.Count >= count) break;
                         if (placed.Any(p => Vector3.Distance(p, at) < Mathf.Max(apart, 0.01f))) continue;
-                        GameObject bush = UnityEngine.Object.Instantiate(type.nestSpawnPrefab, at,
+                        GameObject nestObject = UnityEngine.Object.Instantiate(type.nestSpawnPrefab, at,
                             Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f));
-                        NetworkObject network = bush.GetComponentInChildren<NetworkObject>();
-                        EnemyAINestSpawnObject nest = bush.GetComponent<EnemyAINestSpawnObject>();
+                        NetworkObject network = nestObject.GetComponentInChildren<NetworkObject>();
+                        EnemyAINestSpawnObject nest = nestObject.GetComponent<EnemyAINestSpawnObject>();
                         // A copy lacking either part is destroyed and its spot skipped.
                         if (network == (UnityEngine.Object)null || nest == (UnityEngine.Object)null)
                         {
-                            UnityEngine.Object.Destroy(bush);
+                            UnityEngine.Object.Destroy(nestObject);
                             continue;
                         }
                         network.Spawn(true);

@@ -40,15 +40,15 @@ internal partial class AutoTest : MonoBehaviour
         // only after landing.
         game.allowLocalPlayerDeath = false;
         Note("assurance.look", MoonLooks.Report);
-        System.Collections.Generic.List<string> sup = new System.Collections.Generic.List<string>();
+        System.Collections.Generic.List<string> sunParts = new System.Collections.Generic.List<string>();
         Transform[] ring = TimeOfDay.Instance.sunAnimator != null
             ? TimeOfDay.Instance.sunAnimator.GetComponentsInChildren<Transform>(true)
             : new Transform[0];
         foreach (Transform seat in ring)
-            sup.Add(seat.name + ":" + string.Join("+", seat.GetComponents<Component>()
+            sunParts.Add(seat.name + ":" + string.Join("+", seat.GetComponents<Component>()
                 .Where(c => c != null && !(c is Transform)).Select(c => c.GetType().Name).ToArray()));
         Note("assurance.sun", "discs recoloured " + MoonLooks.SunDiscNote
-            + " | under the sun animator: " + string.Join("; ", sup.ToArray())
+            + " | under the sun animator: " + string.Join("; ", sunParts.ToArray())
             + " | sunlight colour " + (TimeOfDay.Instance.sunDirect != null
             ? TimeOfDay.Instance.sunDirect.color.ToString() : "?"));
         Note("assurance.sun", "direct " + (TimeOfDay.Instance.sunDirect != null
@@ -251,13 +251,13 @@ internal partial class AutoTest : MonoBehaviour
             && !g.isInShipRoom).ToArray();
         // Reactor props (LungProp) are kept out of the count, sum, average and maximum, and their
         // values are listed on their own.
-        var spent = left.Where(g => !(g is LungProp)).ToArray();
-        Note("mods.scrap", spent.Length + " piece(s) in the facility worth "
-            + spent.Sum(g => g.scrapValue) + " in all, "
-            + (spent.Length == 0 ? "-" : (spent.Sum(g => g.scrapValue) / spent.Length).ToString())
+        var scrap = left.Where(g => !(g is LungProp)).ToArray();
+        Note("mods.scrap", scrap.Length + " piece(s) in the facility worth "
+            + scrap.Sum(g => g.scrapValue) + " in all, "
+            + (scrap.Length == 0 ? "-" : (scrap.Sum(g => g.scrapValue) / scrap.Length).ToString())
             + " each on average, dearest "
-            + (spent.Length == 0 ? "-" : spent.Max(g => g.scrapValue).ToString())
-            + " (" + (spent.Length == 0 ? "-" : spent.OrderByDescending(g =>
+            + (scrap.Length == 0 ? "-" : scrap.Max(g => g.scrapValue).ToString())
+            + " (" + (scrap.Length == 0 ? "-" : scrap.OrderByDescending(g =>
                 g.scrapValue).First().itemProperties.itemName)
             + "); reactor " + string.Join(",", left.Where(g => g is LungProp)
                 .Select(g => g.scrapValue.ToString()).ToArray())
@@ -303,12 +303,12 @@ internal partial class AutoTest : MonoBehaviour
         } else if (which == "irr") {
             int irrBefore = player.health;
             int marked0 = Irradiated.Marked;
-            float w0 = Time.time;
+            float t0 = Time.time;
             yield return new WaitForSecondsRealtime(16);
             Note("mods.irr_air", "irradiated from landing " + Reactor.Ambient
                 + ", a real blast " + Reactor.Exploded + " (false wanted), haze up " + Reactor.HazeUp
                 + "; health " + irrBefore + " -> " + player.health + " in "
-                + (Time.time - w0).ToString("0") + " s (" + Reactor.AmbientTicks + " tick(s), one every "
+                + (Time.time - t0).ToString("0") + " s (" + Reactor.AmbientTicks + " tick(s), one every "
                 + ChromeCompany.Sheets.Reactor.Fission.ambientEvery + " s)");
             yield return Shot("mods_irradiated");
             var thumper = Resources.FindObjectsOfTypeAll<EnemyType>().FirstOrDefault(x => x != null
@@ -326,15 +326,15 @@ internal partial class AutoTest : MonoBehaviour
                 + "irradiated kind); last dressed: " + Irradiated.LastDress);
             Note("mods.irr_quest", "reactor contract state unchanged by this: Exploded " + Reactor.Exploded);
         } else if (which == "cerb") {
-            int marked0 = CerberusDirector.Warnings;
+            int warnings0 = CerberusDirector.Warnings;
             // 594 is 9:54 am, just before the 10 am mark, and 781.2 is just past 1 pm. One warning
             // is expected between these two checks.
             SetClock(594f);
             yield return new WaitForSecondsRealtime(3);
-            Note("mods.cerb_before_10", "warnings " + (CerberusDirector.Warnings - marked0) + " (0 wanted)");
+            Note("mods.cerb_before_10", "warnings " + (CerberusDirector.Warnings - warnings0) + " (0 wanted)");
             SetClock(781.2f);
             yield return new WaitForSecondsRealtime(3);
-            Note("mods.cerb_after_1", "warnings " + (CerberusDirector.Warnings - marked0)
+            Note("mods.cerb_after_1", "warnings " + (CerberusDirector.Warnings - warnings0)
                 + " (1 wanted, where this PC has the Cerberus: " + CerberusDirector.Available + ")");
             // Jumps forward in steps with long real-time waits, so the spawners and directors run
             // at each stage before the 8 pm census.

@@ -26,7 +26,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
         yield return new WaitForSecondsRealtime(2f);
         // Every granted item is revoked first so the purchase starts from an empty rig and the
         // load and credit numbers in the note refer to the implant alone.
-        foreach (var producer in Shop.All) Cyberware.Revoke(producer.grants);
+        foreach (var row in Shop.All) Cyberware.Revoke(row.grants);
         // Credits are set to 2000 so the note can check the price: 1500 left means the implant
         // cost 500.
         terminal.groupCredits = 2000;
@@ -147,7 +147,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
             canto.Open();
             yield return null;
             yield return null;
-            Kind_Note("canto.spikes_ignored", canto);
+            AimNote("canto.spikes_ignored", canto);
             canto.Close(false);
             canto.TestTarget = null;
             Cyberware.Grant(Optics.ScrapScanner.id);
@@ -164,7 +164,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
             canto.Open();
             yield return null;
             yield return null;
-            Kind_Note("canto.door_aim", canto);
+            AimNote("canto.door_aim", canto);
             // Presses short circuit on the door; the note compares the open state before and
             // after.
             canto.Tick(true, false, true, false, false);
@@ -188,7 +188,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
             canto.Open();
             yield return null;
             yield return null;
-            Kind_Note("canto.scav_aim", canto);
+            AimNote("canto.scav_aim", canto);
             Vector3 toV = victim.Masked.transform.position - player.transform.position; toV.y = 0f;
             player.transform.rotation = Quaternion.LookRotation(toV);
             yield return null;
@@ -229,7 +229,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
             canto.Open();
             yield return null;
             yield return null;
-            Kind_Note("canto.coil_aim", canto);
+            AimNote("canto.coil_aim", canto);
             canto.Tick(true, false, true, false, false);
             // A plain Coil-head should refuse a short circuit, so the overlay is expected to stay
             // open; the next tick turns it off instead.
@@ -253,7 +253,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
             canto.Open();
             yield return null;
             yield return null;
-            Kind_Note("canto.hotcoil_aim", canto);
+            AimNote("canto.hotcoil_aim", canto);
             canto.Tick(true, false, true, false, false);
             canto.TestTarget = null;
             yield return new WaitForSecondsRealtime(1.5f);
@@ -265,7 +265,7 @@ namespace ChromeCompany { internal partial class AutoTest : MonoBehaviour {
         Note("canto.totals", "opened " + canto.Opened + ", used " + canto.Used + ", host actions " + Canto.HostDone);
     }
 
-    private void Kind_Note(string name, Canto canto) {
+    private void AimNote(string name, Canto canto) {
         Note(name, "aimed at " + canto.Aimed + " (" + canto.AimedName + "); short allowed " + Canto.CanShort(canto.Aimed) + ", off allowed " + Canto.CanOff(canto.Aimed));
     }
 

@@ -37,7 +37,7 @@ namespace ChromeCompany
                 }
             }
             Note("pause.open", "open " + quick.isMenuOpen + ", kept " + (quick.menuContainer.GetComponent<MenuThemeKeeper>() != null)
-                + ", text set " + MenuThemeKeeper.Lettered2 + " times, on a bar " + MenuThemeKeeper.OnBar);
+                + ", text set " + MenuThemeKeeper.TextTinted + " times, on a bar " + MenuThemeKeeper.OnBar);
             yield return Shot("pause_menu");
             var first = quick.mainButtonsPanel.GetComponentsInChildren<UnityEngine.UI.Button>().FirstOrDefault();
             if (first != null)
@@ -86,24 +86,24 @@ namespace ChromeCompany
             foreach (var s in SpaceScav.AllLooks)
                 if (s.Masked != null && s.Masked.NetworkObject != null) round.DespawnEnemyOnServer(s.Masked.NetworkObject);
             yield return new WaitForSecondsRealtime(0.5f);
-            Note("boss.lines", string.Join(", ", new[] { 0, 1, 2, 3 }.Select(k => (SpaceScav.Lines(9, k) != null ? SpaceScav.Lines(9, k).Count : 0).ToString()).ToArray())
+            Note("boss.lines", string.Join(", ", new[] { 0, 1, 2, 3 }.Select(k => (SpaceScav.Lines(SpaceScav.BossVoice, k) != null ? SpaceScav.Lines(SpaceScav.BossVoice, k).Count : 0).ToString()).ToArray())
                 + " idle/warn/combat/hurt, death " + (SpaceScav.BossDeathLines != null ? SpaceScav.BossDeathLines.Count : 0));
             var nodes = round.insideAINodes.Where(x => x != null).Select(x => x.transform.position).ToArray();
             // Both bay ends start at the first node, so with no qualifying pair the player and the
             // boss share one spot; an empty node list throws here.
             Vector3 bayA = nodes[0], bayB = nodes[0];
-            float bayGap = float.MaxValue;
+            float bestDev = float.MaxValue;
             foreach (var p in nodes)
                 foreach (var q in nodes)
                 {
-                    var g = Vector3.Distance(p, q);
+                    var gap = Vector3.Distance(p, q);
                     // A pair counts only if it is 9 to 16 m apart, level within 1 m and has a
                     // clear line at chest height; among those, the one closest to 12 m wins. Gaps
                     // of 10 and 13 m give deviations 2 and 1, so the 13 m pair is kept.
-                    if (g < 9f || g > 16f || Mathf.Abs(p.y - q.y) > 1f
+                    if (gap < 9f || gap > 16f || Mathf.Abs(p.y - q.y) > 1f
                         || !ScavGroup.Clear(p + Vector3.up * 1.5f, q + Vector3.up * 1.5f)) continue;
-                    var dev = Mathf.Abs(g - 12f);
-                    if (dev < bayGap) { bayGap = dev; bayA = p; bayB = q; }
+                    var dev = Mathf.Abs(gap - 12f);
+                    if (dev < bestDev) { bestDev = dev; bayA = p; bayB = q; }
                 }
             // The player stands outside the factory for the photos and is set back inside before
             // the boss is provoked.

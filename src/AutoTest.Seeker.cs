@@ -78,11 +78,11 @@ namespace ChromeCompany
             if (Plugin.TestOnly == "seekerlook")
             {
                 Note("seeker.plan", game.currentLevel.PlanetName + ": " + Seeker.Plan);
-                int had = Seeker.Arrived;
+                int arrived0 = Seeker.Arrived;
                 // 1026 minutes past midnight reads as 17:06, the time named in the note; the
                 // arrival count is taken as a delta over that jump.
                 SetClock(1026f); yield return new WaitForSecondsRealtime(2.5f);
-                Note("seeker.plan_arrived", (Seeker.Arrived - had) + " came by 17:06");
+                Note("seeker.plan_arrived", (Seeker.Arrived - arrived0) + " came by 17:06");
                 int dressedBefore = Seeker.Dressed;
                 Note("seeker.horde", Horde.Spawn(player.transform.position, false) + " spawned; " + Horde.LastReport);
                 yield return new WaitForSecondsRealtime(2f);
@@ -168,7 +168,7 @@ namespace ChromeCompany
                 // first node stands in.
                 Vector3 at = outs.Select(x => x.transform.position).Where(p => Vector3.Distance(p, me0) > 35f).OrderBy(p => Vector3.Distance(p, me0)).DefaultIfEmpty(outs[0].transform.position).First();
                 // Counters are global, so each is saved first and reported as a difference.
-                int had = Seeker.Sightings, blasts0 = Seeker.Blasts, pops0 = Seeker.Pops;
+                int sightings0 = Seeker.Sightings, blasts0 = Seeker.Blasts, pops0 = Seeker.Pops;
                 ulong outId = Seeker.HostSpawn(round, at, 0f, true);
                 yield return new WaitForSecondsRealtime(2f);
                 SandSpiderAI roamer = find(outId);
@@ -177,7 +177,7 @@ namespace ChromeCompany
                 // One digit a second for ten seconds; indices over 9 would run together in the
                 // string.
                 for (int i = 0; i < 10; i++) { yield return new WaitForSecondsRealtime(1f); st += roamer.currentBehaviourStateIndex; }
-                Note("seeker.outside", Seeker.LastDress + " | isOutside " + roamer.isOutside + ", points " + (roamer.allAINodes != null ? roamer.allAINodes.Length : 0) + " (" + outs.Length + " outside), state each second " + st + ", webs " + roamer.webTraps.Count + ", moved " + Vector3.Distance(roamer.transform.position, at).ToString("0.0") + " m, on the navmesh " + roamer.agent.isOnNavMesh + ", sightings " + (Seeker.Sightings - had));
+                Note("seeker.outside", Seeker.LastDress + " | isOutside " + roamer.isOutside + ", points " + (roamer.allAINodes != null ? roamer.allAINodes.Length : 0) + " (" + outs.Length + " outside), state each second " + st + ", webs " + roamer.webTraps.Count + ", moved " + Vector3.Distance(roamer.transform.position, at).ToString("0.0") + " m, on the navmesh " + roamer.agent.isOnNavMesh + ", sightings " + (Seeker.Sightings - sightings0));
 
                 // Now put the player in view of it and wait for the chase.
                 Vector3 fs = outs.Select(x => x.transform.position).Where(p => Vector3.Distance(p, roamer.meshContainer.position) > 8f && Vector3.Distance(p, roamer.meshContainer.position) < 20f && !Physics.Linecast(p + Vector3.up * 1.6f, roamer.meshContainer.position + Vector3.up * 0.4f, game.collidersAndRoomMask, QueryTriggerInteraction.Ignore)).OrderBy(p => Vector3.Distance(p, roamer.meshContainer.position)).DefaultIfEmpty(Vector3.zero).First();
@@ -192,7 +192,7 @@ namespace ChromeCompany
                 yield return new WaitForSecondsRealtime(1.5f);
                 // The 1.5 s wait after the loop is taken off so the time shown is the chase time
                 // alone.
-                Note("seeker.outside_chase", "sightings " + (Seeker.Sightings - had) + ", pops " + (Seeker.Pops - pops0) + ", blasts " + (Seeker.Blasts - blasts0) + " (1, 1, 1 wanted) after " + (Time.time - t0 - 1.5f).ToString("0.0") + " s; Luna plan " + Moons.SeekerPlan);
+                Note("seeker.outside_chase", "sightings " + (Seeker.Sightings - sightings0) + ", pops " + (Seeker.Pops - pops0) + ", blasts " + (Seeker.Blasts - blasts0) + " (1, 1, 1 wanted) after " + (Time.time - t0 - 1.5f).ToString("0.0") + " s; Luna plan " + Moons.SeekerPlan);
                 yield break;
             }
 
@@ -237,17 +237,16 @@ namespace ChromeCompany
                 Light l = lamp.AddComponent<Light>(); l.type = LightType.Point; l.range = 30f;
                 UnityEngine.Rendering.HighDefinition.HDAdditionalLightData hd = lamp.AddComponent<UnityEngine.Rendering.HighDefinition.HDAdditionalLightData>();
                 hd.SetIntensity(6f, UnityEngine.Rendering.HighDefinition.LightUnit.Candela); hd.SetRange(30f);
-                // Despite its name, t0 here holds the starting distance in metres; a is the start
-                // time. sawAt stays -1 until state 2 is seen.
-                float t0 = Vector3.Distance(g, body), a = Time.time, sawAt = -1f; string st = ""; int heard = Seeker.Beeps;
+                // sawAt stays -1 until state 2 is seen.
+                float startDistance = Vector3.Distance(g, body), t0 = Time.time, sawAt = -1f; string st = ""; int heard = Seeker.Beeps;
                 float top = 0; bool pictured = false;
                 SeekerLook look = spider.GetComponent<SeekerLook>();
-                while (Time.time - a < 12f && spider != null && !spider.isEnemyDead)
+                while (Time.time - t0 < 12f && spider != null && !spider.isEnemyDead)
                 {
-                    if (sawAt < 0f && spider.currentBehaviourStateIndex == 2) { sawAt = Time.time - a; }
+                    if (sawAt < 0f && spider.currentBehaviourStateIndex == 2) { sawAt = Time.time - t0; }
                     // Each new beep adds its time since the start, so the note lists when every
                     // beep came.
-                    if (Seeker.Beeps != heard) { heard = Seeker.Beeps; st += (Time.time - a).ToString("0.0") + " "; }
+                    if (Seeker.Beeps != heard) { heard = Seeker.Beeps; st += (Time.time - t0).ToString("0.0") + " "; }
                     if (look != null) { top = Mathf.Max(top, look.SpeedNow); }
                     // Once it has caught sight and is within 6 m, put the camera on it and take the shot.
                     if (!pictured && sawAt >= 0f && Vector3.Distance(spider.meshContainer.position, player.transform.position) < 6f)
@@ -257,13 +256,13 @@ namespace ChromeCompany
                     }
                     yield return null;
                 }
-                Note("seeker.sight", "seen from " + t0.ToString("0.0") + " m; chasing after " + sawAt.ToString("0.00") + " s; beeps at " + st + "s (" + (look != null ? look.BeepName : "?") + "); top speed " + top.ToString("0.0") + " m/s (a spider chases at 4.4); blasts so far " + Seeker.Blasts + ", pops " + Seeker.Pops + "; it is " + (spider == null ? "gone" : spider.isEnemyDead ? "dead" : "alive, " + Vector3.Distance(spider.meshContainer.position, player.transform.position).ToString("0.0") + " m off"));
+                Note("seeker.sight", "seen from " + startDistance.ToString("0.0") + " m; chasing after " + sawAt.ToString("0.00") + " s; beeps at " + st + "s (" + (look != null ? look.BeepName : "?") + "); top speed " + top.ToString("0.0") + " m/s (a spider chases at 4.4); blasts so far " + Seeker.Blasts + ", pops " + Seeker.Pops + "; it is " + (spider == null ? "gone" : spider.isEnemyDead ? "dead" : "alive, " + Vector3.Distance(spider.meshContainer.position, player.transform.position).ToString("0.0") + " m off"));
             }
             yield return new WaitForSecondsRealtime(2f);
             Note("seeker.touch", "blasts " + Seeker.Blasts + ", pops " + Seeker.Pops + " (1 and 1 wanted if it reached the player); still in the world " + (find(loose) != null) + "; player health " + player.health);
 
             // One more on the node furthest from the player, killed outright: it should blast and be gone.
-            int blasts = Seeker.Blasts;
+            int blastsBefore = Seeker.Blasts;
             // The node furthest from the player, so the blast from killing it cannot reach the
             // player.
             Vector3 flat = ins.Select(x => x.transform.position).OrderBy(p => -Vector3.Distance(p, player.transform.position)).First();
@@ -275,7 +274,7 @@ namespace ChromeCompany
                 // Damage is health plus 5, enough to kill in one hit whatever the health is.
                 int hp = open.enemyHP; open.HitEnemy(hp + 5, player, true);
                 yield return new WaitForSecondsRealtime(1.5f);
-                Note("seeker.killed", "health was " + hp + "; blasts " + (Seeker.Blasts - blasts) + " (1 wanted); still in the world " + (find(third) != null) + " (False wanted)");
+                Note("seeker.killed", "health was " + hp + "; blasts " + (Seeker.Blasts - blastsBefore) + " (1 wanted); still in the world " + (find(third) != null) + " (False wanted)");
             }
 
             // A landmine: the nearest live one, or else one laid from a level's prefab, shot at from a

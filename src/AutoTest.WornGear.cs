@@ -256,7 +256,7 @@ namespace ChromeCompany
             // A: the Unity against a thumper placed in view.
             rig.Unity.Toggle();
             yield return new WaitForSecondsRealtime(1.5f);
-            EnemyType ant = Resources.FindObjectsOfTypeAll<EnemyType>()
+            EnemyType thumperType = Resources.FindObjectsOfTypeAll<EnemyType>()
                 .FirstOrDefault(x => x != null && x.enemyPrefab != null && x.enemyPrefab.GetComponent<CrawlerAI>() != null);
             NavMeshHit spot = default; bool found = false;
             // Checks 24 directions 15 degrees apart, 8 m out, for a navmesh point with a clear
@@ -272,9 +272,9 @@ namespace ChromeCompany
             // messages this stage caused.
             int quota0 = TimeOfDay.Instance.quotaFulfilled, sent0 = Net.Sent;
             int shots;
-            if (ant != null && found)
+            if (thumperType != null && found)
             {
-                RoundManager.Instance.SpawnEnemyGameObject(spot.position, 0f, -1, ant);
+                RoundManager.Instance.SpawnEnemyGameObject(spot.position, 0f, -1, thumperType);
                 yield return new WaitForSecondsRealtime(1.5f);
                 EnemyAI enemy = RoundManager.Instance.SpawnedEnemies.LastOrDefault(x => x is CrawlerAI);
                 shots = 0;

@@ -843,9 +843,9 @@ namespace ChromeCompany
                         }
                         else
                         {
-                            bool sprint = Vector3.Distance(body.transform.position, go) > Row.sprintBeyond;
-                            Go(go, sprint ? Row.sprintSpeed : Row.walkSpeed);
-                            running = sprint;
+                            bool farAway = Vector3.Distance(body.transform.position, go) > Row.sprintBeyond;
+                            Go(go, farAway ? Row.sprintSpeed : Row.walkSpeed);
+                            running = farAway;
                         }
 
                         if (chasingBird && birdDist <= Row.shootMax && Time.time >= nextBirdShot)
@@ -1155,16 +1155,16 @@ namespace ChromeCompany
         // the track's position in the loop.
         private void KeepToBeat(AnimationsRow gait, int beats)
         {
-            float intoCycle = view.DurationOf(gait.clip);
-            if (intoCycle <= 0.05f) return;
+            float cycleLength = view.DurationOf(gait.clip);
+            if (cycleLength <= 0.05f) return;
 
             // This is the clip speed at which one loop spans exactly `beats` beats. For example, a
             // 1.0 s cycle over 2 beats at a 0.5 s period gives a speed of 1.0.
-            float onBeats = intoCycle / (beats * SmasherMusic.Period);
+            float onBeats = cycleLength / (beats * SmasherMusic.Period);
             // A count that would play the gait far too slowly or too fast is halved or doubled
             // once. The halved count never drops below one beat.
-            if (onBeats < gait.speed * 0.6f) { beats = Mathf.Max(1, beats / 2); onBeats = intoCycle / (beats * SmasherMusic.Period); }
-            if (onBeats > gait.speed * 1.7f) { beats *= 2; onBeats = intoCycle / (beats * SmasherMusic.Period); }
+            if (onBeats < gait.speed * 0.6f) { beats = Mathf.Max(1, beats / 2); onBeats = cycleLength / (beats * SmasherMusic.Period); }
+            if (onBeats > gait.speed * 1.7f) { beats *= 2; onBeats = cycleLength / (beats * SmasherMusic.Period); }
             // If neither adjustment brings the speed into 0.6–1.7 times the clip's own speed, the
             // speed is left as it was.
             if (onBeats < gait.speed * 0.6f || onBeats > gait.speed * 1.7f) return;   // neither count reads as walking or as running
@@ -1172,10 +1172,10 @@ namespace ChromeCompany
             gaitBeats = beats;
 
             // how far into the loop the track is, against how far he is
-            float board = SmasherMusic.Clock / beats;
+            float loops = SmasherMusic.Clock / beats;
             // This is the fraction of the current loop the track has covered, treating Clock as
             // beats. For example, Clock 5.3 over 2 beats gives 2.65, which leaves 0.65.
-            float inThisLoop = board - Mathf.Floor(board);
+            float inThisLoop = loops - Mathf.Floor(loops);
             float stage = inThisLoop - view.Progress;
             // The phase difference is wrapped into ±0.5 so he catches up the shorter way round the
             // loop. With the track at 0.65 and him at 0.55, stage is 0.1.
@@ -1204,8 +1204,8 @@ namespace ChromeCompany
             if (hips == null) return;
             // Only the horizontal hip offset is cancelled. The vertical one is kept so crouches
             // and falls still show.
-            var worldHips = body.transform.InverseTransformPoint(hips.position);
-            view.Root.transform.localPosition -= new Vector3(worldHips.x, 0f, worldHips.z);
+            var localHips = body.transform.InverseTransformPoint(hips.position);
+            view.Root.transform.localPosition -= new Vector3(localHips.x, 0f, localHips.z);
         }
     }
 }

@@ -81,12 +81,12 @@ static class Delivery
             float spread = placed == 0 ? 0f : Row.spread * (0.5f + 0.5f * Mathf.Min(1f, placed / 6f));
             // Half a unit up so the item does not start inside the floor.
             Vector3 spot = at + new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * spread + Vector3.up * 0.5f;
-            GameObject object_ = UnityEngine.Object.Instantiate(item.spawnPrefab, spot,
+            GameObject spawned = UnityEngine.Object.Instantiate(item.spawnPrefab, spot,
                 Quaternion.identity, game.propsContainer);
-            GrabbableObject grab = object_.GetComponent<GrabbableObject>();
+            GrabbableObject grab = spawned.GetComponent<GrabbableObject>();
             // A fall time of zero makes the item drop from where it was spawned.
             if (grab != null) grab.fallTime = 0f;
-            NetworkObject no = object_.GetComponent<NetworkObject>();
+            NetworkObject no = spawned.GetComponent<NetworkObject>();
             // Spawned before parenting, because clients can only look the object up by its network
             // id once it exists there.
             no.Spawn(destroyWithScene: false);

@@ -20,11 +20,11 @@ namespace ChromeCompany
 
         public static IEnumerator Preload()
         {
-            var sheet = Sheets.Music.ShipIntro;
+            var row = Sheets.Music.ShipIntro;
             // A dash means no lines are listed, so the game's clip is left to Apply.
-            if (sheet.asset == "-") yield break;
-            string name = sheet.asset;
-            foreach (var sound in Sheets.Assets.All) if (sound.id == sheet.asset) name = sound.@out;
+            if (row.asset == "-") yield break;
+            string name = row.asset;
+            foreach (var sound in Sheets.Assets.All) if (sound.id == row.asset) name = sound.@out;
             var lines = new List<AudioClip>();
             yield return Content.LoadVoice(name, lines);
             if (lines.Count == 0) yield break;
@@ -41,14 +41,14 @@ namespace ChromeCompany
                 }
                 // The gap goes only between kept lines: at 0.5 s and 48000 Hz stereo, 48000 zero
                 // samples.
-                if (used++ > 0) samples.AddRange(new float[Mathf.RoundToInt(sheet.gap * rate) * channels]);
+                if (used++ > 0) samples.AddRange(new float[Mathf.RoundToInt(row.gap * rate) * channels]);
                 var data = new float[line.samples * channels];
                 if (!line.GetData(data, 0))
                 {
                     Plugin.Log.LogWarning("Intro speech: could not read " + line.name + ".");
                     continue;
                 }
-                if (sheet.volume != 1f) for (int n = 0; n < data.Length; ++n) data[n] *= sheet.volume;
+                if (row.volume != 1f) for (int n = 0; n < data.Length; ++n) data[n] *= row.volume;
                 samples.AddRange(data);
                 // One line per frame, to avoid a long stall while loading.
                 yield return null;

@@ -28,7 +28,7 @@ namespace ChromeCompany
         private MenuRow row;
         private float hue;
         private float nextScan;
-        public static int Lettered2 = 0;
+        public static int TextTinted = 0;
         public static int OnBar = 0;
         public bool Letters;
         public static int Recoloured = 0;
@@ -118,7 +118,7 @@ namespace ChromeCompany
 
         // The scene's screen effects: every colour parameter of every volume profile is turned to
         // the hue twice a second; and for a few rounds the drawn text's colours are logged.
-        private void Screen2()
+        private void ScreenEffects()
         {
             if (Time.unscaledTime >= nextVolumes)
             {
@@ -361,7 +361,7 @@ namespace ChromeCompany
                     bool onBar = barOf.TryGetValue(g, out Graphic bar) && bar != null && bar.isActiveAndEnabled
                         && bar.color.a * bar.canvasRenderer.GetAlpha() > 0.3f;
                     Color tint = onBar ? new Color(0, 0, 0, c.a) : new Color(letters.r, letters.g, letters.b, c.a);
-                    if (c != tint) { g.color = tint; Lettered2++; }
+                    if (c != tint) { g.color = tint; TextTinted++; }
                     TMP_Text text = (TMP_Text)g;
                     // Without overriding colour tags, any <color> tag inside the text would win
                     // over the tint for the characters it covers.
@@ -397,10 +397,10 @@ namespace ChromeCompany
                 {
                     if (SceneWide)
                     {
-                        if (g is Image im2 && im2.sprite != null)
+                        if (g is Image image && image.sprite != null)
                         {
-                            Sprite s2 = Yellowed(im2.sprite);
-                            if (s2 != im2.sprite) im2.sprite = s2;
+                            Sprite repainted = Yellowed(image.sprite);
+                            if (repainted != image.sprite) image.sprite = repainted;
                         }
                         if (g is TMP_Text tt)
                             Lettering(tt);
@@ -428,7 +428,7 @@ namespace ChromeCompany
                 }
             }
 
-            if (SceneWide) Screen2();
+            if (SceneWide) ScreenEffects();
 
             foreach (SpriteRenderer sr in sprites)
             {

@@ -448,9 +448,9 @@ namespace ChromeCompany
                 foreach (GameObject node in rounds.outsideAINodes.Where(n => n != null && Vector3.Distance(n.transform.position, ship) > 30f)
                     .OrderBy(n => UnityEngine.Random.value).Take(Row.oldBirdCount))
                 {
-                    GameObject bush = Object.Instantiate(bird.nestSpawnPrefab, node.transform.position, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f));
-                    bush.GetComponentInChildren<NetworkObject>().Spawn(true);
-                    EnemyAINestSpawnObject nest = bush.GetComponent<EnemyAINestSpawnObject>();
+                    GameObject nestObject = Object.Instantiate(bird.nestSpawnPrefab, node.transform.position, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f));
+                    nestObject.GetComponentInChildren<NetworkObject>().Spawn(true);
+                    EnemyAINestSpawnObject nest = nestObject.GetComponent<EnemyAINestSpawnObject>();
                     nests.Add(nest);
                     rounds.enemyNestSpawnObjects.Add(nest);
                 }

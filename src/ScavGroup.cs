@@ -196,7 +196,7 @@ namespace ChromeCompany
                 m.CoverWanted = true;   // cover is looked for afresh
                 m.PhaseEnd = now + Random.Range(Row.coverMin, Row.coverMax);
                 if (m.Held != null) SpaceScav.HostHold(m, null, FloorUnder(m.Held.transform.position, m.Held)); // whatever it holds is dropped rather than carried into a fight
-                SpaceScav.HostMode(m, 2);
+                SpaceScav.HostMode(m, SpaceScav.Combat);
             }
         }
 
@@ -209,7 +209,7 @@ namespace ChromeCompany
                 if (Alive(m))
                 {
                     m.InCover = false; m.CoverCycle = false;
-                    SpaceScav.HostMode(m, 0);
+                    SpaceScav.HostMode(m, SpaceScav.Idle);
                 }
             nextChatter = now + Random.Range(Row.chatterMin, Row.chatterMax);
             nextScrapLook = now + 1f; // looks for scrap again shortly after it goes quiet
@@ -261,7 +261,7 @@ namespace ChromeCompany
             m.HasCover = hasAt && FindCover(m, at, out m.CoverAt); // take cover from where it came
             // The hurt line is said at most once every 2.5 seconds per scav, however often it is
             // hit.
-            if (now >= m.NextHurtLine) { m.NextHurtLine = now + 2.5f; SpaceScav.HostSay(m, 3); }
+            if (now >= m.NextHurtLine) { m.NextHurtLine = now + 2.5f; SpaceScav.HostSay(m, SpaceScav.Hurt); }
         }
 
         // Somewhere new to fire from: a node within the shift range, within engage range of the target
@@ -329,10 +329,10 @@ namespace ChromeCompany
             foreach (var e in round.SpawnedEnemies)
             {
                 if (e == null || e.isEnemyDead || !e.enabled || e.isOutside != Outside || e.enemyType == null || SpaceScav.Is(e)) continue;
-                var bait = e as SpringManAI;
+                var coil = e as SpringManAI;
                 // A Coil Head is never passed to CanBeHurt. It is kept while off cooldown because
                 // the fight answers it with a cooldown instead of damage.
-                if (bait != null ? bait.onCooldownPhase > 0f : !CanBeHurt(e)) continue; // a Coil Head on cooldown is skipped - and so is anything that cannot be hurt at all
+                if (coil != null ? coil.onCooldownPhase > 0f : !CanBeHurt(e)) continue; // a Coil Head on cooldown is skipped - and so is anything that cannot be hurt at all
                 // Both sides are wrapped in pipes so only whole type names match. An ignore entry
                 // "Foo" does not catch a type named "FooBar". The match is ordinal and
                 // case-sensitive.
@@ -441,11 +441,11 @@ namespace ChromeCompany
             if (Outside && Peaceful)
             {
                 TimeOfDay tod = TimeOfDay.Instance;
-                // This holds minutes since midnight, not hours; the clock starts at 360 (6:00).
+                // Minutes since midnight; the clock starts at 360 (6:00).
                 // With normalizedTimeOfDay 0.5 and 18 hours in the day it is 0.5*60*18+360 = 900,
                 // or 15:00, compared against outsideShipHour*60.
-                float hours = tod != null ? tod.normalizedTimeOfDay * 60f * tod.numberOfHours + 360f : 0f;
-                if (hours >= Row.outsideShipHour * 60f) { StandByShip(alive, now); return; }
+                float minutes = tod != null ? tod.normalizedTimeOfDay * 60f * tod.numberOfHours + 360f : 0f;
+                if (minutes >= Row.outsideShipHour * 60f) { StandByShip(alive, now); return; }
             }
             Round(alive, leader, now);
         }
@@ -549,7 +549,7 @@ namespace ChromeCompany
         // other side.
         void Cross(List<ScavLook> alive, PlayerControllerB target, float now)
         {
-            if (crossSince < 0f) { crossSince = now; crossed.Clear(); doorPickAt = 0f; foreach (var o in alive) { o.Fetch = null; o.InCover = false; o.CoverCycle = false; o.Shifting = false; SpaceScav.HostMode(o, 2); } }
+            if (crossSince < 0f) { crossSince = now; crossed.Clear(); doorPickAt = 0f; foreach (var o in alive) { o.Fetch = null; o.InCover = false; o.CoverCycle = false; o.Shifting = false; SpaceScav.HostMode(o, SpaceScav.Combat); } }
             // The door pair is only re-chosen while nobody is across. Once one scav has been
             // teleported the pair is fixed, so the rest land on the same side.
             if (now >= doorPickAt || crossDoor == null) { doorPickAt = now + 3f; if (crossed.Count == 0) PickDoor(alive[0], target); } // re-picked now and then until anyone is across
@@ -620,7 +620,7 @@ namespace ChromeCompany
             for (int i = 0; i < alive.Count; i++)
             {
                 var m = alive[i];
-                SpaceScav.HostMode(m, 2);
+                SpaceScav.HostMode(m, SpaceScav.Combat);
                 // The arc sits 7 units behind the door (its yaw plus 180), members spaced 35
                 // degrees apart and centred. Three members stand at -35, 0 and +35.
                 var spot = doorSpot + Quaternion.Euler(0f, crossDoor.transform.eulerAngles.y + 180f + (i - (alive.Count - 1) * 0.5f) * 35f, 0f) * Vector3.forward * 7f;
@@ -659,7 +659,7 @@ namespace ChromeCompany
             if (now >= nextChatter)
             {
                 nextChatter = now + Random.Range(Row.chatterMin, Row.chatterMax);
-                SpaceScav.HostSay(alive[Random.Range(0, alive.Count)], 0); // the odd word
+                SpaceScav.HostSay(alive[Random.Range(0, alive.Count)], SpaceScav.Idle); // the odd word
             }
             for (int i = 0; i < alive.Count; i++)
             {
@@ -688,24 +688,24 @@ namespace ChromeCompany
                 // Players are taken in allPlayerScripts order. The first one seen is warned, not
                 // the nearest, and an already-hostile player is never warned.
                 if (!Valid(p) || hostile.Contains((int)p.playerClientId)) continue;
-                ScavLook spot = null;
+                ScavLook seer = null;
                 float best = WarnRange;
                 foreach (var m in alive)
                 {
                     float d = Vector3.Distance(p.transform.position, m.Masked.transform.position);
                     // The speaker is the nearest member that can see the player within the warning
                     // range.
-                    if (d < best && InFront(m, p.transform.position) && Clear(m.Eye, Chest(p))) { best = d; spot = m; }
+                    if (d < best && InFront(m, p.transform.position) && Clear(m.Eye, Chest(p))) { best = d; seer = m; }
                 }
-                if (spot == null) continue;
+                if (seer == null) continue;
 
                 warning = true;
                 warned = p;
-                speaker = spot;
+                speaker = seer;
                 warnUntil = now + Row.warnTime;
                 SpaceScav.Warned++;
-                foreach (var m in alive) { m.Fetch = null; SpaceScav.HostMode(m, 1); }
-                SpaceScav.HostSay(spot, 1);
+                foreach (var m in alive) { m.Fetch = null; SpaceScav.HostMode(m, SpaceScav.Warn); }
+                SpaceScav.HostSay(seer, SpaceScav.Warn);
                 return;
             }
         }
@@ -721,7 +721,7 @@ namespace ChromeCompany
             {
                 warning = false;
                 warnReadyAt = now + 1f;
-                foreach (var m in alive) SpaceScav.HostMode(m, 0);
+                foreach (var m in alive) SpaceScav.HostMode(m, SpaceScav.Idle);
                 return;
             }
 
@@ -742,7 +742,7 @@ namespace ChromeCompany
                 warning = false;
                 warned = null;
                 warnReadyAt = now + Row.warnRest;
-                foreach (var m in alive) SpaceScav.HostMode(m, 0);
+                foreach (var m in alive) SpaceScav.HostMode(m, SpaceScav.Idle);
                 return;
             }
 
@@ -784,7 +784,7 @@ namespace ChromeCompany
             {
                 m.NextStruck = now + Row.foeEvery;
                 SpaceScav.Struck++;
-                SpaceScav.HostSay(m, 4);
+                SpaceScav.HostSay(m, SpaceScav.StruckLine);
             }
         }
 
@@ -795,12 +795,12 @@ namespace ChromeCompany
             if (now >= nextBark)
             {
                 nextBark = now + Random.Range(Row.combatMin, Row.combatMax);
-                SpaceScav.HostSay(alive[Random.Range(0, alive.Count)], 2); // the group barks, rather than one voice every time
+                SpaceScav.HostSay(alive[Random.Range(0, alive.Count)], SpaceScav.Combat); // the group barks, rather than one voice every time
             }
 
             foreach (var m in alive)
             {
-                SpaceScav.HostMode(m, 2);
+                SpaceScav.HostMode(m, SpaceScav.Combat);
                 bool haveTarget = m.TargetPlayer != null && Valid(m.TargetPlayer);
                 bool haveEnemy = !haveTarget && m.TargetEnemy != null && !m.TargetEnemy.isEnemyDead;
                 if (!haveTarget && !haveEnemy) { m.Drive(m.Masked.transform.position, 0f, null); continue; }
@@ -896,14 +896,14 @@ namespace ChromeCompany
                 if (hit && haveEnemy)
                 {
                     // A Coil Head is put on cooldown; anything else takes direct damage.
-                    var bait = m.TargetEnemy as SpringManAI;
+                    var coil = m.TargetEnemy as SpringManAI;
                     try
                     {
-                        if (bait != null)
+                        if (coil != null)
                         {
                             // A Coil Head already on cooldown is left alone and is not counted
                             // again.
-                            if (bait.onCooldownPhase <= 0f) { bait.SetCoilheadOnCooldownClientRpc(true); SpaceScav.CoilsOff++; }
+                            if (coil.onCooldownPhase <= 0f) { coil.SetCoilheadOnCooldownClientRpc(true); SpaceScav.CoilsOff++; }
                         }
                         else
                             m.TargetEnemy.HitEnemyOnLocalClient(Row.enemyDamage);
@@ -920,7 +920,7 @@ namespace ChromeCompany
             if (now >= nextChatter)
             {
                 nextChatter = now + Random.Range(Row.chatterMin, Row.chatterMax);
-                SpaceScav.HostSay(alive[Random.Range(0, alive.Count)], 0);
+                SpaceScav.HostSay(alive[Random.Range(0, alive.Count)], SpaceScav.Idle);
             }
             if (now >= nextScrapLook) { nextScrapLook = now + 1.5f; LookForScrap(alive, now); } // not every tick
 

@@ -153,7 +153,7 @@ namespace ChromeCompany
             Volume blurVolume = null;
             // The point far below the level keeps the pieces and models out of every player's
             // view.
-            Vector3 out_ = new Vector3(0f, -2500f, 0f);
+            Vector3 offstage = new Vector3(0f, -2500f, 0f);
             try
             {
                 // A bone-weighted piece, drawn the way skinned models are
@@ -189,7 +189,7 @@ namespace ChromeCompany
                         GameObject piece = new GameObject("ChromeCompany_WarmPiece") { layer = EnemyLayer };
                         // Pieces are laid in rows of six, 0.3 apart; for example, the seventh
                         // gives x (1 - 2.5) * 0.3 = -0.45 and y (1 - 1) * 0.3 = 0.
-                        piece.transform.position = out_ + new Vector3((seen.Count % 6 - 2.5f) * 0.3f, (seen.Count / 6 - 1f) * 0.3f, 0f);
+                        piece.transform.position = offstage + new Vector3((seen.Count % 6 - 2.5f) * 0.3f, (seen.Count / 6 - 1f) * 0.3f, 0f);
                         SkinnedMeshRenderer r = piece.AddComponent<SkinnedMeshRenderer>();
                         r.sharedMesh = mesh;
                         r.bones = new[] { piece.transform };
@@ -203,7 +203,7 @@ namespace ChromeCompany
                 foreach (ViewModel model in ready.Values)
                 {
                     if (model == null || model.Root == null) continue;
-                    model.Root.transform.position = out_ + Vector3.forward * 2f;
+                    model.Root.transform.position = offstage + Vector3.forward * 2f;
                     model.Root.SetActive(true);
                     shown.Add(model);
                 }
@@ -224,7 +224,7 @@ namespace ChromeCompany
                 // The camera sees only the layer the pieces and models are on, so nothing else in
                 // the scene is drawn.
                 cam.cullingMask = 1 << EnemyLayer;
-                cam.transform.position = out_ + new Vector3(0f, 0.5f, -4f);
+                cam.transform.position = offstage + new Vector3(0f, 0.5f, -4f);
                 cam.transform.rotation = Quaternion.LookRotation(Vector3.forward);
                 cam.nearClipPlane = 0.05f;
                 cam.farClipPlane = 60f;
