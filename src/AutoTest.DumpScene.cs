@@ -61,13 +61,13 @@ namespace ChromeCompany
             yield return new WaitForSecondsRealtime(3f);
             Note("dump.ship_landed", $"elevator {sor.elevatorTransform.position:0.00} rot {sor.elevatorTransform.eulerAngles:0}; middle of ship {sor.middleOfShipNode.position:0.00}; player {player.transform.position:0.00}; ship bounds {(sor.shipBounds != null ? sor.shipBounds.bounds.center.ToString("0.0") + " size " + sor.shipBounds.bounds.size.ToString("0.0") : "-")}");
             // what is under the middle of the ship
-            if (Physics.Raycast(sor.middleOfShipNode.position, Vector3.down, out RaycastHit dark, 50f, 2305, QueryTriggerInteraction.Ignore))
-                Note("dump.ground_under_ship", $"{dark.point:0.00} on {dark.collider.name} layer {dark.collider.gameObject.layer}");
+            if (Physics.Raycast(sor.middleOfShipNode.position, Vector3.down, out RaycastHit hit, 50f, 2305, QueryTriggerInteraction.Ignore))
+                Note("dump.ground_under_ship", $"{hit.point:0.00} on {hit.collider.name} layer {hit.collider.gameObject.layer}");
             // and around it, 8, 14 and 20 m out in each direction
             foreach (float r in new[] { 8f, 14f, 20f })
                 foreach (Vector3 dir in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right })
-                    if (Physics.Raycast(sor.middleOfShipNode.position + dir * r + Vector3.up * 10f, Vector3.down, out dark, 80f, 2305, QueryTriggerInteraction.Ignore))
-                        Note("dump.ground_" + r + "_" + dir, $"{dark.point:0.0} on {dark.collider.name} L{dark.collider.gameObject.layer}");
+                    if (Physics.Raycast(sor.middleOfShipNode.position + dir * r + Vector3.up * 10f, Vector3.down, out hit, 80f, 2305, QueryTriggerInteraction.Ignore))
+                        Note("dump.ground_" + r + "_" + dir, $"{hit.point:0.0} on {hit.collider.name} L{hit.collider.gameObject.layer}");
 
             // the whole level scene, once per round: roots with their components and children
             Scene sc = SceneManager.GetSceneByName(sor.currentLevel.sceneName);

@@ -93,13 +93,12 @@ namespace ChromeCompany
             // later, the side shot.
             Vector3 facing = stand - seat;
             facing.y = 0; // so it stands, not leans, toward the player
-            Vector3 lo = seat;
             // A stand almost on the seat would give a zero vector, and LookRotation of zero is
             // undefined, so forward is used instead.
             Quaternion rot = Quaternion.LookRotation(facing.sqrMagnitude > 0.01f ? facing : Vector3.forward);
 
             // Only the yaw is passed, so the enemy spawns upright whatever the facing's pitch.
-            ulong id = Netrunner.HostSpawn(lo, rot.eulerAngles.y);
+            ulong id = Netrunner.HostSpawn(seat, rot.eulerAngles.y);
             yield return new WaitForSecondsRealtime(2.5f);
             MaskedPlayerEnemy runner = find(id);
             if (runner == null) { Note("FAIL netrunner.spawn", "not spawned"); yield break; }
@@ -327,17 +326,17 @@ namespace ChromeCompany
             player.gameplayCamera.transform.rotation = Quaternion.LookRotation(
                 runner.transform.position + Vector3.up * 1f
                     - player.gameplayCamera.transform.position);
-            EnemyAI cantoHidden = Netrunner.CantoTarget(player.gameplayCamera.transform);
+            EnemyAI cantoAimed = Netrunner.CantoTarget(player.gameplayCamera.transform);
             player.gameplayCamera.transform.rotation = Quaternion.LookRotation(
                 -(runner.transform.position - player.gameplayCamera.transform.position));
-            EnemyAI cantoSeen = Netrunner.CantoTarget(player.gameplayCamera.transform);
+            EnemyAI cantoTurnedAway = Netrunner.CantoTarget(player.gameplayCamera.transform);
             Note("netrunner.processor", "behind a wall "
                 + Vector3.Distance(hidden, seat).ToString("0") + " m off (wall between: "
                 + Physics.Linecast(hidden + Vector3.up * 1.6f, seat + Vector3.up * 1f,
                     game.collidersAndRoomMask, QueryTriggerInteraction.Ignore)
                 + "); tracing " + Netrunner.Tracing + " (True wanted); Canto finds it when aimed "
-                + (cantoHidden != null) + " (True wanted), when turned away "
-                + (cantoSeen != null) + " (False wanted); weight: the game counts "
+                + (cantoAimed != null) + " (True wanted), when turned away "
+                + (cantoTurnedAway != null) + " (False wanted); weight: the game counts "
                 + player.carryWeight.ToString("0.0") + ", lifted on "
                 + (Netrunner.WeightLifted - lifted) + " frame(s)");
             player.carryWeight = carried;

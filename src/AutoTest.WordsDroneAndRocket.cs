@@ -19,8 +19,8 @@ namespace ChromeCompany
             if (terminal == null) { Note("FAIL words", "no terminal"); yield break; }
             // Every shop row that gives an item is revoked first, so buying words meet an unowned
             // state and are not turned away as already owned.
-            foreach (Sheets.ShopRow greedy in Sheets.Shop.All)
-                if (greedy.gives == "item") Cyberware.Revoke(greedy.grants);
+            foreach (Sheets.ShopRow row in Sheets.Shop.All)
+                if (row.gives == "item") Cyberware.Revoke(row.grants);
             // A large balance is set so no purchase word fails for lack of credits.
             terminal.groupCredits = 20000;
             string[] words = new[] {

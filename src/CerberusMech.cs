@@ -40,7 +40,7 @@ namespace ChromeCompany
         private float stateSince;
         private float nextLook, nextPath, nextSend, lastSeenAt;
         private float stepLeft;
-        private Vector3 lastSeenAt2, wanderTo;
+        private Vector3 lastSeenPosition, wanderTo;
         private float wanderUntil;
 
         private Vector3 netPosition, lastPosition;
@@ -374,16 +374,16 @@ namespace ChromeCompany
             var eye = povHead.position + look * new Vector3(0f, 0.06f, 0.1f);
             if (mechHead != null)
             {
-                var target  = mechHead.position - eye;
+                var toHead  = mechHead.position - eye;
                 var hold = look * Vector3.up;
-                if (target.sqrMagnitude > 0.01f && Row.takedownLook > 0.001f)
+                if (toHead.sqrMagnitude > 0.01f && Row.takedownLook > 0.001f)
                 {
                     // When the look direction is within about 11 degrees of the up vector,
                     // LookRotation has no stable roll, so forward is used as the up hint instead.
-                    if (Mathf.Abs(Vector3.Dot(target.normalized, hold)) > 0.98f) hold = look * Vector3.forward;
+                    if (Mathf.Abs(Vector3.Dot(toHead.normalized, hold)) > 0.98f) hold = look * Vector3.forward;
                     // The row's look weight sets the blend: 0 keeps the head's view, 1 looks
                     // straight at the mech's head. It is clamped to that range.
-                    look = Quaternion.Slerp(look, Quaternion.LookRotation(target, hold), Mathf.Clamp01(Row.takedownLook));
+                    look = Quaternion.Slerp(look, Quaternion.LookRotation(toHead, hold), Mathf.Clamp01(Row.takedownLook));
                 }
             }
             povCam.transform.rotation = look;
@@ -733,7 +733,7 @@ namespace ChromeCompany
                         {
                             target = spotted;
                             lastSeenAt = now;
-                            lastSeenAt2 = spotted.transform.position;
+                            lastSeenPosition = spotted.transform.position;
                             Spotted++;
                             LastSight = "player " + spotted.playerClientId + " at " + best.ToString("0") + " m, crouching "
                                 + spotted.isCrouching;
@@ -783,12 +783,12 @@ namespace ChromeCompany
                     if (!gone && now >= nextLook)
                     {
                         nextLook = now + 0.15f;
-                        if (Sees(t)) { lastSeenAt = now; lastSeenAt2 = t.transform.position; }
+                        if (Sees(t)) { lastSeenAt = now; lastSeenPosition = t.transform.position; }
                     }
                     if (gone || now - lastSeenAt > Row.loseAfter)
                     {
                         // It searches the last place it saw the target for 10 s.
-                        wanderTo = lastSeenAt2; wanderUntil = now + 10f;
+                        wanderTo = lastSeenPosition; wanderUntil = now + 10f;
                         target = null;
                         Enter(State.Wander);
                         break;
@@ -845,7 +845,7 @@ namespace ChromeCompany
         {
             netPosition = position; netYaw = yaw;
             var s = (State)(packed & 0xff);
-            int st = (packed >> 8) & 0x7fff;
+            int hostSerial = (packed >> 8) & 0x7fff;
             var round = StartOfRound.Instance;
             // Any id outside the player array, including the host's -1 for no target, clears the
             // target.
@@ -854,7 +854,7 @@ namespace ChromeCompany
             // Setting serial to one less lets Enter's increment land it exactly on the host's
             // value, so this copy runs the same entry effects once per host transition. A packet
             // with an unchanged serial only updates position, yaw and target.
-            if (st != serial) { serial = st - 1; Enter(s); }
+            if (hostSerial != serial) { serial = hostSerial - 1; Enter(s); }
         }
 
         private void Follow(float dt)
@@ -903,8 +903,8 @@ namespace ChromeCompany
             else fearOn = false;
 
             // Taken stops the same Kill from catching the player twice.
-            bool mouth = scaring && state == State.Kill && !taken;
-            if (mouth)
+            bool catching = scaring && state == State.Kill && !taken;
+            if (catching)
             {
                 if (!dying)
                 {

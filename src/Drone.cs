@@ -470,18 +470,18 @@ namespace ChromeCompany
             // slows as it nears the spot instead of overshooting; within 0.05 it wants to stop.
             Vector3 want = dist > 0.05f ? gap / dist * Mathf.Min(speedNow, dist * 0.9f) : Vector3.zero;
             flying = Vector3.MoveTowards(flying, want, Row.accel * Time.deltaTime);
-            Vector3 delta2 = flying * Time.deltaTime;
+            Vector3 delta = flying * Time.deltaTime;
             // An obstacle ahead slows the drone and lifts it over.
-            if (delta2.sqrMagnitude > 0.000001f && Physics.SphereCast(transform.position, 1.2f, flying.normalized,
+            if (delta.sqrMagnitude > 0.000001f && Physics.SphereCast(transform.position, 1.2f, flying.normalized,
                 out RaycastHit _, 4f, s.collidersAndRoomMask, QueryTriggerInteraction.Ignore))
-            { flying = flying * 0.9f + Vector3.up * Row.accel * Time.deltaTime * 2f; delta2 = flying * Time.deltaTime; }
-            Vector3 at2 = transform.position + delta2;
+            { flying = flying * 0.9f + Vector3.up * Row.accel * Time.deltaTime * 2f; delta = flying * Time.deltaTime; }
+            Vector3 nextAt = transform.position + delta;
             // Eases back up to the minimum clearance above the ground.
-            if (Physics.Raycast(at2 + Vector3.up * 40f, Vector3.down, out RaycastHit down,
+            if (Physics.Raycast(nextAt + Vector3.up * 40f, Vector3.down, out RaycastHit down,
                 120f, s.collidersAndRoomMask, QueryTriggerInteraction.Ignore)
-                && at2.y < down.point.y + Row.minClearance)
-                at2.y = Mathf.MoveTowards(at2.y, down.point.y + Row.minClearance, speedNow * 1.5f * Time.deltaTime);
-            transform.position = at2;
+                && nextAt.y < down.point.y + Row.minClearance)
+                nextAt.y = Mathf.MoveTowards(nextAt.y, down.point.y + Row.minClearance, speedNow * 1.5f * Time.deltaTime);
+            transform.position = nextAt;
             Lean(flying);
             if (now >= nextSend) Send();
         }
@@ -508,9 +508,9 @@ namespace ChromeCompany
             Vector3 far = hit ? to : from + dir * 90f;
             if (!hit && Physics.Raycast(from, dir, out RaycastHit block, 90f, StartOfRound.Instance.collidersAndRoomMask, QueryTriggerInteraction.Ignore)) far = block.point;
             // -1 marks a miss for the receivers.
-            int target = hit ? (int)p.playerClientId : -1;
-            Net.Send(Net.Kind.DroneShot, Id, target, 0f, from, far);
-            Drones.Shot(Id, target, from, far);
+            int targetId = hit ? (int)p.playerClientId : -1;
+            Net.Send(Net.Kind.DroneShot, Id, targetId, 0f, from, far);
+            Drones.Shot(Id, targetId, from, far);
         }
 
         static bool Clear(Vector3 a, Vector3 b)

@@ -172,11 +172,11 @@ namespace ChromeCompany
 
             if (h.Inventory != null && h.Inventory.canvasGroup != null)
             {
-                Transform row = h.Inventory.canvasGroup.transform;
+                Transform slots = h.Inventory.canvasGroup.transform;
                 Vector3 v = Vector3.one * Row.slotScale;
                 // Scale comes before the slots are measured below, so the positions are read off
                 // the frames at their new size.
-                if (row.localScale != v) row.localScale = v;
+                if (slots.localScale != v) slots.localScale = v;
             }
 
             // The sheet's own position first; otherwise centre the slots under the compass.
@@ -310,10 +310,10 @@ namespace ChromeCompany
         {
             try
             {
-                float register = Gamehud.Hud.terminalScroll;
+                float factor = Gamehud.Hud.terminalScroll;
                 // A factor of zero or less, or being outside the terminal, leaves the game's own
                 // handler to run.
-                if (register <= 0f || !__instance.inTerminalMenu || __instance.terminalScrollVertical == null) return true;
+                if (factor <= 0f || !__instance.inTerminalMenu || __instance.terminalScrollVertical == null) return true;
                 var bar = __instance.terminalScrollVertical;
                 float page = bar.size;                         // one page = the handle's own size
                 // A handle that nearly fills the bar means there is almost nothing to scroll, so
@@ -327,7 +327,7 @@ namespace ChromeCompany
                 // Scroll fraction per page is page/(1-page). With a handle of 0.25 and a factor of
                 // 1, the step is 0.25/0.75 ≈ 0.333, which is the ceiling. The floor of 0.005 keeps
                 // very long text moving.
-                float v = Mathf.Clamp(register * page / (1f - page), 0.005f, 1f / 3f);
+                float v = Mathf.Clamp(factor * page / (1f - page), 0.005f, 1f / 3f);
                 // Only the sign of the wheel value is used, so each event moves one step whatever
                 // its size.
                 bar.value = Mathf.Clamp01(bar.value + Mathf.Sign(notches) * v);

@@ -57,9 +57,8 @@ namespace ChromeCompany
 
         void Update()
         {
-            // Despite its name this holds seconds. It is compared to SlowFrame as is and
-            // multiplied by 1000 for the text.
-            float ms = Time.unscaledDeltaTime;
+            // Compared to SlowFrame as is and multiplied by 1000 for the text.
+            float seconds = Time.unscaledDeltaTime;
 
             // The biggest pauses are the garbage collector's -- it runs inside the first thing to
             // ask for memory after its counter fills, which is always one of the mod's own.
@@ -85,7 +84,7 @@ namespace ChromeCompany
             catch (System.Exception) { }
 
             // The first ten frames are skipped, and logging stops after MaxLines slow frames.
-            if (ms >= SlowFrame && Time.frameCount > 10 && lines < MaxLines)
+            if (seconds >= SlowFrame && Time.frameCount > 10 && lines < MaxLines)
             {
                 StringBuilder named = new StringBuilder();
                 double mine = 0;
@@ -102,8 +101,8 @@ namespace ChromeCompany
                 lines++;
                 // The rest is the frame minus the mod's counted total, floored at 0. A 150 ms
                 // frame with 40 ms counted leaves 110 ms.
-                Last = (ms * 1000f).ToString("0") + " ms: " + (named.Length > 0 ? named.ToString() : "nothing of the mod's") +
-                    "; the rest " + Mathf.Max(0, ms * 1000f - (float)mine).ToString("0") + " ms" +
+                Last = (seconds * 1000f).ToString("0") + " ms: " + (named.Length > 0 ? named.ToString() : "nothing of the mod's") +
+                    "; the rest " + Mathf.Max(0, seconds * 1000f - (float)mine).ToString("0") + " ms" +
                     (clean > 0 ? "; memory clean-up x" + clean : "") +
                     (appeared.Length > 0 ? "; appeared: " + appeared : "") +
                     "; script memory " + (UnityEngine.Profiling.Profiler.GetMonoUsedSizeLong() / 1048576) + "/" +

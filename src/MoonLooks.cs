@@ -327,11 +327,11 @@ static class MoonLooks
                 if (kind == ShaderPropertyType.Color && !lower.Contains("emissi"))
                 {
                     // One brightness for all three, never a change of hue, and the glow left to its own colour.
-                    var to = from.GetColor(name);
+                    var colour = from.GetColor(name);
                     // Color.grayscale weights the channels by brightness, so for example pure red
                     // (1, 0, 0) becomes about 0.3 grey, not 0.33.
-                    var scrap = to.grayscale;
-                    grey.SetColor(name, new Color(scrap, scrap, scrap, to.a));
+                    var luminance = colour.grayscale;
+                    grey.SetColor(name, new Color(luminance, luminance, luminance, colour.a));
                 }
                 else if (kind == ShaderPropertyType.Texture)
                 {
@@ -345,14 +345,14 @@ static class MoonLooks
                     }
                     // A failed picture is stored as null too, so it is not tried again. The
                     // material then keeps the original.
-                    if (!pictures.TryGetValue(picture, out var grey2))
+                    if (!pictures.TryGetValue(picture, out var greyPicture))
                     {
-                        grey2 = GreyPicture(picture, cap);
-                        pictures[picture] = grey2;
+                        greyPicture = GreyPicture(picture, cap);
+                        pictures[picture] = greyPicture;
                     }
-                    if (grey2 != null)
+                    if (greyPicture != null)
                     {
-                        grey.SetTexture(name, grey2);
+                        grey.SetTexture(name, greyPicture);
                     }
                 }
             }
@@ -368,7 +368,7 @@ static class MoonLooks
     static Texture GreyPicture(Texture2D from, int cap)
     {
         RenderTexture temporary = null;
-        var to = RenderTexture.active;
+        var wasActive = RenderTexture.active;
         try
         {
             var width = from.width;
@@ -415,7 +415,7 @@ static class MoonLooks
         }
         finally
         {
-            RenderTexture.active = to;
+            RenderTexture.active = wasActive;
             if (temporary != null)
             {
                 RenderTexture.ReleaseTemporary(temporary);
@@ -624,11 +624,11 @@ static class MonsterTweaks
                 {
                     return;
                 }
-                var at = __instance.GetInstanceID();
+                var id = __instance.GetInstanceID();
                 // The first hit on a crawler is never spared, and every hit restarts the rest
                 // time, so steady hits keep being spared.
-                __state.Spare = hitAt.TryGetValue(at, out var before) && Time.time - before < Thumper.flinchRest;
-                hitAt[at] = Time.time;
+                __state.Spare = hitAt.TryGetValue(id, out var before) && Time.time - before < Thumper.flinchRest;
+                hitAt[id] = Time.time;
                 var access = Traverse.Create(__instance);
                 __state.Speed = __instance.agent == null ? 0f : __instance.agent.speed;
                 // These are read before HitEnemy runs, so the postfix can put back whatever the

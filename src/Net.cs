@@ -294,7 +294,7 @@ namespace ChromeCompany
 
                 case Kind.Blast:
                     if (a == 1) Irradiated.Burst(b, v1);
-                    else if (a == 2) { if (!IsHost) Rocket.BossLaunch(v1, v2, 0f, true); }
+                    else if (a == (int)BlastFor.Rocket) { if (!IsHost) Rocket.BossLaunch(v1, v2, 0f, true); }
                     else if (a == 3) { if (!IsHost) Rocket.BossBlast(v1); }
                     else if (a == 4) { if (b >= 0 && b < Sheets.Blastrounds.All.Length) BlastRound.Lodge(Sheets.Blastrounds.All[b], v1, null, null); }
                     else Rocket.RemoteBlast(v1);
@@ -379,10 +379,9 @@ namespace ChromeCompany
                     if (a >= 0 && a < Sheets.Weapons.All.Length)
                     {
                         var w = Sheets.Weapons.All[a];
-                        Vector3 at = v1;
                         string snd = b == 2 ? w.sndHitSurface : b == 1 ? w.sndHitFlesh : w.sndSwing;
                         float vol = b == 2 ? 0.8f * w.hitVolume : b == 1 ? w.hitVolume : w.swingVolume;
-                        SoundAt(at, snd, vol, w.heardWithin);
+                        SoundAt(v1, snd, vol, w.heardWithin);
                     }
                     break;
 
@@ -613,8 +612,8 @@ namespace ChromeCompany
             src.dopplerLevel = 0f;
             // The mixer group is taken from the local player's movement audio, so the sound is routed
             // like the game's own footsteps.
-            var near = GameNetworkManager.Instance != null ? GameNetworkManager.Instance.localPlayerController : null;
-            if (near != null && near.movementAudio != null) src.outputAudioMixerGroup = near.movementAudio.outputAudioMixerGroup;
+            var local = GameNetworkManager.Instance != null ? GameNetworkManager.Instance.localPlayerController : null;
+            if (local != null && local.movementAudio != null) src.outputAudioMixerGroup = local.movementAudio.outputAudioMixerGroup;
             if (muffled) Muffle(speaker);
             var clip = clips[UnityEngine.Random.Range(0, clips.Length)];
             src.PlayOneShot(clip, volume);

@@ -168,19 +168,19 @@ namespace ChromeCompany
                 return;
             }
 
-            float up = Vector3.Distance(thighL.position, shinL.position);
+            float thighLength = Vector3.Distance(thighL.position, shinL.position);
             float shin = Vector3.Distance(shinL.position, footL.position);
             // Measured before the root is turned. Only distances are taken, so the turn does not
             // change them.
             Vector3 hipsNow = thighR != null ? (thighL.position + thighR.position) * 0.5f : thighL.position;
             float stack = head != null
                 ? Vector3.Distance(head.position, hipsNow)
-                : up * 1.4f;   // a body with no head found: give the back the thigh's length to land on
+                : thighLength * 1.4f;   // a body with no head found: give the back the thigh's length to land on
             float recline = Row.recline * Mathf.Deg2Rad;
             // The seat is never narrower than 0.5 m; a 0.45 m thigh gives 0.45 * 1.35 = 0.6075 m.
-            float seatSize = Mathf.Max(0.5f, up * 1.35f);
+            float seatSize = Mathf.Max(0.5f, thighLength * 1.35f);
             const float pad = 0.1f;    // thigh and back stand this far off the seat
-            const float floor = 0.09f; // thickness of a chair part
+            const float thickness = 0.09f; // thickness of a chair part
 
             // Back goes up behind her, thighs nearly level, shins down to the floor.
             var backLine = new Vector3(0f, -Mathf.Cos(recline), Mathf.Sin(recline));
@@ -191,7 +191,7 @@ namespace ChromeCompany
             // The local backLine shadows the field. It is copied to the field so LateUpdate can
             // use the same line for the arms and for the alignment check.
             this.backLine = backLine;
-            var shinEnd = hipAt + thigh * up;
+            var shinEnd = hipAt + thigh * thighLength;
             var footEnd = shinEnd + shinWay * shin;
             // The shoulders are the hips-to-head distance plus 0.22 m back along the rest line, so
             // the headrest sits above the head.
@@ -238,37 +238,37 @@ namespace ChromeCompany
                 box.transform.localScale = new Vector3(width, Vector3.Distance(from, to), depth);
                 box.GetComponent<Renderer>().sharedMaterial = paint;
             }
-            part(shoulders, hipAt, seatSize, floor);
-            part(hipAt - thigh * 0.08f, shinEnd, seatSize, floor);
-            part(shinEnd, footEnd + shinWay * 0.2f, seatSize * 0.9f, floor * 0.8f);
-            part(shoulders, shoulders + backLine * 0.28f, seatSize * 0.6f, floor + 0.07f);
+            part(shoulders, hipAt, seatSize, thickness);
+            part(hipAt - thigh * 0.08f, shinEnd, seatSize, thickness);
+            part(shinEnd, footEnd + shinWay * 0.2f, seatSize * 0.9f, thickness * 0.8f);
+            part(shoulders, shoulders + backLine * 0.28f, seatSize * 0.6f, thickness + 0.07f);
 
             // An arm rest on each side of the seat.
             foreach (var side in new[] { -1f, 1f })
             {
                 var lo = hipAt - backLine * 0.38f + new Vector3(side * (seatSize * 0.5f + 0.02f), 0.02f, 0.02f);
-                var hi = lo + thigh * up * 0.85f;
+                var hi = lo + thigh * thighLength * 0.85f;
                 part(lo + Vector3.up * (pad + 0.06f), hi + Vector3.up * (pad + 0.06f), 0.09f, 0.06f);
             }
 
             // A pedestal under the seat and a base plate on the floor.
-            var sheetsMid = (hipAt + shinEnd) * 0.5f;
+            var seatMid = (hipAt + shinEnd) * 0.5f;
             // This is the height of the seat's underside. The pedestal is centred at half of it so
             // it stands on the floor, and it is never thinner than 0.05 m.
-            var bottom = sheetsMid.y - pad - floor;
-            var sheets = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            Destroy(sheets.GetComponent<Collider>());
-            sheets.transform.SetParent(chair.transform, false);
-            sheets.transform.localPosition = new Vector3(0f, bottom * 0.5f, sheetsMid.z);
-            sheets.transform.localScale = new Vector3(seatSize * 0.45f,
-                Mathf.Max(0.05f, bottom), up * 0.55f);
-            sheets.GetComponent<Renderer>().sharedMaterial = paint;
-            var level = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            Destroy(level.GetComponent<Collider>());
-            level.transform.SetParent(chair.transform, false);
-            level.transform.localPosition = new Vector3(0f, 0.025f, sheetsMid.z);
-            level.transform.localScale = new Vector3(seatSize * 0.95f, 0.05f, up * 1.5f);
-            level.GetComponent<Renderer>().sharedMaterial = paint;
+            var bottom = seatMid.y - pad - thickness;
+            var pedestal = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            Destroy(pedestal.GetComponent<Collider>());
+            pedestal.transform.SetParent(chair.transform, false);
+            pedestal.transform.localPosition = new Vector3(0f, bottom * 0.5f, seatMid.z);
+            pedestal.transform.localScale = new Vector3(seatSize * 0.45f,
+                Mathf.Max(0.05f, bottom), thighLength * 0.55f);
+            pedestal.GetComponent<Renderer>().sharedMaterial = paint;
+            var basePlate = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            Destroy(basePlate.GetComponent<Collider>());
+            basePlate.transform.SetParent(chair.transform, false);
+            basePlate.transform.localPosition = new Vector3(0f, 0.025f, seatMid.z);
+            basePlate.transform.localScale = new Vector3(seatSize * 0.95f, 0.05f, thighLength * 1.5f);
+            basePlate.GetComponent<Renderer>().sharedMaterial = paint;
 
             // The screens she is watching: panes fanned out in front of her eyes, with a
             // spot light for their glow.
@@ -323,7 +323,7 @@ namespace ChromeCompany
                 lampRoot.AddComponent<HDAdditionalLightData>().intensity = Row.screenLight;
             }
 
-            Netrunner.LastPose = $"lying back {Row.recline:0} degrees, hips {hipAt.y:0.00} m up, heels {footEnd.y:0.00} m up (thigh {up:0.00}, shin {shin:0.00}, hips to head {stack:0.00}); {chair.transform.childCount} chair part(s), {panes.Count} screen(s)";
+            Netrunner.LastPose = $"lying back {Row.recline:0} degrees, hips {hipAt.y:0.00} m up, heels {footEnd.y:0.00} m up (thigh {thighLength:0.00}, shin {shin:0.00}, hips to head {stack:0.00}); {chair.transform.childCount} chair part(s), {panes.Count} screen(s)";
         }
 
         private void LateUpdate()

@@ -562,9 +562,9 @@ namespace ChromeCompany
                     attacked.RemoveAt(i);
                     PlayerKills++;
 
-                    float killedAt = Value;
+                    float before = Value;
                     Value = Mathf.Min(Row.max, Value + Row.max * Row.killPlayerGain / 100f);
-                    Gained += Value - killedAt;
+                    Gained += Value - before;
                 }
             }
 
@@ -920,11 +920,11 @@ namespace ChromeCompany
                 }
 
                 float laughFrom = Row.laughBelow / 100f;
-                float laugh = laughFrom <= 0f
+                float laughShare = laughFrom <= 0f
                     ? 0f
                     : Mathf.Clamp01((laughFrom - shown) / laughFrom);
 
-                LaughVolume = player == null || player.isPlayerDead ? 0f : Row.laughVolume * laugh;
+                LaughVolume = player == null || player.isPlayerDead ? 0f : Row.laughVolume * laughShare;
 
                 if (LaughVolume <= 0.001f)
                 {

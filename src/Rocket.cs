@@ -123,11 +123,11 @@ namespace ChromeCompany {
                 /// <summary>The boss's own rocket passes through the boss.</summary>
                 if (fromBoss && h.collider.GetComponentInParent<BossHitbox>() != null) continue;
                 /// <summary>Dead enemies are passed over.</summary>
-                var occupantDrop = h.collider.GetComponentInParent<EnemyAI>();
-                if (occupantDrop != null && occupantDrop.isEnemyDead) continue;
+                var enemy = h.collider.GetComponentInParent<EnemyAI>();
+                if (enemy != null && enemy.isEnemyDead) continue;
                 /// <summary>Triggers are passed over unless they can be hit or belong to an enemy.</summary>
                 if (h.collider.isTrigger && h.collider.GetComponent<IHittable>() == null &&
-                    occupantDrop == null) continue;
+                    enemy == null) continue;
                 // A hit at zero distance means the sphere started inside something, so it goes off
                 // where it is. Otherwise the blast is set 10 cm back along the path, off the
                 // surface.

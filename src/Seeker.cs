@@ -67,7 +67,7 @@ internal static class Seeker
             string moon = round.currentLevel != null ? round.currentLevel.PlanetName ?? "" : "";
             // Each name between pipes is matched as a case-insensitive substring of the planet
             // name; empty entries and "-" are ignored.
-            bool no = Row.neverMoons.Split('|').Any(n =>
+            bool neverHere = Row.neverMoons.Split('|').Any(n =>
                 n.Length > 0 && n != "-" && moon.IndexOf(n, StringComparison.OrdinalIgnoreCase) >= 0);
 
             int roll = UnityEngine.Random.Range(0, 100);
@@ -86,7 +86,7 @@ internal static class Seeker
 
             if (round.currentLevel == null || !round.currentLevel.spawnEnemiesAndScrap)
                 Plan = "no facility on " + moon;
-            else if (no)
+            else if (neverHere)
                 Plan = "never on " + moon;
             else if (roll >= chance)
                 Plan = "rolled " + roll + " against " + chance + ": none this landing";

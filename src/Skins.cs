@@ -147,23 +147,23 @@ namespace ChromeCompany
                     {
                         // A 2×2 texture is only a placeholder; LoadImage resizes it to the file's
                         // dimensions.
-                        var sheet = new Texture2D(2, 2, TextureFormat.RGBA32, true);
+                        var repaint = new Texture2D(2, 2, TextureFormat.RGBA32, true);
                         byte[] bytes = System.IO.File.ReadAllBytes(ours);
-                        if (UnityEngine.ImageConversion.LoadImage(sheet, bytes))
+                        if (UnityEngine.ImageConversion.LoadImage(repaint, bytes))
                         {
-                            sheet.name = "ChromeCompany_" + file;
+                            repaint.name = "ChromeCompany_" + file;
                             // The original's wrap and filter settings are copied, so the repaint
                             // samples the same way.
-                            sheet.wrapMode = source.wrapMode;
-                            sheet.filterMode = source.filterMode;
-                            repaints[source] = sheet;
+                            repaint.wrapMode = source.wrapMode;
+                            repaint.filterMode = source.filterMode;
+                            repaints[source] = repaint;
 
                             // The catalogue material wears the repaint too.
                             foreach (string slot in Slots)
                             {
                                 if (unlockable.suitMaterial.HasProperty(slot)
                                     && unlockable.suitMaterial.GetTexture(slot) == source)
-                                { unlockable.suitMaterial.SetTexture(slot, sheet); }
+                                { unlockable.suitMaterial.SetTexture(slot, repaint); }
                             }
 
                             revived++;

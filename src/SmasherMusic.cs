@@ -37,8 +37,8 @@ namespace ChromeCompany
         {
             get
             {
-                var clip = Playing;
-                return Row.beatSync && on && clip != null && clip.volume > 0.01f && Row.musicBpm > 0f;
+                var source = Playing;
+                return Row.beatSync && on && source != null && source.volume > 0.01f && Row.musicBpm > 0f;
             }
         }
         /// <summary>
@@ -50,12 +50,12 @@ namespace ChromeCompany
         {
             get
             {
-                var clip = Playing;
-                if (clip == null) return 0f;
-                float first = clip == fight ? Row.musicFightFirstBeat : Row.musicIdleFirstBeat;
+                var source = Playing;
+                if (source == null) return 0f;
+                float first = source == fight ? Row.musicFightFirstBeat : Row.musicIdleFirstBeat;
                 // Negative before the first beat; time 2.25 s, first beat 0.25 s at 0.5 s per beat
                 // gives 4.0.
-                return (clip.time - first) / Period;
+                return (source.time - first) / Period;
             }
         }
         public static float SinceBeat

@@ -68,11 +68,11 @@ namespace ChromeCompany
             foreach (MusicRow m in Music.All)
             {
                 if (m.where != "boombox") continue;
-                string url = m.asset;
+                string name = m.asset;
                 foreach (AssetsRow a in Assets.All)
-                    if (a.id == m.asset) url = a.@out;
+                    if (a.id == m.asset) name = a.@out;
                 List<AudioClip> tracks = new List<AudioClip>();
-                yield return Content.LoadVoice(url, tracks);
+                yield return Content.LoadVoice(name, tracks);
                 // a row that loads nothing is skipped, and only its first clip is kept.
                 if (tracks.Count > 0)
                 {
@@ -150,11 +150,11 @@ namespace ChromeCompany
             // the id goes in before the bird's Start runs, which is later in the frame, so the
             // Start prefix already sees it as a copy.
             ids.Add(id);
-            ScavsRow ship = Scavs.SpaceScav;
+            ScavsRow scav = Scavs.SpaceScav;
             // falls back to 18 health when the sheet's range is reversed or its top is not above
             // zero.
-            float hp = ship.healthMax >= ship.healthMin && ship.healthMax > 0
-                ? UnityEngine.Random.Range(ship.healthMin, ship.healthMax + 1) : 18f;
+            float hp = scav.healthMax >= scav.healthMin && scav.healthMax > 0
+                ? UnityEngine.Random.Range(scav.healthMin, scav.healthMax + 1) : 18f;
             OldBird.HostSetHealth(id, hp);
             Net.Send(Net.Kind.Scale, (int)id, 0, Sheets.Oldbird.OldBird.miniScale, default(Vector3), default(Vector3));
             // the scale message goes out to the clients, so the host shrinks its own copy here.
@@ -195,16 +195,16 @@ namespace ChromeCompany
                 {
                     if (!(__instance is RadMechAI) || __instance.enemyType == null
                         || RoundManager.Instance == null) return;
-                    bool ohost = Net.IsHost;
+                    bool isHost = Net.IsHost;
                     bool keep = __instance.transform.position.y < -80f
-                        || (ohost && MiniBirds.Is(__instance));
+                        || (isHost && MiniBirds.Is(__instance));
                     // a host starting an ordinary bird on the map keeps the nest rule and the
                     // nests; every client start and every kept start gets past this.
-                    if (ohost && !keep) return;
+                    if (isHost && !keep) return;
                     __state.type = __instance.enemyType;
                     __state.required = __instance.enemyType.requireNestObjectsToSpawn;
                     __instance.enemyType.requireNestObjectsToSpawn = false;
-                    if (keep || !ohost)
+                    if (keep || !isHost)
                     {
                         __state.nests = new List<EnemyAINestSpawnObject>();
                         List<EnemyAINestSpawnObject> nests = RoundManager.Instance.enemyNestSpawnObjects;
@@ -253,7 +253,7 @@ namespace ChromeCompany
                 if (nm != null && nm.SpawnManager != null
                     && nm.SpawnManager.SpawnedObjects.TryGetValue(id, out no)
                     && no != null)
-                    bird = no.GetComponent<RadMechAI>() as EnemyAI;
+                    bird = no.GetComponent<RadMechAI>();
                 if (bird != null)
                 {
                     if (bird.GetComponent<MiniMark>() == null)

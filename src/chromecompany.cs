@@ -66,8 +66,8 @@ namespace ChromeCompany
             // Clients play the first mode until the host's broadcast arrives.
             if (!Net.IsHost) { index = 0; Apply(was); return; }
             string file = GameNetworkManager.Instance != null ? GameNetworkManager.Instance.currentSaveFileName : null;
-            StartOfRound own = StartOfRound.Instance;
-            if (own != null && own.isChallengeFile) index = 0;
+            StartOfRound round = StartOfRound.Instance;
+            if (round != null && round.isChallengeFile) index = 0;
             else
             {
                 int saved = -1;
@@ -180,18 +180,18 @@ namespace ChromeCompany
         {
             if (heading == null) return;
             Sheets.ModeuiRow ui = Sheets.Modeui.Panel;
-            Color keep = new Color(ui.r, ui.g, ui.b, 1f);
+            Color panelColour = new Color(ui.r, ui.g, ui.b, 1f);
             string file = GameNetworkManager.Instance != null ? GameNetworkManager.Instance.currentSaveFileName : null;
             int inFile = OfFile(file);
             // A started save shows its own mode; an unstarted one shows the pending pick.
             int on = Mathf.Clamp(inFile >= 0 ? inFile : chosen, 0, Sheets.Gamemodes.All.Length - 1);
             heading.text = "GAME MODE" + (file == "LCChallengeFile" ? "  (challenge moon)" : inFile >= 0 ? "  (locked to this save)" : "");
-            heading.color = keep;
+            heading.color = panelColour;
             for (int i = 0; i < plates.Count; i++)
             {
                 bool lit = i == on;
-                plates[i].color = lit ? keep : new Color(0f, 0f, 0f, inFile >= 0 ? 0.35f : 0.6f);
-                names[i].color = lit ? Color.black : new Color(keep.r, keep.g, keep.b, inFile >= 0 ? 0.35f : 1f);
+                plates[i].color = lit ? panelColour : new Color(0f, 0f, 0f, inFile >= 0 ? 0.35f : 0.6f);
+                names[i].color = lit ? Color.black : new Color(panelColour.r, panelColour.g, panelColour.b, inFile >= 0 ? 0.35f : 1f);
             }
         }
 
