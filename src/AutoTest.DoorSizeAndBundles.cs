@@ -145,7 +145,7 @@ namespace ChromeCompany
                 tiles.GroupBy(t => t.name.Replace("(Clone)", "")).Select(g =>
                     g.Key + " x" + g.Count() + " [" + Size(g.First().Bounds) + "]").ToArray()));
             // Counts the nodes that got past both vertical casts.
-            int cheapened = 0;
+            int measured = 0;
             foreach (var n in RoundManager.Instance.insideAINodes
                          .Where(x => x != null).Take(40))
             {
@@ -164,8 +164,8 @@ namespace ChromeCompany
                     ? n.GetComponentInParent<Tile>().name.Replace("(Clone)", "") : "?";
                 // The counter rises only for nodes that passed both vertical casts, so at most 14
                 // of the first 40 nodes are noted, under keys size.space_1 to size.space_14.
-                if (cheapened++ < 14)
-                    Note("size.space_" + cheapened, tile + ": floor to ceiling " +
+                if (measured++ < 14)
+                    Note("size.space_" + measured, tile + ": floor to ceiling " +
                         (up.distance + down.distance).ToString("0.00") + ", wall to wall " +
                         (a && b ? (r1.distance + r2.distance).ToString("0.0") : "open") + " by " +
                         (f && bk ? (r3.distance + r4.distance).ToString("0.0") : "open"));

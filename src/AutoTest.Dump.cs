@@ -78,12 +78,12 @@ internal partial class AutoTest : MonoBehaviour
                  string.Join(" ## ", match.enemyPrefab.GetComponentsInChildren<Renderer>(true).Select(r =>
                      r.name + " (" + r.GetType().Name + ") :: " + string.Join(" ;; ", r.sharedMaterials.Select(Paint).ToArray())).ToArray()));
             // Named body parts: eyes, teeth, mouths, jaws, heads, tips, feet and claws.
-            var flock = match.enemyPrefab.GetComponentsInChildren<Transform>(true);
-            Note("dump.enemy_" + wantedEnemy + "_parts", string.Join(", ", flock
+            var transforms = match.enemyPrefab.GetComponentsInChildren<Transform>(true);
+            Note("dump.enemy_" + wantedEnemy + "_parts", string.Join(", ", transforms
                 .Where(t => Regex.IsMatch(t.name, "eye|teeth|tooth|mouth|jaw|head|tip|foot|claw", RegexOptions.IgnoreCase))
                 .Select(t => t.name + "<" + (t.parent != null ? t.parent.name : "") + ">" + t.lossyScale.x.ToString("0.0")).Take(70).ToArray()));
             // Bare leaf transforms with no renderer, collider or sound.
-            Note("dump.enemy_" + wantedEnemy + "_ends", string.Join(", ", flock
+            Note("dump.enemy_" + wantedEnemy + "_ends", string.Join(", ", transforms
                 .Where(t => t.childCount == 0 && t.GetComponent<Renderer>() == null && t.GetComponent<Collider>() == null && t.GetComponent<AudioSource>() == null)
                 .Select(t => t.name + "<" + (t.parent != null ? t.parent.name : "") + ">").Take(70).ToArray()));
             Note("dump.enemy_" + wantedEnemy + "_lights", string.Join(", ", match.enemyPrefab.GetComponentsInChildren<Light>(true)

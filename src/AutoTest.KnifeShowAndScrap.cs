@@ -116,10 +116,10 @@ internal partial class AutoTest : MonoBehaviour
             rig.Sor.TryFire();
             // Six captures 0.45 seconds apart span about 2.7 seconds after each shot, enough to
             // follow the bolt cycle frame by frame.
-            for (int presses = 0; presses < 6; presses++)
+            for (int capture = 0; capture < 6; capture++)
             {
                 yield return new WaitForSecondsRealtime(0.45f);
-                yield return Shot($"show_sor_bolt_{i + 1}_{presses}");
+                yield return Shot($"show_sor_bolt_{i + 1}_{capture}");
             }
             yield return new WaitForSecondsRealtime(1.5f);
         }
@@ -237,8 +237,8 @@ internal partial class AutoTest : MonoBehaviour
 
         Psychosis.Value = 35f;
         // Sanity is set to 35 first so the amino has something to restore; at 100 it is refused.
-        bool han = rig.TryStim(rig.Amino);
-        Note("amino.use", $"{han}, sanity 35 -> {Psychosis.Value:0}, doses left {rig.Amino.Charges}, " +
+        bool used = rig.TryStim(rig.Amino);
+        Note("amino.use", $"{used}, sanity 35 -> {Psychosis.Value:0}, doses left {rig.Amino.Charges}, " +
             $"recharge {rig.Amino.RechargeLeft:0} s (sheet {Heals.Amino.rechargeTime}), " +
             $"bare arms showing {rig.Hands.Visible}, " +
             $"injector tint {rig.Hands.PropTint}");
@@ -391,14 +391,14 @@ internal partial class AutoTest : MonoBehaviour
 
         // Inside the facility beside the lowest piece, turned toward it so the screenshot
         // shows the highlight on it.
-        GrabbableObject nearest = FindObjectsOfType<GrabbableObject>()
+        GrabbableObject lowest = FindObjectsOfType<GrabbableObject>()
             .Where(x => x.itemProperties != null && x.itemProperties.isScrap && !x.isInShipRoom)
             .OrderBy(x => x.transform.position.y).FirstOrDefault();
-        if (nearest != null)
+        if (lowest != null)
         {
             // Six units off the piece so the camera has room to face it; the point is then snapped
             // to the navmesh within 8 units, and kept as it is if no navmesh is that close.
-            Vector3 spot = nearest.transform.position + Vector3.forward * 6f;
+            Vector3 spot = lowest.transform.position + Vector3.forward * 6f;
             if (NavMesh.SamplePosition(spot, out NavMeshHit hit, 8f, -1))
             {
                 spot = hit.position;
@@ -413,17 +413,17 @@ internal partial class AutoTest : MonoBehaviour
             rig.ScrapScan = new OpticsScan(player, ChromeCompany.Sheets.Optics.ScrapScanner);
             // One frame so the new scanner is in place before it is aimed and started.
             yield return null;
-            cam.rotation = Quaternion.LookRotation(nearest.transform.position - cam.position);
+            cam.rotation = Quaternion.LookRotation(lowest.transform.position - cam.position);
             rig.ScrapScan.TryStart();
             yield return new WaitForSeconds(1.2f);
             // Aimed again just before the shot, because the camera may have turned during the 1.2
             // seconds of scanning.
-            cam.rotation = Quaternion.LookRotation(nearest.transform.position - cam.position);
+            cam.rotation = Quaternion.LookRotation(lowest.transform.position - cam.position);
             // Waits for the frame to finish drawing so the screenshot includes the highlight.
             yield return new WaitForEndOfFrame();
             Note("scrap.inside", $"scrap highlighted {rig.ScrapScan.Highlighted}, hazards {rig.ScrapScan.Hazards};" +
-                $" nearest piece {nearest.itemProperties.itemName}" +
-                $" {Vector3.Distance(cam.position, nearest.transform.position):0.0} m away;" +
+                $" nearest piece {lowest.itemProperties.itemName}" +
+                $" {Vector3.Distance(cam.position, lowest.transform.position):0.0} m away;" +
                 $" screen tint {rig.ScrapScan.Blend:0.0}");
             yield return Shot("scrap_inside");
         }

@@ -64,7 +64,7 @@ namespace ChromeCompany
 
             psycho.agent.speed = 0f;
             // Agent speed is zeroed again on each of ten frames because a freshly spawned Masked
-            // sets its agent speed again on its first frames, so a single write at line 58 would
+            // sets its agent speed again on its first frames, so a single write above would
             // not hold it still for the touch and the screenshot.
             for (int i = 0; i < 10; i++) { psycho.agent.speed = 0f; yield return null; } // a Masked winds its agent back up on the first frames
             yield return new WaitForEndOfFrame();
@@ -138,7 +138,7 @@ namespace ChromeCompany
                 yield return new WaitForSecondsRealtime(1.5f);
                 // The Smasher kill here is a test artefact, so the stored smasher_kills count is
                 // set back to its value from before the hit.
-                Cyberware.SetInt("smasher_kills", kills0);
+                Cyberware.SetInt(Boss.KillsKey, kills0);
             }
             Note("compressor.from_smasher", "dropped " + (Compressor.Dropped - dropped0) + " (1 wanted)");
 
@@ -191,7 +191,7 @@ namespace ChromeCompany
                 + " s at " + Sheets.Psycho.CyberPsycho.sprintTimes + "x the player's walking speed (player movementSpeed " + player.movementSpeed + ")");
 
             var cam = player.gameplayCamera.transform;
-            const float test = 85f;
+            const float watchFor = 85f;
             float t0 = Time.time;
             float nextNote = 0f;
             float nextTip = 0f;
@@ -206,7 +206,7 @@ namespace ChromeCompany
             bool was = false;
 
             // The player turns towards the Cyber Psycho to keep it in view while it crosses the field.
-            while (Time.time - t0 < test)
+            while (Time.time - t0 < watchFor)
             {
                 // Sampling uses game-time waits, so speed is distance divided by the game time
                 // that actually passed, not by a fixed 0.25.

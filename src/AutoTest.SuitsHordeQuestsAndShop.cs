@@ -32,14 +32,14 @@ internal partial class AutoTest : MonoBehaviour
                               "; replaced " + CustomSuits.Replaced + ", glowing " + CustomSuits.Glowing);
 
         // Reference shot: the default suit on its hanger.
-        UnlockableSuit bee = FindObjectsOfType<UnlockableSuit>().FirstOrDefault(s => s.suitID == 0);
-        if (bee != null)
+        UnlockableSuit defaultSuit = FindObjectsOfType<UnlockableSuit>().FirstOrDefault(s => s.suitID == 0);
+        if (defaultSuit != null)
         {
-            Vector3 hangerAt = bee.transform.position;
+            Vector3 hangerAt = defaultSuit.transform.position;
             // The offset is flattened so the player stands back level with the hanger, 1.4 units
             // away and 0.9 lower, to keep the camera at about hanger height.
-            Vector3 aside = hangerAt - player.transform.position; aside.y = 0f;
-            player.TeleportPlayer(hangerAt - aside.normalized * 1.4f + Vector3.down * 0.9f);
+            Vector3 toHanger = hangerAt - player.transform.position; toHanger.y = 0f;
+            player.TeleportPlayer(hangerAt - toHanger.normalized * 1.4f + Vector3.down * 0.9f);
             yield return LookShot(player, hangerAt, "suits_default");
         }
 
@@ -67,8 +67,8 @@ internal partial class AutoTest : MonoBehaviour
         if (mine == null) { Note("FAIL suits", "not on the rack"); yield break; }
 
         Vector3 at = mine.transform.position;
-        Vector3 toPlayer = at - player.transform.position; toPlayer.y = 0f;
-        player.TeleportPlayer(at - toPlayer.normalized * 1.6f + Vector3.down * 0.9f);
+        Vector3 toSuit = at - player.transform.position; toSuit.y = 0f;
+        player.TeleportPlayer(at - toSuit.normalized * 1.6f + Vector3.down * 0.9f);
         yield return LookShot(player, at, "suits_rack");
 
         // Put it on and check the player's model wears the new suit.

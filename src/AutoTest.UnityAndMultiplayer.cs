@@ -206,7 +206,7 @@ namespace ChromeCompany
 
             // The boss over three lives: how much health it has and how hard it
             // hits as the saved kills add up.
-            Psychosis.Value = 100f; Cyberware.SetInt("smasher_kills", 0);
+            Psychosis.Value = 100f; Cyberware.SetInt(Boss.KillsKey, 0);
             {
                 string lives = "";
                 for (int life = 0; life < 3; life++)
@@ -228,7 +228,7 @@ namespace ChromeCompany
             }
 
             // Reset again so the boss used for the checks below has base health and damage.
-            Cyberware.SetInt("smasher_kills", 0);
+            Cyberware.SetInt(Boss.KillsKey, 0);
             Vector3 forward = player.transform.forward; forward.y = 0f;
             Note("boss.spawned", rig.Bosses.Spawn(player.transform.position + forward.normalized * 14f, false));
             Boss boss = rig.Bosses.Boss;

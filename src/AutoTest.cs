@@ -125,12 +125,12 @@ internal partial class AutoTest : MonoBehaviour
         // out, and the first hit wins.
         for (int a = 0; a < 24 && !placed; a++)
         {
-            var dir = Quaternion.Euler(0, a * 15, 0) * Vector3.forward;
+            var heading = Quaternion.Euler(0, a * 15, 0) * Vector3.forward;
             foreach (var d in new[] { 10f, 14f, 18f })
             {
                 // Only spots within 4 m of a point on the navmesh count, so the monster can stand
                 // there.
-                if (!NavMesh.SamplePosition(cam.position + dir * d, out var hit, 4, NavMesh.AllAreas)) continue;
+                if (!NavMesh.SamplePosition(cam.position + heading * d, out var hit, 4, NavMesh.AllAreas)) continue;
                 // A spot counts only if the line from the camera to about chest height is blocked,
                 // so the monster is always out of direct sight.
                 if (!Physics.Linecast(cam.position, hit.position + Vector3.up * 0.6f, StartOfRound.Instance.collidersAndRoomMaskAndDefault, QueryTriggerInteraction.Ignore)) continue;

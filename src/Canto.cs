@@ -123,10 +123,10 @@ namespace ChromeCompany
 
         void Play(string assetId, float volume)
         {
-            var more = Content.Clips(assetId);
+            var clips = Content.Clips(assetId);
             // An asset with no clips plays nothing.
-            if (more.Length == 0) return;
-            audio.PlayOneShot(more[UnityEngine.Random.Range(0, more.Length)], volume);
+            if (clips.Length == 0) return;
+            audio.PlayOneShot(clips[UnityEngine.Random.Range(0, clips.Length)], volume);
         }
 
         // ------------------------------------------------------- targeting ---
@@ -256,22 +256,22 @@ namespace ChromeCompany
             var red = new Color(Row.r, Row.g, Row.b, 1f);
 
             // the scanline overlay: a 4-pixel alpha pattern tiled down the screen
-            var pool = new Texture2D(1, 4, TextureFormat.RGBA32, false);
-            pool.wrapMode = TextureWrapMode.Repeat;
-            pool.filterMode = FilterMode.Point;
-            pool.SetPixels32(new Color32[]
+            var scanTexture = new Texture2D(1, 4, TextureFormat.RGBA32, false);
+            scanTexture.wrapMode = TextureWrapMode.Repeat;
+            scanTexture.filterMode = FilterMode.Point;
+            scanTexture.SetPixels32(new Color32[]
             {
                 new Color32(255, 255, 255, 255),
                 new Color32(255, 255, 255, 150),
                 new Color32(255, 255, 255, 60),
                 new Color32(255, 255, 255, 150),
             });
-            pool.Apply();
+            scanTexture.Apply();
 
             var linesGO = new GameObject("scanlines", typeof(RectTransform));
             linesGO.transform.SetParent(canvas.transform, false);
             lines = linesGO.AddComponent<RawImage>();
-            lines.texture = pool;
+            lines.texture = scanTexture;
             lines.raycastTarget = false;
             lines.color = new Color(red.r, red.g, red.b, Row.overlayAlpha);
             // The texture is 4 pixels tall, and 270 repeats give 1080 rows. That matches the
@@ -328,9 +328,9 @@ namespace ChromeCompany
                 cross[i].rectTransform.sizeDelta = size[i];
             }
 
-            var weapons = Content.Font(font);
+            var hudFont = Content.Font(font);
 
-            targetText = NewText(canvas.transform, weapons, 30, red, TextAlignmentOptions.Right);
+            targetText = NewText(canvas.transform, hudFont, 30, red, TextAlignmentOptions.Right);
             targetText.rectTransform.anchoredPosition = new Vector2(-276f, 136f);
             targetText.rectTransform.sizeDelta = new Vector2(400f, 30f);
 
@@ -349,7 +349,7 @@ namespace ChromeCompany
             shortIcon.preserveAspect = true;
             shortIcon.rectTransform.anchoredPosition = new Vector2(-124f, 56f);
             shortIcon.rectTransform.sizeDelta = new Vector2(92f, 92f);
-            shortText = NewText(canvas.transform, weapons, 32, red, TextAlignmentOptions.Right);
+            shortText = NewText(canvas.transform, hudFont, 32, red, TextAlignmentOptions.Right);
             shortText.rectTransform.anchoredPosition = new Vector2(-394f, 56f);
             shortText.rectTransform.sizeDelta = new Vector2(400f, 30f);
 
@@ -357,7 +357,7 @@ namespace ChromeCompany
             offIcon.preserveAspect = true;
             offIcon.rectTransform.anchoredPosition = new Vector2(-124f, -60f);
             offIcon.rectTransform.sizeDelta = new Vector2(92f, 92f);
-            offText = NewText(canvas.transform, weapons, 32, red, TextAlignmentOptions.Right);
+            offText = NewText(canvas.transform, hudFont, 32, red, TextAlignmentOptions.Right);
             offText.rectTransform.anchoredPosition = new Vector2(-394f, -60f);
             offText.rectTransform.sizeDelta = new Vector2(400f, 30f);
 
@@ -368,7 +368,7 @@ namespace ChromeCompany
             controlIcon.preserveAspect = true;
             controlIcon.rectTransform.anchoredPosition = new Vector2(-124f, -176f);
             controlIcon.rectTransform.sizeDelta = new Vector2(92f, 92f);
-            controlText = NewText(canvas.transform, weapons, 32, red, TextAlignmentOptions.Right);
+            controlText = NewText(canvas.transform, hudFont, 32, red, TextAlignmentOptions.Right);
             controlText.rectTransform.anchoredPosition = new Vector2(-394f, -176f);
             controlText.rectTransform.sizeDelta = new Vector2(400f, 30f);
 
@@ -412,8 +412,8 @@ namespace ChromeCompany
 
             // the drone, through its hitbox, unless it is switched off
             var hitbox = c.GetComponentInParent<DroneHitbox>();
-            // A drone in State 4 is not marked. Its collider then goes on to the checks below.
-            if (hitbox != null && hitbox.Owner != null && hitbox.Owner.State != 4)
+            // A dead drone is not marked. Its collider then goes on to the checks below.
+            if (hitbox != null && hitbox.Owner != null && hitbox.Owner.State != Drone.Dead)
             {
                 found = hitbox.Owner;
                 whole = hitbox.Owner.gameObject;
@@ -918,15 +918,15 @@ namespace ChromeCompany
                 // the scav is provoked, arcs on every client, and is fried after a jitter
                 if (SpaceScav.Is(enemy))
                 {
-                    var look0 = SpaceScav.LookOf(enemy);
+                    var look = SpaceScav.LookOf(enemy);
                     // A scav that is already zapped is not handled twice.
-                    if (look0 == null || look0.Zapped) return;
+                    if (look == null || look.Zapped) return;
 
-                    SpaceScav.HostProvoke(look0, player);
+                    SpaceScav.HostProvoke(look, player);
                     Net.Send(Net.Kind.CantoArcs, (int)id, 0, 0f);
                     SpaceScav.Zap(id);
                     if (Rig.Instance != null)
-                        Rig.Instance.StartCoroutine(Fry(enemy, look0));
+                        Rig.Instance.StartCoroutine(Fry(enemy, look));
                 }
 
                 return;

@@ -85,14 +85,14 @@ namespace ChromeCompany
                 var texture = Atlas(atlas);
                 // Atlas always records a parts map, possibly empty, before returning, so this
                 // lookup cannot miss the key. A missing part falls through to the blank square.
-                if (texture != null && atlasParts[atlas].TryGetValue(part, out var bx))
+                if (texture != null && atlasParts[atlas].TryGetValue(part, out var uv))
                 {
                     // The rect is stored bottom-up in atlas space. A sprite's rect
                     // also runs bottom-up but anchors at the TOP, so one flip here
                     // makes every glyph upright.
-                    var rect = new Rect(bx.x * texture.width,
-                        (1f - bx.yMax) * texture.height,
-                        bx.width * texture.width, bx.height * texture.height);
+                    var rect = new Rect(uv.x * texture.width,
+                        (1f - uv.yMax) * texture.height,
+                        uv.width * texture.width, uv.height * texture.height);
                     return UnityEngine.Sprite.Create(texture, rect, new Vector2(0.5f, 0.5f), 100f);
                 }
             }

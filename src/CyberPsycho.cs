@@ -89,17 +89,17 @@ namespace ChromeCompany
             }
             try
             {
-                RoundManager rounds = RoundManager.Instance;
-                StartOfRound round = StartOfRound.Instance;
+                RoundManager roundManager = RoundManager.Instance;
+                StartOfRound start = StartOfRound.Instance;
                 // Spawning is refused while the ship is in orbit and on any machine that is not
                 // the host.
-                if (!Net.IsHost || rounds == null || round == null || round.inShipPhase)
+                if (!Net.IsHost || roundManager == null || start == null || start.inShipPhase)
                 {
                     LastSpawn = "refused: not landed, or not the host";
                     return false;
                 }
 
-                EnemyType mine = null;
+                EnemyType maskedType = null;
                 EnemyType[] all = Resources.FindObjectsOfTypeAll<EnemyType>();
                 // He is built from the first loaded enemy type whose prefab has a Masked
                 // component.
@@ -107,11 +107,11 @@ namespace ChromeCompany
                 {
                     if (e != null && e.enemyPrefab != null && e.enemyPrefab.GetComponent<MaskedPlayerEnemy>() != null)
                     {
-                        mine = e;
+                        maskedType = e;
                         break;
                     }
                 }
-                if (mine == null)
+                if (maskedType == null)
                 {
                     LastSpawn = "refused: the game has no Masked to build it from";
                     return false;
@@ -123,7 +123,7 @@ namespace ChromeCompany
                 // point is used, and the agent may end up off the mesh.
                 if (NavMesh.SamplePosition(near, out hit, 12f, NavMesh.AllAreas)) where = hit.position;
 
-                NetworkObjectReference reference = rounds.SpawnEnemyGameObject(where, UnityEngine.Random.Range(0f, 360f), -1, mine);
+                NetworkObjectReference reference = roundManager.SpawnEnemyGameObject(where, UnityEngine.Random.Range(0f, 360f), -1, maskedType);
                 NetworkObject spawned;
                 if (!reference.TryGet(out spawned) || spawned == null)
                 {

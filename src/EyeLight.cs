@@ -31,7 +31,7 @@ namespace ChromeCompany
         float tellAt;
 
         /// <summary>Seconds between repeats of the state while the beam is lit.</summary>
-        const float telling = 3f;
+        const float tellEvery = 3f;
 
         public bool On { get; private set; }
         public string Info => beam == null ? "no beam" : $"beam {beam.type}, range {beam.range:0} m, lit {beam.enabled}";
@@ -210,7 +210,7 @@ namespace ChromeCompany
             if (On != told || (On && Time.unscaledTime >= tellAt))
             {
                 told = On;
-                tellAt = Time.unscaledTime + telling;
+                tellAt = Time.unscaledTime + tellEvery;
                 // The player's client id is sent as the player index the receiver looks up in
                 // allPlayerScripts.
                 Net.Send(Net.Kind.EyeLight, On ? 1 : 0, (int)player.playerClientId, 0);

@@ -109,8 +109,8 @@ static class Irradiated
                     }
                     catch (System.Exception e)
                     {
-                        LastDress = "failed: " + System.Convert.ToString(e.Message);
-                        Plugin.Log.LogWarning("Irradiated: " + System.Convert.ToString(e));
+                        LastDress = "failed: " + e.Message;
+                        Plugin.Log.LogWarning("Irradiated: " + e);
                     }
                 }
                 yield break;
@@ -447,7 +447,7 @@ class IrradiatedLook : MonoBehaviour
         // height above the floor and is brighter.
         bool ground = row.glow == "ground";
         var lamp = new GameObject("ChromeCompany_Glow");
-        bool stalked = enemy is SandSpiderAI;
+        bool spider = enemy is SandSpiderAI;
 
         // The largest enabled skinned mesh is taken as the body.
         SkinnedMeshRenderer? body = null;
@@ -459,9 +459,9 @@ class IrradiatedLook : MonoBehaviour
             if (body != null && each.bounds.size.sqrMagnitude <= body.bounds.size.sqrMagnitude) continue;
             body = each;
         }
-        Transform parentBone = stalked && ((SandSpiderAI)enemy).meshContainer != null ? ((SandSpiderAI)enemy).meshContainer
+        Transform parentBone = spider && ((SandSpiderAI)enemy).meshContainer != null ? ((SandSpiderAI)enemy).meshContainer
                              : body != null && body.rootBone != null ? body.rootBone : body != null ? body.transform : enemy.transform;
-        Vector3 anchor = stalked && ((SandSpiderAI)enemy).meshContainer != null ? parentBone.position + parentBone.up * 0.5f
+        Vector3 anchor = spider && ((SandSpiderAI)enemy).meshContainer != null ? parentBone.position + parentBone.up * 0.5f
                          : body != null ? body.bounds.center : enemy.transform.position + Vector3.up * 1.2f;
         // On the ground the lamp is placed 2.5 m above the creature's feet, wherever the body is.
         if (ground) anchor = new Vector3(anchor.x, enemy.transform.position.y + 2.5f, anchor.z);
@@ -504,9 +504,8 @@ class IrradiatedLook : MonoBehaviour
         }
 
         // Every scan node on the creature shows the row's name.
-        string display = row.name;
         foreach (var node in enemy.GetComponentsInChildren<ScanNodeProperties>(true))
-            node.headerText = display;
+            node.headerText = row.name;
 
         Irradiated.LastDress = row.name + ": health " + enemy.enemyHP + ", " + parts + " glowing part(s)";
     }

@@ -88,17 +88,17 @@ namespace ChromeCompany
                     {
                         Rect box = i.rectTransform.rect;
                         Sprite shown = i.sprite;
-                        // The height the original sprite takes up inside the box.
-                        float ow = shown.rect.height / Mathf.Max(1f, shown.rect.width);
+                        // The original sprite's height over its width.
+                        float aspect = shown.rect.height / Mathf.Max(1f, shown.rect.width);
                         // This is the height a preserve-aspect image of this ratio fills in the
                         // box: the full height, or less when the box is too narrow. For example, a
                         // 400x200 box with ratio 0.25 gives 100.
-                        float fraction = Mathf.Min(box.height, box.width * ow);
+                        float filled = Mathf.Min(box.height, box.width * aspect);
                         int cols = 64;
                         // The transparent gap keeps the original's aspect ratio. With the box
                         // above, it is a 64x16 texture, so preserveAspect lays it out like the old
                         // logo.
-                        int rows = Mathf.Max(1, Mathf.RoundToInt(cols * ow));
+                        int rows = Mathf.Max(1, Mathf.RoundToInt(cols * aspect));
                         Texture2D blank = new Texture2D(cols, rows, TextureFormat.RGBA32, false);
                         blank.SetPixels32(new Color32[cols * rows]);
                         blank.Apply();
@@ -115,8 +115,8 @@ namespace ChromeCompany
                         // The child is anchored to the bottom centre. This offset places its
                         // centre on the centre of the height the original logo filled, matching
                         // the vertical placement preserveAspect gives around the box's pivot.
-                        r.anchoredPosition = new Vector2(0, (box.height - fraction) * i.rectTransform.pivot.y + fraction * 0.5f);
-                        r.sizeDelta = new Vector2(box.width * 0.92f, fraction * 0.9f);
+                        r.anchoredPosition = new Vector2(0, (box.height - filled) * i.rectTransform.pivot.y + filled * 0.5f);
+                        r.sizeDelta = new Vector2(box.width * 0.92f, filled * 0.9f);
                         Image picture = added.AddComponent<Image>();
                         Sprite mine = MenuPicture(row);
                         picture.sprite = mine != null ? mine : replacement;
@@ -212,7 +212,7 @@ namespace ChromeCompany
             // The font of the first other text that has one; the size is the row's.
             TMPro.TMP_Text footer = null;
             foreach (var t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>(true))
-                if (t.font != null && t != (TMPro.TMP_Text)label) { footer = t; break; }
+                if (t.font != null && t != label) { footer = t; break; }
             if (footer != null) label.font = footer.font;
             label.text = row.text;
             label.fontSize = row.size;
@@ -579,10 +579,10 @@ namespace ChromeCompany
             // pivot.
             float bottom = r.yMin + (r.height - size) * title.pivot.y;
             line.position = title.TransformPoint(new Vector3(r.center.x, bottom, 0f));
-            Vector3 _ = line.anchoredPosition3D;
+            Vector3 pos = line.anchoredPosition3D;
             // The position is set in world space first, then the gap is subtracted in the parent's
             // local units.
-            line.anchoredPosition3D = new Vector3(_.x, _.y - gap, 0f);
+            line.anchoredPosition3D = new Vector3(pos.x, pos.y - gap, 0f);
         }
     }
 

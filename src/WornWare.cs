@@ -177,11 +177,11 @@ namespace ChromeCompany
                 List<GameObject> kept;
                 if (pieces.TryGetValue(id, out kept))
                 {
-                    foreach (var kept1 in kept)
+                    foreach (var piece in kept)
                     {
                         // Unity's == reports a destroyed object as null, so pieces destroyed
                         // elsewhere force a rebuild.
-                        if (kept1 == null)
+                        if (piece == null)
                         {
                             alive = false;
                             break;
@@ -216,11 +216,11 @@ namespace ChromeCompany
                 return;
             }
 
-            foreach (var old1 in old)
+            foreach (var piece in old)
             {
-                if (old1 != null)
+                if (piece != null)
                 {
-                    UnityEngine.Object.Destroy(old1);
+                    UnityEngine.Object.Destroy(piece);
                 }
             }
 
@@ -273,7 +273,7 @@ namespace ChromeCompany
 
             var built = new List<GameObject>();
             // Gets a line for every row, built or not, and becomes Last.
-            var failed = new List<string>();
+            var report = new List<string>();
             var all = Sheets.Cosmetics.All;
             for (int i = 0; i < all.Length && i < 31; i++)
             {
@@ -287,7 +287,7 @@ namespace ChromeCompany
                 GameObject proto = WornModels.Prefab(c.model);
                 if (bone == null || proto == null)
                 {
-                    failed.Add(c.id + " (" + (bone == null ? "no bone " + c.bone : "no model " + c.model) + ")");
+                    report.Add(c.id + " (" + (bone == null ? "no bone " + c.bone : "no model " + c.model) + ")");
                     continue;
                 }
 
@@ -342,33 +342,33 @@ namespace ChromeCompany
                     }
 
                     // The size of the piece, for the log.
-                    Bounds b1 = new Bounds(o.transform.position, Vector3.zero);
-                    int n1 = 0;
+                    Bounds bounds = new Bounds(o.transform.position, Vector3.zero);
+                    int meshes = 0;
                     foreach (var r in o.GetComponentsInChildren<Renderer>(true))
                     {
                         // The first renderer replaces the zero-size seed, so the piece's position
                         // counts only when it has no renderer.
-                        if (n1++ == 0)
+                        if (meshes++ == 0)
                         {
-                            b1 = r.bounds;
+                            bounds = r.bounds;
                         }
                         else
                         {
-                            b1.Encapsulate(r.bounds);
+                            bounds.Encapsulate(r.bounds);
                         }
                     }
 
                     built.Add(o);
-                    failed.Add(c.id + " on " + bone.name + " (bone scale " + bone.lossyScale.ToString("0.000") + ", size " + b1.size.ToString("0.000") + " m, " + n1 + " meshes, layer " + layer + ")");
+                    report.Add(c.id + " on " + bone.name + " (bone scale " + bone.lossyScale.ToString("0.000") + ", size " + bounds.size.ToString("0.000") + " m, " + meshes + " meshes, layer " + layer + ")");
                 }
                 catch (Exception e)
                 {
-                    failed.Add(c.id + " failed: " + e.Message);
+                    report.Add(c.id + " failed: " + e.Message);
                 }
             }
 
             pieces[id] = built;
-            Last = "player " + id + ": " + string.Join(", ", failed.ToArray());
+            Last = "player " + id + ": " + string.Join(", ", report.ToArray());
             Plugin.Log.LogInfo("Worn cyberware, " + Last);
         }
 
