@@ -279,7 +279,8 @@ namespace ChromeCompany
         public static Texture2D Texture(string file, bool linear = false, bool normalMap = false)
         {
             if (string.IsNullOrEmpty(file)) return null;
-            var entry = file + (linear ? "|l" : "") + (normalMap ? "|n" : "");
+            var flags = (linear ? "|l" : "") + (normalMap ? "|n" : "");
+            var entry = file + flags;
             if (textures.TryGetValue(entry, out var shown)) return shown;
             try
             {
@@ -291,7 +292,7 @@ namespace ChromeCompany
                 {
                     // Keyed by TARGET + the flags that change the pixels, so the
                     // sRGB picture and its linear data twin stay apart.
-                    var key = alias + (linear ? "|l" : "") + (normalMap ? "|n" : "");
+                    var key = alias + flags;
                     // The alias name is cached too, so later calls skip the file check.
                     if (sharedTextures.TryGetValue(key, out var pooled)) return textures[entry] = pooled;
                     path = PathOf(alias);
